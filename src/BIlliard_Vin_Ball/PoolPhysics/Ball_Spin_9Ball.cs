@@ -1,0 +1,482 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using UnityScript.Lang;
+
+[Serializable]
+public class Ball_Spin_9Ball : MonoBehaviour
+{
+    [NonSerialized] public static bool Masse;
+    public Material BallColor;
+    public GameObject[] Balls;
+    public GameObject Ball0;
+    public GameObject Ball1;
+    public GameObject Ball2;
+    public GameObject bigSpinBall;
+    public GameObject bigSpinDot;
+    public Vector3 prevRotation;
+    private int disconncounter;
+    [NonSerialized] public static bool nineback;
+    [NonSerialized] public static Vector3 spinballposition;
+    public GameObject Ball3;
+    public GameObject Ball4;
+    public GameObject Ball5;
+    public GameObject Ball6;
+    public GameObject Ball7;
+    public GameObject Ball8;
+    public GameObject Ball9;
+    private float tempxAngles;
+    [NonSerialized] public static bool allstopped = true;
+    [NonSerialized] public static int lowestball = 1;
+
+
+    public virtual void AllStopped()
+    {
+        if (!(Ball0.transform.position.y >= 0) && (Ball0.transform.position.x > 1f || Ball0.transform.position.x < -1f) || 
+            !(Ball_Control_9Ball.ballmotion[0] >= 0.5f))
+            if (!(Ball1.transform.position.y >= 0) && (Ball1.transform.position.x > 1f || Ball1.transform.position.x < -1f) || 
+                !(Ball_Control_9Ball.ballmotion[1] >= 0.5f))
+                if (!(Ball2.transform.position.y >= 0) && (Ball2.transform.position.x > 1f || Ball2.transform.position.x < -1f) || 
+                    !(Ball_Control_9Ball.ballmotion[2] >= 0.5f))
+                    if (!(Ball3.transform.position.y >= 0) && (Ball3.transform.position.x > 1f || Ball3.transform.position.x < -1f) || 
+                        !(Ball_Control_9Ball.ballmotion[3] >= 0.5f))
+                        if (!(Ball4.transform.position.y >= 0) && (Ball4.transform.position.x > 1f || Ball4.transform.position.x < -1f) || 
+                            !(Ball_Control_9Ball.ballmotion[4] >= 0.5f))
+                            if (!(Ball5.transform.position.y >= 0) && (Ball5.transform.position.x > 1f || Ball5.transform.position.x < -1f) || 
+                                !(Ball_Control_9Ball.ballmotion[5] >= 0.5f))
+                                if (!(Ball6.transform.position.y >= 0) && (Ball6.transform.position.x > 1f || Ball6.transform.position.x < -1f) || 
+                                    !(Ball_Control_9Ball.ballmotion[6] >= 0.5f))
+                                    if (!(Ball7.transform.position.y >= 0) && (Ball7.transform.position.x > 1f || Ball7.transform.position.x < -1f) || 
+                                        !(Ball_Control_9Ball.ballmotion[7] >= 0.5f))
+                                        if (!(Ball8.transform.position.y >= 0) && (Ball8.transform.position.x > 1f || Ball8.transform.position.x < -1f) || 
+                                            !(Ball_Control_9Ball.ballmotion[8] >= 0.5f))
+                                            if (!(Ball9.transform.position.y >= 0) && (Ball9.transform.position.x > 1f || Ball9.transform.position.x < -1f) || 
+                                                !(Ball_Control_9Ball.ballmotion[9] >= 0.5f))
+                                            {
+                                                allstopped = true;
+                                                return;
+                                            }
+        allstopped = false;
+    }
+
+
+    public virtual void OnMouseDrag()
+    {
+        if (allstopped)
+        {
+            var x = (int) (Input.mousePosition.x - Screen.width * spinballposition.x);
+            var y = (int) (Input.mousePosition.y - Screen.height * spinballposition.y);
+
+            if (new Vector2(x, y).magnitude > 60f)
+            {
+                var nn = new Vector2(x, y).normalized * 60;
+                x = (int) nn.x;
+                y = (int) nn.y;
+            }
+
+            var x2 = x;
+            var a = -x2;
+            var vv = transform.localEulerAngles;
+            float ll;
+            vv.y = ll = a;
+            transform.localEulerAngles = vv;
+            int num = y;
+            var vv2 = transform.localEulerAngles;
+            float num2;
+            vv2.x = num2 = num;
+            transform.localEulerAngles = vv2;
+        }
+    }
+
+
+    public virtual void Start()
+    {
+        Balls = new[] {Ball0, Ball1, Ball2, Ball3, Ball4, Ball5, Ball6, Ball7, Ball8, Ball9};
+
+        if (GUINavegation.gamestate == "RESTART")
+        {
+            Masse = false;
+            lowestball = 1;
+
+            if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin)
+            {
+                StartCoroutine(Beacon());
+            }
+        }
+
+        allstopped = true;
+        nineback = false;
+    }
+
+
+    public virtual void Update()
+    {
+        const bool alg = true;
+        AllStopped();
+        float num;
+        Vector3 vv5;
+        int num2;
+        Vector3 vv6;
+        float num3;
+        Vector3 vv7;
+        int num4;
+        Vector3 vv8;
+        float num5;
+        Vector3 vv9;
+        int num6;
+        Vector3 vv10;
+        float num7;
+        Vector3 vv11;
+        int num8;
+        Vector3 vv12;
+        float num9;
+        Vector3 vv13;
+        int num10;
+        Vector3 vv14;
+        float num11;
+        Vector3 vv15;
+        int num12;
+        Vector3 vv16;
+
+        if (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl) || (Input.GetKey(KeyCode.LeftCommand) || Input.GetKey(KeyCode.RightCommand)))
+        {
+            if (Input.GetKey("down"))
+            {
+                tempxAngles = transform.localEulerAngles.x;
+                if (!(tempxAngles <= 180f))
+                {
+                    tempxAngles -= 360f;
+                }
+
+                var num13 = tempxAngles - 1f;
+                var vv = transform.localEulerAngles;
+                float yy;
+                vv.x = yy = num13;
+                transform.localEulerAngles = vv;
+                if (!(tempxAngles - 1f >= -60))
+                {
+                    int num14 = -60;
+                    var vv2 = transform.localEulerAngles;
+                    float num15;
+                    vv2.x = num15 = num14;
+                    transform.localEulerAngles = vv2;
+                }
+            }
+        }
+
+        if (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl) || (Input.GetKey(KeyCode.LeftCommand) || Input.GetKey(KeyCode.RightCommand)))
+        {
+            if (Input.GetKey("up"))
+            {
+                tempxAngles = transform.localEulerAngles.x;
+                if (!(tempxAngles <= 180f))
+                {
+                    tempxAngles -= 360f;
+                }
+
+                num3 = tempxAngles + 1f;
+                vv7 = transform.localEulerAngles;
+                float zz;
+                vv7.x = zz = num3;
+                transform.localEulerAngles = vv7;
+                if (!(tempxAngles + 1f <= 60))
+                {
+                    num4 = 60;
+                    vv8 = transform.localEulerAngles;
+                    float aaa;
+                    vv8.x = aaa = num4;
+                    transform.localEulerAngles = vv8;
+                }
+            }
+        }
+
+        if (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl) || (Input.GetKey(KeyCode.LeftCommand) || Input.GetKey(KeyCode.RightCommand)))
+        {
+            if (Input.GetKey("right"))
+            {
+                tempxAngles = transform.localEulerAngles.y;
+                if (!(tempxAngles <= 180f))
+                {
+                    tempxAngles -= 360f;
+                }
+
+                num5 = tempxAngles - 1f;
+                vv9 = transform.localEulerAngles;
+                float bbb;
+                vv9.y = bbb = num5;
+                transform.localEulerAngles = vv9;
+                if (!(tempxAngles - 1f >= -60))
+                {
+                    num6 = -60;
+                    vv10 = transform.localEulerAngles;
+                    float ccc;
+                    vv10.y = ccc = num6;
+                    transform.localEulerAngles = vv10;
+                }
+            }
+        }
+
+        if (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl) || (Input.GetKey(KeyCode.LeftCommand) || Input.GetKey(KeyCode.RightCommand)))
+        {
+            if (Input.GetKey("left"))
+            {
+                tempxAngles = transform.localEulerAngles.y;
+                if (!(tempxAngles <= 180f))
+                {
+                    tempxAngles -= 360f;
+                }
+
+                num7 = tempxAngles + 1f;
+                vv11 = transform.localEulerAngles;
+                float ddd;
+                vv11.y = ddd = num7;
+                transform.localEulerAngles = vv11;
+                if (!(tempxAngles + 1f <= 60))
+                {
+                    num8 = 60;
+                    vv12 = transform.localEulerAngles;
+                    float eee;
+                    vv12.y = eee = num8;
+                    transform.localEulerAngles = vv12;
+                }
+            }
+        }
+
+        if (Input.GetMouseButtonDown(0) && Input.touchCount == 1)
+        {
+            num = touchDistance(Input.mousePosition, transform.position);
+
+            if (num < 0.2f)
+                if (GUISettingss.selectionMode < 2 ||
+                    (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer))
+                {
+                    if (!bigSpinBall.active && !CameraControl.whitegrabbed)
+                    {
+                        bigSpinBall.active = true;
+                        bigSpinDot.active = true;
+                        CameraControl.cameraRotable = false;
+                    }
+                    else
+                    {
+                        Masse = !Masse;
+                    }
+                }
+        }
+
+        if (!allstopped)
+        {
+            bigSpinBall.active = false;
+        }
+
+        if (bigSpinBall.active)
+        {
+            transform.localEulerAngles = bigSpinBall.transform.localEulerAngles;
+        }
+
+        if (prevRotation != new Vector3(0f, 0f, 0f) && transform.localEulerAngles == new Vector3(0f, 0f, 0f))
+        {
+            bigSpinBall.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
+        }
+
+        prevRotation = transform.localEulerAngles;
+
+        if (Input.GetKeyDown("m") && !GUINavegation.showchat)
+        {
+            Masse = !Masse;
+        }
+
+        if (Masse == alg)
+        {
+            BallColor.SetColor("_Color", new Color(0.7f, 0.7f, 0.1f, 1f));
+        } else
+        {
+            BallColor.SetColor("_Color", new Color(1f, 1f, 1f, 1f));
+        }
+    }
+
+
+    public virtual Vector3 touchPosition(Vector3 touchPos, Vector3 objectPos)
+    {
+        var ray = Camera.main.ScreenPointToRay(touchPos);
+        var a = Camera.main.gameObject.transform.position;
+
+        var a2 = Camera.main.gameObject.transform.position;
+        var plane = new Plane(a/a2.magnitude, objectPos);
+        float num = 0f;
+        var vector = default(Vector3);
+        if (plane.Raycast(ray, out num))
+        {
+            vector = ray.GetPoint(num);
+        }
+
+        return vector;
+    }
+
+
+    public virtual float touchDistance(Vector3 touchPos, Vector3 objectPos)
+    {
+        var cilknu = touchPosition(touchPos, objectPos);
+        float magnitude = (objectPos - cilknu).magnitude;
+        return magnitude;
+    }
+
+
+    public virtual IEnumerator Beacon()
+    {
+        while (GUIQuabetix.loggedin)
+        {
+            StartCoroutine(Beam());
+            yield return new WaitForSeconds(2f);
+        }
+    }
+
+
+    public virtual IEnumerator Beam()
+    {
+        var sss = new Array();
+        var form = new WWWForm();
+        form.AddField("ajx_user", GUIQuabetix.userid);
+        form.AddField("ajx_name", GUIQuabetix.status + GUIQuabetix.username);
+        form.AddField("ajx_last", GUIQuabetix.lastID);
+        form.AddField("ajx_zone", 0);
+        form.AddField("rnd", 36843314);
+        var www = new WWW(GUIQuabetix.servername + "aroom.php", form);
+        yield return www;
+
+        if (string.IsNullOrEmpty(www.error))
+        {
+            string text = www.text;
+            GUIQuabetix.lastID = text.Substring(0,text.IndexOf("^"));
+            text = text.Substring(text.IndexOf("^")+1);
+            string nicklist = text.Substring(0,text.IndexOf("^"))+"|";
+            text = text.Substring(text.IndexOf("^") + 1) + "|";
+            while (text.Length>1)
+            {
+                if ((text.Substring(0,text.IndexOf("*"))).ToLower().IndexOf("quabetix") < 0) sss.Push(text.Substring(0, text.IndexOf("*")));
+                text = text.Substring(text.IndexOf("|")+1);
+            }
+
+            bool oppnline = false;
+            if (sss.length > 0)
+            {
+                string[] username = new string[sss.length];
+                string[] id = new string[sss.length];
+                int ii = 0;
+                while (ii < sss.length)
+                {
+                    string itt = (string)sss[ii];
+                    id[ii] = itt.Substring(0, itt.IndexOf("#"));
+                    username[ii] = itt.Substring(itt.IndexOf("#") + 1);
+                    if (GUIQuabetix.opponent == username[ii]) oppnline = true;
+                    ii++;
+                }
+            }
+            if (!oppnline)
+            {
+                disconncounter++;
+                if (disconncounter > 3)
+                {
+                    GUINavegation.chatLog = GUINavegation.chatLog + "\n" + GUIQuabetix.opponent + " is not online. Disconnecting...";
+                    GUINavegation.showchat = true;
+                    yield return new WaitForSeconds(2f);
+
+                    StartCoroutine(Logout());
+
+                    GUINavegation.showchat = false;
+                    GUISettingss.selectionMode = 0;
+                }
+            } else
+            {
+                disconncounter = 0;
+            }
+
+            while (nicklist.Length > 1)
+            {
+                string username = nicklist.Substring(0, nicklist.IndexOf("*"));
+                nicklist = nicklist.Substring(nicklist.IndexOf("*") + 1);
+                string ids = nicklist.Substring(nicklist.IndexOf("#") + 1, nicklist.IndexOf("*") - nicklist.IndexOf("#")-1);
+                nicklist = nicklist.Substring(nicklist.IndexOf("*") + 1);
+                string content = nicklist.Substring(0, nicklist.IndexOf("|"));
+                nicklist = nicklist.Substring(nicklist.IndexOf("|") + 1);
+                string[] contentarr = content.Split(" "[0]);
+
+                if (ids == GUIQuabetix.opponent&&content.IndexOf("Ball position from " + GUIQuabetix.opponent + " to " + GUIQuabetix.username)> -1)
+                {
+                    Balls[UnityBuiltins.parseInt(contentarr[7])].transform.position = new Vector3(UnityBuiltins.parseFloat(contentarr[9]), UnityBuiltins.parseFloat(contentarr[10]), UnityBuiltins.parseFloat(contentarr[11]));
+                    Balls[UnityBuiltins.parseInt(contentarr[7])].transform.rotation = new Quaternion(UnityBuiltins.parseFloat(contentarr[13]), UnityBuiltins.parseFloat(contentarr[14]), UnityBuiltins.parseFloat(contentarr[15]), UnityBuiltins.parseFloat(contentarr[16]));
+
+                }
+                
+                if (ids == GUIQuabetix.opponent&&content.IndexOf("Stop Game from "+GUIQuabetix.opponent+" to "+GUIQuabetix.username) > -1)
+                {
+                    GUINavegation.chatLog = GUINavegation.chatLog + "#n" + "Game terminated by "+ GUIQuabetix.opponent+"\nDisconnecting...";
+                    GUINavegation.messagenabler = false;
+                    GUINavegation.showchat = true;
+                    yield return new WaitForSeconds(2f);
+
+                    StartCoroutine(Logout());
+
+                    GUINavegation.showchat = false;
+                    GUISettingss.selectionMode = 0;
+                }
+
+                if (ids == GUIQuabetix.opponent && content.IndexOf("Send Message from " + GUIQuabetix.opponent + " to " + GUIQuabetix.username) > -1)
+                {
+                    GUINavegation.chatLog = GUINavegation.chatLog + "\n" + (GUIQuabetix.opponent + "        ").Substring(0, 8) + ": " + content.Substring(content.IndexOf(":")+1);
+                    GUINavegation.showchat = true;
+                }
+            }
+
+        }
+        else
+        {
+            GUINavegation.chatLog = GUINavegation.chatLog + "\nGame Room Error: " + www.error;
+            GUINavegation.chatLog = GUINavegation.chatLog + "\nYou may experience problems";
+            GUINavegation.showchat = true;
+            yield return new WaitForSeconds(2f);
+        }
+    }
+
+
+    public virtual IEnumerator Logout()
+    {
+        var hs_out = new WWW(GUIQuabetix.servername + "login.php?blab_name=" + GUIQuabetix.username);
+        yield return hs_out;
+
+        if (!string.IsNullOrEmpty(hs_out.error))
+        {
+            print("Error: " + hs_out.error);
+        }
+
+        GUISettingss.disabled = false;
+        GUIQuabetix.loggedin = false;
+    }
+
+
+    public virtual IEnumerator SendMsg(string msg)
+    {
+        var form = new WWWForm();
+        form.AddField("ajx_user", GUIQuabetix.userid);
+        form.AddField("ajx_name", GUIQuabetix.status + GUIQuabetix.username);
+        form.AddField("ajx_last", GUIQuabetix.lastID);
+        form.AddField("ajx_zone", 0);
+        form.AddField("rnd", 36843314);
+        form.AddField("ajx_line", msg);
+        form.AddField("ajx_lbiu", "000");
+        form.AddField("ajx_lclr", 0);
+        var hs_send = new WWW(GUIQuabetix.servername + "aroom.php", form);
+        yield return hs_send;
+
+        if (!string.IsNullOrEmpty(hs_send.error))
+        {
+            GUINavegation.chatLog = GUINavegation.chatLog + "\nMessage Error: " + hs_send.error;
+            GUINavegation.showchat = true;
+        }
+    }
+
+
+
+    public virtual void Main()
+    {
+    }
+}

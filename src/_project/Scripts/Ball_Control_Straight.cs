@@ -1,0 +1,2057 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using ArabicSupport;
+using Boo.Lang;
+using Boo.Lang.Runtime;
+using UnityEngine;
+using UnityScript.Lang;
+using RuntimeServices = Boo.Lang.Runtime.RuntimeServices;
+using Object = UnityEngine.Object;
+
+[Serializable]
+public class Ball_Control_Straight : MonoBehaviour
+{
+	[NonSerialized]
+	public static float[] ballmotion;
+	[NonSerialized]
+	public static Vector3[] ballposition;
+	[NonSerialized]
+	public static bool computershot;
+	[NonSerialized]
+	public static Vector3[] worldposition;
+	public bool ballGrabbed;
+	public float ballx;
+	public float bally;
+	public GameObject cuestick;
+	public float currentcueangle;
+	public float deltax;
+	public float deltay;
+	public Vector3 initpos;
+	public Vector3 lastposition;
+	public Quaternion lastrotation;
+	public int mynumber;
+	public Material[] nonreflective;
+	public string[] phrases;
+	public bool pushstick;
+	public GameObject shootingline;
+	public GameObject shootinglineEnd;
+	public GameObject spinball;
+	public GameObject stick;
+	public float stickvel;
+	private float angvelmult;
+	private int hitCount;
+	private int i;
+	private UnityScript.Lang.Array lastDeltas = new UnityScript.Lang.Array();
+	private int n;
+	private Vector3 p;
+	private float tempanglex;
+	private float tempanglexy;
+	private float tempangley;
+	private float tempanglez;
+	private float templine;
+	private float touchdist;
+	private TrajectoriesControl traj;
+	private float velmult;
+	[NonSerialized]
+	public static int drawcalls;
+	[NonSerialized]
+	public static bool prevmotion;
+	[NonSerialized]
+	public static int remoteselection;
+	public bool kitchenstart;
+	public Quaternion temprotation;
+	private int allHits;
+	private bool allin;
+	private int ballcounter;
+	private Vector3 ballPos;
+	private int balltopocket;
+	private Collider[] colls;
+	private string collisioninfo = string.Empty;
+	private bool computingshot;
+	private int cushionsHit;
+	private int firstHit;
+	private bool incenter;
+	private int m;
+	private bool paused;
+	private bool relocating;
+	private bool reracked;
+	private bool scanmode;
+	private Vector3 shootpointer;
+	private Ball_Spin_Straight spinScript;
+	private int targetball;
+	private int targetpocket;
+	private GameObject trajectories;
+	public bool tmpWG;
+	public bool tmpCR;
+	public bool tmpCZ;
+	public bool tmpCG;
+	[NonSerialized]
+	public static int initrackcounter = 30;
+	[NonSerialized]
+	public static bool[] pocketed = new bool[16];
+
+	public virtual string CollisionInfo()
+	{
+		string result = collisioninfo;
+		collisioninfo = string.Empty;
+		return result;
+	}
+
+	public virtual void CueStickControl()
+	{
+		if (!(new Vector2(deltax, deltay).magnitude <= 210f))
+		{
+			float num = new Vector2(deltax, deltay).magnitude / 210f;
+			deltax /= num;
+			deltay /= num;
+		}
+		float num2 = Mathf.Atan2(deltax, deltay) * 57.29578f;
+		cuestick.transform.eulerAngles = new Vector3(cuestick.transform.eulerAngles.x,num2 - 90f,cuestick.transform.eulerAngles.z);
+		currentcueangle = cuestick.transform.eulerAngles.y;
+		float num3 = new Vector2(deltax, deltay).magnitude;
+		stick.transform.localPosition = new Vector3((float)(num3 / 50.0), stick.transform.localPosition.y,stick.transform.localPosition.z);
+		shootingline.transform.localScale = new Vector3((float)(num3 / 10.0), shootingline.transform.localScale.y,shootingline.transform.localScale.z);
+		shootinglineEnd.transform.localPosition = new Vector3((float)(0.0 - shootingline.transform.localScale.x), shootingline.transform.localPosition.y,shootingline.transform.localPosition.z);
+		MeshRenderer componentInChildren = (MeshRenderer)shootingline.GetComponent("MeshRenderer");
+		Color color = new Color((float)(num3 / 210.0), (float)(1.0 - num3 / 210.0), (float)0.10000000149011612, (float)0.30000001192092896);
+		componentInChildren.material.color = color;
+		componentInChildren = (MeshRenderer)shootinglineEnd.GetComponent("MeshRenderer");
+		componentInChildren.material.color = color;
+		if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin && GUISettingss.myturn == GUINavegation.currentplayer)
+		{
+			GetComponent<NetworkView>().RPC("RemoteColor", RPCMode.Others, color.r, color.g, color.b, color.a);
+		}
+		if (GUISettingss.selectionMode <= 1 && GUISettingss.trajectories && GUINavegation.currentplayer == 1)
+		{
+			if (GUISettingss.selectionMode == 1 && !GUISettingss.computer)
+			{
+				return;
+			}
+			GameTrajectories(transform.position, new Vector3(0f - deltax, (float)0, 0f - deltay).normalized, num3 * 0.5f);
+		}
+	}
+
+	public virtual void FixedUpdate()
+	{
+		if (!(transform.position.y <= 4.460135f))
+		{
+			float num = 4.46013f;
+			Vector3 position = transform.position;
+			var rd = position.y = num;
+			transform.position = position;
+		}
+	}
+
+	public virtual void Main()
+	{
+	}
+
+	public virtual void OnMouseDrag()
+	{
+		bool flag = true;
+		if (!PlayIntroSound.isMobile)
+		{
+			if (GUINavegation.directcamera)
+			{
+				return;
+			}
+			if (((Renderer)stick.GetComponent<Renderer>()).enabled == flag && (GUISettingss.selectionMode <= 1 || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)))
+			{
+				if (GUISettingss.selectionMode == 1 && GUISettingss.computer && GUINavegation.currentplayer == 2)
+				{
+					return;
+				}
+				Vector3 vector = Camera.main.WorldToViewportPoint(shootpointer);
+				Vector3 vector2 = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, vector.z));
+				shootpointer.x = vector2.x;
+				shootpointer.y = 4.46013f;
+				shootpointer.z = vector2.z;
+				deltax = (shootpointer.x - transform.position.x) * 20f;
+				deltay = (shootpointer.z - transform.position.z) * 20f;
+				CueStickControl();
+			}
+		}
+	}
+
+	public virtual void OnMouseUp()
+	{
+		bool flag = true;
+		if (!PlayIntroSound.isMobile)
+		{
+			if (((Renderer)stick.GetComponent<Renderer>()).enabled == flag)
+			{
+				if (GUISettingss.selectionMode == 1 && GUISettingss.computer && GUINavegation.currentplayer == 2)
+				{
+					return;
+				}
+				if (GUINavegation.directcamera)
+				{
+					GUINavegation.swapcam = true;
+				}
+				GUINavegation.allowswap = false;
+				cuestick.GetComponent<AudioSource>().volume = GUISettingss.volumeFX * (new Vector2(deltax, deltay).magnitude / 50f);
+				cuestick.GetComponent<AudioSource>().Play();
+				((Renderer)this.shootingline.gameObject.GetComponent<Renderer>()).enabled = false;
+				((Renderer)this.shootinglineEnd.gameObject.GetComponent<Renderer>()).enabled = false;
+				pushstick = true;
+			}
+		}
+		else
+		{
+			if (CameraControl.whitegrabbed && mynumber == 0)
+			{
+				((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).velocity = new Vector3(0f, 0f, 0f);
+				((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).angularVelocity = new Vector3(0f, 0f, 0f);
+				CameraControl.whitegrabbed = false;
+			}
+		}
+		CameraControl.cameraRotable = true;
+		CameraControl.cameraZoom = true;
+	}
+
+	public virtual string OnRecord()
+	{
+		string text = CollisionInfo();
+		return !(text != string.Empty) ? text : ((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(mynumber,"*" ), text));
+	}
+	
+	public virtual IEnumerator SendMsg(string msg)
+	{
+		WWWForm wWWForm = new WWWForm();
+		wWWForm.AddField("ajx_user", GUIQuabetix.userid);
+		wWWForm.AddField("ajx_name", GUIQuabetix.status + GUIQuabetix.username);
+		wWWForm.AddField("ajx_last", GUIQuabetix.lastID);
+		wWWForm.AddField("ajx_zone", 0);
+		wWWForm.AddField("rnd", 36843314);
+		wWWForm.AddField("ajx_line", msg);
+		wWWForm.AddField("ajx_lbiu", "000");
+		wWWForm.AddField("ajx_lclr", 0);
+		WWW hs_send = new WWW(GUIQuabetix.servername + "aroom.php", wWWForm);
+		yield return hs_send;
+		if (!string.IsNullOrEmpty(hs_send.error))
+		{
+			print("SendMsg Error: " + hs_send.error);
+		}
+	}
+
+	public virtual void SpeakString(string s)
+	{
+		AudioPhrases.toSpeak = s;
+	}
+
+	[RPC]
+	public virtual void ChangeRemotePlayer(string initphrase, NetworkMessageInfo info)
+	{
+		if (GUINavegation.currentplayer == 1)
+		{
+			GUINavegation.currentplayer = 2;
+			SpeakString(initphrase + "Your turn Player 2");
+		}
+		else
+		{
+			GUINavegation.currentplayer = 1;
+			SpeakString(initphrase + "Your turn Player 1");
+		}
+		NetworkLevelLoad.changeOwner = true;
+	}
+
+	[RPC]
+	public virtual void PlayHit(float volumen)
+	{
+		GetComponent<AudioSource>().volume = GUISettingss.volumeFX * volumen;
+		GetComponent<AudioSource>().volume = (GetComponent<AudioSource>().volume * GetComponent<AudioSource>().volume);
+		GetComponent<AudioSource>().Play();
+	}
+
+	[RPC]
+	public virtual void RemoteColor(float rr, float gg, float bb, float aa)
+	{
+		Color color = new Color(rr, gg, bb, aa);
+		MeshRenderer meshRenderer = (MeshRenderer)shootingline.GetComponent("MeshRenderer");
+		meshRenderer.material.color = color;
+		meshRenderer = (MeshRenderer)shootinglineEnd.GetComponent("MeshRenderer");
+		meshRenderer.material.color = color;
+	}
+
+	[RPC]
+	public virtual void RemoteFinishGame(string winner)
+	{
+		GUINavegation.winner = winner;
+		if (GUINavegation.winner == GUISettingss.player1)
+		{
+			SpeakString("Player1 is the winner");
+		}
+		else
+		{
+			SpeakString("Player2 is the winner");
+		}
+		GUINavegation.finished = true;
+	}
+
+	[RPC]
+	public virtual void RemoteInitShot()
+	{
+		Ball_Spin_Straight.selectedball = 0;
+		Ball_Spin_Straight.selectedin = false;
+		Ball_Spin_Straight.pocketedpocket = 0;
+		GUINavegation.tempscore = 0;
+	}
+
+	[RPC]
+	public virtual void RemotePhrase()
+	{
+		SpeakString(phrases[UnityBuiltins.parseInt(Mathf.Round(UnityEngine.Random.Range(1, 16)))]);
+	}
+
+	[RPC]
+	public virtual void RemotePocketed(int pocketedballnumber)
+	{
+		if (pocketedballnumber < 0 || pocketedballnumber >= pocketed.Length)
+		{
+			return;
+		}
+		pocketed[pocketedballnumber] = true;
+		for (int num = 9; num > 0; num--)
+		{
+			if (!pocketed[num])
+			{
+				Ball_Spin_9Ball.lowestball = num;
+			}
+		}
+	}
+
+	[RPC]
+	public virtual void RemoteRespotwhite()
+	{
+		StartCoroutine_Auto(Respotwhite());
+		pocketed[0] = false;
+	}
+
+	[RPC]
+	public virtual void RemoteScore(int turns1, int turns2, int score1, int score2, int rounds1, int rounds2)
+	{
+		GUINavegation.turns1 = turns1;
+		GUINavegation.turns2 = turns2;
+		GUINavegation.score1 = score1;
+		GUINavegation.score2 = score2;
+		GUINavegation.rounds1 = rounds1;
+		GUINavegation.rounds2 = rounds2;
+	}
+
+	[RPC]
+	public virtual void RemoteWhiteGrab()
+	{
+		kitchenstart = false;
+		CameraControl.whitegrabbed = true;
+	}
+
+	public virtual void changeplayer(object initphrase)
+	{
+		if (GUINavegation.currentplayer == 1)
+		{
+			GUINavegation.turns1++;
+			GUINavegation.currentplayer = 2;
+			SpeakString("Your turn Player 2");
+		}
+		else
+		{
+			GUINavegation.turns2++;
+			GUINavegation.currentplayer = 1;
+			SpeakString("Your turn Player 1");
+		}
+		GUINavegation.sequence = 0;
+	}
+
+	public virtual IEnumerator DelayedChangeRemote()
+	{
+		yield return new WaitForSeconds(1f);
+		GetComponent<NetworkView>().RPC("ChangeRemotePlayer", RPCMode.Others, "Fault. Relocate the ball. ");
+	}
+
+	public virtual IEnumerator ComputerShot()
+	{
+		int lowerpocket = 0, lowerball = 0;
+		computingshot = true;
+		yield return null;
+		yield return null;
+		computershot = true;
+		Vector3 grabpoint;
+		Vector3 grabpoint1;
+		Vector3 grabpoint2;
+		if (kitchenstart || reracked)
+		{
+			Vector3 vector = (transform.position - worldposition[8]).normalized * 200f;
+			deltax = vector.x;
+			deltay = vector.z;
+		}
+		else
+		{
+			int lowerbounce = 100;
+			float lowerdeltax = 0f;
+			float lowerdeltay = 0f;
+			lowerpocket = 0;
+			lowerball = 0;
+			int pocket = 0;
+			int selpos = default(int);
+			float firstDeltax = default(float);
+			float firstDeltay = default(float);
+			for (int m = 1; m < 16; m++)
+			{
+				if (pocketed[m])
+				{
+					continue;
+				}
+				yield return null;
+				targetball = m;
+				int steps = 2000;
+				float[] cushions = new float[steps];
+				float[] deltasxx = new float[steps];
+				float[] deltasyy = new float[steps];
+				scanmode = true;
+				int n = 0;
+				while (n < steps)
+				{
+					float mangle = (float)((float)n * 2.0 * 3.1415927410125732 / (float)steps);
+					deltax = Mathf.Cos(mangle);
+					deltay = Mathf.Sin(mangle);
+					firstHit = 0;
+					allHits = 0;
+					cushionsHit = 0;
+					drawcalls = 0;
+					DrawTrajectories(transform.position, new Vector3(deltax, (float)0, deltay), 150f, 0);
+					if (firstHit == targetball)
+					{
+						cushions[n] = cushionsHit;
+					}
+					else
+					{
+						cushions[n] = 100f;
+					}
+					deltasxx[n] = deltax;
+					deltasyy[n] = deltay;
+					n++;
+				}
+				int lower = 200;
+				for (n = 0; n < steps; n++)
+				{
+					if (!(cushions[n] >= (float)lower))
+					{
+						lower = (int)cushions[n];
+					}
+				}
+				int[] lowers = new int[steps];
+				for (n = 0; n < steps; n++)
+				{
+					if (cushions[n] == (float)lower && !(cushions[n] >= 20f))
+					{
+						if (n == 0)
+						{
+							lowers[n] = 1;
+						}
+						else
+						{
+							lowers[n] = lowers[n - 1] + 1;
+						}
+					}
+				}
+				int higher = 0;
+				for (n = 0; n < steps; n++)
+				{
+					if (lowers[n] > higher)
+					{
+						higher = lowers[n];
+					}
+				}
+				if (higher > 0)
+				{
+					for (n = 0; n < steps; n++)
+					{
+						if (lowers[n] == higher)
+						{
+							selpos = (int)(n - Mathf.Round((float)(higher / 2)));
+						}
+					}
+					deltax = 0f - deltasxx[selpos];
+					deltay = 0f - deltasyy[selpos];
+				}
+				Vector3 lowerpos = worldposition[targetball];
+				if (lower == 0)
+				{
+					firstDeltax = transform.position.x - lowerpos.x;
+					firstDeltay = transform.position.z - lowerpos.z;
+				}
+				else
+				{
+					firstDeltax = deltax;
+					firstDeltay = deltay;
+				}
+				scanmode = false;
+				int i = 25;
+				while (i < 210)
+				{
+					deltax = firstDeltax;
+					deltay = firstDeltay;
+					grabpoint = new Vector3(deltax, (float)0, deltay);
+					Vector3 ortho = Vector3.Cross(grabpoint, new Vector3((float)0, (float)1, (float)0)).normalized;
+					grabpoint1 = (grabpoint + ortho).normalized * i;
+					grabpoint2 = (grabpoint - ortho).normalized * i;
+					float[] deltasx = new float[100];
+					float[] deltasy = new float[100];
+					int[] ballHits = new int[100];
+					int[] pockets = new int[100];
+					n = 0;
+					while (n < 100)
+					{
+						deltax = grabpoint.x;
+						deltay = grabpoint.z;
+						hitCount = 0;
+						firstHit = 0;
+						drawcalls = 0;
+						DrawTrajectories(transform.position, new Vector3(0f - deltax, (float)0, 0f - deltay).normalized, new Vector2(deltax, deltay).magnitude * 0.4f, 0);
+						if (hitCount > 0)
+						{
+							deltasx[n] = deltax;
+							deltasy[n] = deltay;
+							ballHits[n] = hitCount;
+							pockets[n] = targetpocket;
+						}
+						else
+						{
+							ballHits[n] = 0;
+						}
+						grabpoint = Vector3.Slerp(grabpoint1, grabpoint2, (float)n * 0.01f);
+						n++;
+					}
+					higher = 0;
+					for (n = 0; n < 100; n++)
+					{
+						if (ballHits[n] > higher)
+						{
+							higher = ballHits[n];
+						}
+					}
+					int[] highers = new int[100];
+					n = 0;
+					while (n < 100)
+					{
+						highers[n] = 0;
+						if (ballHits[n] == higher && ballHits[n] > 0)
+						{
+							if (n == 0)
+							{
+								highers[n] = 1;
+							}
+							else
+							{
+								highers[n] = highers[n - 1] + 1;
+							}
+						}
+						n++;
+					}
+					int higher2 = 0;
+					for (n = 0; n < 100; n++)
+					{
+						if (highers[n] > higher2)
+						{
+							higher2 = highers[n];
+						}
+					}
+					selpos = UnityEngine.Random.Range(25, 75);
+					if (higher2 > 0)
+					{
+						for (n = 0; n < 100; n++)
+						{
+							if (highers[n] == higher2)
+							{
+								selpos = (int)(n - Mathf.Round((float)(higher2 / 2)));
+							}
+						}
+						deltax = deltasx[selpos];
+						deltay = deltasy[selpos];
+						pocket = pockets[selpos];
+						i = 2000;
+					}
+					i += 25;
+				}
+				if (i < 2000)
+				{
+					continue;
+				}
+				allHits = 0;
+				hitCount = 0;
+				drawcalls = 0;
+				DrawTrajectories(transform.position, new Vector3(0f - deltax, (float)0, 0f - deltay).normalized, new Vector2(deltax, deltay).magnitude * 0.4f, 0);
+				if (allHits <= lowerbounce)
+				{
+					lowerbounce = allHits;
+					lowerdeltax = deltax;
+					lowerdeltay = deltay;
+					lowerpocket = pocket;
+					balltopocket = hitCount;
+					lowerball = targetball;
+				}
+			}
+			if (lowerdeltax == 0f && lowerdeltay == 0f)
+			{
+				deltax = deltax * 0.25f;
+				deltay = deltay * 0.25f;
+			}
+			else
+			{
+				deltax = lowerdeltax;
+				deltay = lowerdeltay;
+			}
+		}
+		if (balltopocket < 1 || balltopocket > 15 || pocketed[balltopocket])
+		{
+			if (lowerball > 0 && !pocketed[lowerball])
+			{
+				balltopocket = lowerball;
+			}
+			else
+			{
+				balltopocket = UnityEngine.Random.Range(1, 15);
+				while (pocketed[balltopocket])
+				{
+					balltopocket = UnityEngine.Random.Range(1, 15);
+					yield return null;
+				}
+			}
+		}
+		if (lowerpocket < 1 || lowerpocket > 6)
+		{
+			lowerpocket = UnityEngine.Random.Range(1, 6);
+		}
+		remoteselection = balltopocket;
+		yield return new WaitForSeconds(1f);
+		Pocket_Selector.remoteselection = lowerpocket;
+		yield return new WaitForSeconds(1f);
+		float finaldeltax = deltax;
+		float finaldeltay = deltay;
+		Stick_Control.showme = true;
+		cuestick.transform.position = transform.position;
+		ballx = Screen.width * ballposition[mynumber].x;
+		bally = Screen.height * ballposition[mynumber].y;
+		((Renderer)shootingline.gameObject.GetComponent<Renderer>()).enabled = true;
+		((Renderer)shootinglineEnd.gameObject.GetComponent<Renderer>()).enabled = true;
+		GUINavegation.allowswap = true;
+		shootpointer = transform.position;
+		deltax = finaldeltax * 0.01f;
+		deltay = finaldeltay * 0.01f;
+		grabpoint1 = new Vector3(deltax, (float)0, deltay);
+		grabpoint = grabpoint1;
+		grabpoint2 = new Vector3(finaldeltax, (float)0, finaldeltay);
+		int n2 = 0;
+		while (n2 < 50)
+		{
+			deltax = grabpoint.x;
+			deltay = grabpoint.z;
+			CueStickControl();
+			grabpoint = Vector3.Slerp(grabpoint1, grabpoint2, (float)n2 * 0.02f);
+			yield return null;
+			n2++;
+		}
+		yield return new WaitForSeconds(0.2f);
+		if (GUINavegation.directcamera)
+		{
+			GUINavegation.swapcam = true;
+		}
+		GUINavegation.allowswap = false;
+		cuestick.GetComponent<AudioSource>().volume = GUISettingss.volumeFX * (new Vector2(deltax, deltay).magnitude / 50f);
+		cuestick.GetComponent<AudioSource>().Play();
+		((Renderer)this.shootingline.gameObject.GetComponent<Renderer>()).enabled = false;
+		((Renderer)this.shootinglineEnd.gameObject.GetComponent<Renderer>()).enabled = false;
+		pushstick = true;
+		computingshot = false;
+	}
+
+	public virtual void DrawTrajectories(Vector3 ball1pos, Vector3 dir1, float force1, int ballNumber)
+	{
+		float x = default(float);
+		drawcalls++;
+		if (drawcalls > 50)
+		{
+			return;
+		}
+		Vector3 vector = Vector3.Cross(dir1, new Vector3((float)0, (float)1, (float)0)).normalized * 0.5f;
+		RaycastHit hitInfo = default(RaycastHit);
+		RaycastHit hitInfo2 = default(RaycastHit);
+		RaycastHit hitInfo3 = default(RaycastHit);
+		bool flag = default(bool);
+		bool flag2 = default(bool);
+		bool flag3 = default(bool);
+		if (!(force1 <= 0f))
+		{
+			flag = Physics.Raycast(ball1pos, dir1, out hitInfo, force1 + 0.5f);
+			flag2 = Physics.Raycast(ball1pos + vector, dir1, out hitInfo2, force1);
+			flag3 = Physics.Raycast(ball1pos - vector, dir1, out hitInfo3, force1);
+		}
+		if (!flag && !flag2 && !flag3)
+		{
+			return;
+		}
+		Vector3 vector2 = default(Vector3);
+		string text = string.Empty;
+		if (flag && !flag2 && !flag3)
+		{
+			vector2 = hitInfo.transform.position;
+			text = ((Object)hitInfo.transform).name;
+		}
+		if (flag2 && !flag3)
+		{
+			vector2 = hitInfo2.transform.position;
+			text = ((Object)hitInfo2.transform).name;
+		}
+		if (!flag2 && flag3)
+		{
+			vector2 = hitInfo3.transform.position;
+			text = ((Object)hitInfo3.transform).name;
+		}
+		if (flag2 && flag3)
+		{
+			if (!(hitInfo2.distance >= hitInfo3.distance))
+			{
+				vector2 = hitInfo2.transform.position;
+				text = ((Object)hitInfo2.transform).name;
+			}
+			else
+			{
+				vector2 = hitInfo3.transform.position;
+				text = ((Object)hitInfo3.transform).name;
+			}
+		}
+		if (text.Contains("Ball") && text != "Ball 0")
+		{
+			allHits++;
+			int num = UnityBuiltins.parseInt(text.Replace("Ball ", string.Empty));
+			if (firstHit == 0)
+			{
+				firstHit = num;
+			}
+			if (!scanmode)
+			{
+				float num2 = vector2.x - ball1pos.x;
+				float num3 = vector2.z - ball1pos.z;
+				if (dir1.x == 0f)
+				{
+					dir1.x = 1E-11f;
+				}
+				x = dir1.z / dir1.x;
+				float num4 = (2f * num2 + 2f * num3 * x + Mathf.Sqrt((2f * num2 + 2f * num3 * x) * (2f * num2 + 2f * num3 * x) - 4f * (1f + x * x) * (num2 * num2 + num3 * num3 - 1f))) / (2f + 2f * x * x);
+				float num5 = (2f * num2 + 2f * num3 * x - Mathf.Sqrt((2f * num2 + 2f * num3 * x) * (2f * num2 + 2f * num3 * x) - 4f * (1f + x * x) * (num2 * num2 + num3 * num3 - 1f))) / (2f + 2f * x * x);
+				if (!((2f * num2 + 2f * num3 * x) * (2f * num2 + 2f * num3 * x) <= 4f * (1f + x * x) * (num2 * num2 + num3 * num3 - 1f)))
+				{
+					float num6 = x * num4;
+					float num7 = x * num5;
+					Vector3 zero = default(Vector3);
+					zero = ((!(new Vector3(num4, (float)0, num6).magnitude >= new Vector3(num5 + 0.1f, (float)0, num7 + 0.1f).magnitude)) ? new Vector3(num4, (float)0, num6) : new Vector3(num5 + 0.1f, (float)0, num7 + 0.1f));
+					Vector3 vector3 = ball1pos + zero;
+					Vector3 vector4 = vector2 - vector3;
+					float num8 = Mathf.Atan2(dir1.x, dir1.z);
+					float num9 = Mathf.Atan2(vector4.x, vector4.z);
+					float num10 = num8 - num9;
+					float num11 = force1 - zero.magnitude;
+					DrawTrajectories(vector2, vector4.normalized, Mathf.Abs((float)(num11 * Mathf.Cos(num10))), num);
+					Vector3 normalized = Vector3.Cross(vector4, new Vector3((float)0, (float)1, (float)0)).normalized;
+					DrawTrajectories(vector3, (normalized * (0f - Mathf.Sin(num10))).normalized, Mathf.Abs((float)(num11 * Mathf.Sin(num10))), ballNumber);
+				}
+				return;
+			}
+		}
+		else if (text == "Banda5" || text == "Banda2")
+		{
+			cushionsHit++;
+			allHits++;
+			if (text == "Banda5")
+			{
+				vector2.x = -12.5f;
+			}
+			else
+			{
+				vector2.x = 12.5f;
+			}
+			vector2.y = ball1pos.y;
+			if (dir1.x == 0f)
+			{
+				dir1.x = 1E-11f;
+			}
+			x = dir1.z / dir1.x;
+			vector2.z = ball1pos.z + (vector2.x - ball1pos.x) * x;
+			Vector3 vector5 = new Vector3(0f - dir1.x, (float)0, dir1.z);
+			float num12 = force1 - Vector3.Distance(vector2, ball1pos);
+			DrawTrajectories(vector2, vector5, num12, ballNumber);
+		}
+		else if (text == "Banda1" || text == "Banda3" || text == "Banda4" || text == "Banda6")
+		{
+			cushionsHit++;
+			allHits++;
+			if (text == "Banda3" || text == "Banda4")
+			{
+				vector2.z = -6f;
+			}
+			else
+			{
+				vector2.z = 6f;
+			}
+			vector2.y = ball1pos.y;
+			if (dir1.z == 0f)
+			{
+				dir1.z = 1E-11f;
+			}
+			x = dir1.x / dir1.z;
+			vector2.x = ball1pos.x + (vector2.z - ball1pos.z) * x;
+			Vector3 vector6 = new Vector3(dir1.x, (float)0, 0f - dir1.z);
+			float num13 = force1 - Vector3.Distance(vector2, ball1pos);
+			DrawTrajectories(vector2, vector6, num13, ballNumber);
+		}
+		if (text.Contains("Detector") && ballNumber != 0 && firstHit == targetball)
+		{
+			hitCount = ballNumber;
+			targetpocket = UnityBuiltins.parseInt(text.Replace("Detector", string.Empty));
+		}
+		if (text.Contains("Selector") && ballNumber != 0 && firstHit == targetball)
+		{
+			hitCount = ballNumber;
+			targetpocket = UnityBuiltins.parseInt(text.Replace("Selector", string.Empty));
+		}
+	}
+
+	public virtual IEnumerator RelocateBall()
+	{
+		relocating = true;
+		yield return null;
+		yield return null;
+		if (kitchenstart)
+		{
+			transform.position = new Vector3(-7.35f, 4.47f, (float)0);
+		}
+		else
+		{
+			Vector3[] posarr = new Vector3[6];
+			posarr[0] = GameObject.Find("Detector1").transform.position;
+			posarr[1] = GameObject.Find("Detector2").transform.position;
+			posarr[2] = GameObject.Find("Detector3").transform.position;
+			posarr[3] = GameObject.Find("Detector4").transform.position;
+			posarr[4] = GameObject.Find("Detector5").transform.position;
+			posarr[5] = GameObject.Find("Detector6").transform.position;
+			float distMin = 100f;
+			targetball = 16;
+			Vector3 minpos = posarr[0];
+			for (int m = 1; m < 16; m++)
+			{
+				if (pocketed[m])
+				{
+					continue;
+				}
+				Vector3 minPosBall = posarr[0];
+				for (int n = 0; n < 6; n++)
+				{
+					if (Vector3.Distance(worldposition[m], posarr[n]) > Vector3.Distance(worldposition[m], minPosBall))
+					{
+						continue;
+					}
+					RaycastHit xh = default(RaycastHit);
+					Vector3 direc = posarr[n] - worldposition[m];
+					if (Physics.Raycast(worldposition[m], direc, out xh, (float)200))
+					{
+						if (((Object)xh.transform).name.Contains("Detector"))
+						{
+							minPosBall = posarr[n];
+						}
+						else if (n == 0)
+						{
+							minPosBall = posarr[1];
+						}
+					}
+				}
+				if (Vector3.Distance(worldposition[m], minPosBall) >= distMin)
+				{
+					continue;
+				}
+				distMin = Vector3.Distance(worldposition[m], minPosBall);
+				targetball = m;
+				minpos = minPosBall;
+			}
+			if (targetball == 16)
+			{
+				for (int m = 1; m < 16; m++)
+				{
+					if (!pocketed[m])
+					{
+						targetball = m;
+					}
+				}
+				for (int n = 0; n < 6; n++)
+				{
+					if (!(Vector3.Distance(worldposition[targetball], posarr[n]) > Vector3.Distance(worldposition[targetball], minpos)))
+					{
+						RaycastHit xh = default(RaycastHit);
+						Vector3 direc = posarr[n] - worldposition[targetball];
+						if (Physics.Raycast(worldposition[targetball], direc, out xh, (float)200))
+						{
+							if (((Object)xh.transform).name.Contains("Detector"))
+							{
+								minpos = posarr[n];
+							}
+							else if (n == 0)
+							{
+								minpos = posarr[1];
+							}
+						}
+					}
+				}
+			}
+			Vector3 vector = minpos - worldposition[targetball];
+			transform.position = worldposition[targetball] - vector.normalized * 2f;
+			if (!(transform.position.z <= 5.9f))
+			{
+				float num = 5.9f;
+				Vector3 position = transform.position;
+				var rd = position.z = num;
+				transform.position = position;
+			}
+			if (!(transform.position.z >= -5.98f))
+			{
+				float num2 = -5.98f;
+				Vector3 position2 = transform.position;
+				var rd2 = position2.z = num2;
+				transform.position = position2;
+			}
+			if (!(transform.position.x <= 12.5f))
+			{
+				float num3 = 12.5f;
+				Vector3 position3 = transform.position;
+				var rd3 = position3.x = num3;
+				transform.position = position3;
+			}
+			if (!(transform.position.x >= -12.5f))
+			{
+				float num4 = -12.5f;
+				Vector3 position4 = transform.position;
+				var rd4 = position4.x = num4;
+				transform.position = position4;
+			}
+			if (!(transform.position.x >= -11f) && !((transform.position - new Vector3(-6f, 4.47f, (float)0)).magnitude <= 8f))
+			{
+				transform.position = (transform.position - new Vector3(-6f, 4.47f, (float)0)).normalized * 8f + new Vector3(-6f, 4.47f, (float)0);
+			}
+			if (!(transform.position.x <= 11f) && !((transform.position - new Vector3(6f, 4.47f, (float)0)).magnitude <= 8f))
+			{
+				transform.position = (transform.position - new Vector3(6f, 4.47f, (float)0)).normalized * 8f + new Vector3(6f, 4.47f, (float)0);
+			}
+			Collider[] colls = Physics.OverlapSphere(transform.position, 0.5f);
+			bool incenter = false;
+			while (!incenter && (colls.Length > 1 || (colls.Length == 1 && ((Object)colls[0]).name.Contains("Ball"))))
+			{
+				if (!(transform.position.x <= 0.5f))
+				{
+					float num5 = transform.position.x - 0.01f;
+					Vector3 position5 = transform.position;
+					var rd5 = position5.x = num5;
+					transform.position = position5;
+				}
+				if (!(transform.position.x >= -0.5f))
+				{
+					float num6 = transform.position.x + 0.01f;
+					Vector3 position6 = transform.position;
+					var rd6 = position6.x = num6;
+					transform.position = position6;
+				}
+				if (!(transform.position.x > 0.5f))
+				{
+					if (!(transform.position.x < -0.5f))
+					{
+						if (!(transform.position.z <= 0.5f))
+						{
+							float num7 = transform.position.z - 0.01f;
+							Vector3 position7 = transform.position;
+							var rd7 = position7.z = num7;
+							transform.position = position7;
+						}
+						if (!(transform.position.z >= -0.5f))
+						{
+							float num8 = transform.position.z + 0.01f;
+							Vector3 position8 = transform.position;
+							var rd8 = position8.z = num8;
+							transform.position = position8;
+						}
+						if (!(transform.position.z > 0.5f))
+						{
+							if (!(transform.position.z < -0.5f))
+							{
+								float num9 = transform.position.x - 2;
+								Vector3 position9 = transform.position;
+								var rd9 = position9.x = num9;
+								transform.position = position9;
+								incenter = true;
+							}
+						}
+					}
+				}
+				colls = Physics.OverlapSphere(transform.position, 0.5f);
+			}
+		}
+		worldposition[mynumber] = transform.position;
+		((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).velocity = new Vector3(0f, 0f, 0f);
+		((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).angularVelocity = new Vector3(0f, 0f, 0f);
+		CameraControl.whitegrabbed = false;
+		relocating = false;
+	}
+
+	public virtual void GameTrajectories(Vector3 ball1pos, Vector3 dir1, float force1)
+	{
+		float x = default(float);
+		if (!(force1 <= 0f) && Ball_Spin_Straight.allstopped)
+		{
+			RaycastHit[] array = null;
+			array = Physics.SphereCastAll(ball1pos, 0.5f, dir1, force1 + 0.5f);
+			if (array.Length > 0)
+			{
+				Vector3 item = default(Vector3);
+				Vector3 xd = default(Vector3);
+				string text = string.Empty;
+				float num = 1000f;
+				for (int i = 0; i < array.Length; i++)
+				{
+					if (!(array[i].distance >= num) && !(((Object)array[i].transform).name == "Ball 0") && !(((Object)array[i].transform).name == "Losa"))
+					{
+						item = array[i].transform.position;
+						text = ((Object)array[i].transform).name;
+						xd = item - 2f * (item - array[i].point);
+						num = array[i].distance;
+					}
+				}
+				if ((double)num == 1000.0 || text.Contains("Detector"))
+				{
+					traj.DrawTsRay(ball1pos, dir1 * force1, Color.green);
+				}
+				if (text.Contains("Ball") && text != "Ball 0")
+				{
+					hitCount++;
+					Vector3 vector = item - xd;
+					float num2 = Mathf.Atan2(dir1.x, dir1.z);
+					float num3 = Mathf.Atan2(vector.x, vector.z);
+					float num4 = num2 - num3;
+					float d = force1 - (xd - ball1pos).magnitude;
+					traj.DrawTsRay(item, vector * d * Mathf.Cos(num4), Color.white);
+					Vector3 normalized = Vector3.Cross(vector, new Vector3((float)0, (float)1, (float)0)).normalized;
+					traj.DrawTsRay(xd, normalized * d * (0f - Mathf.Sin(num4)), Color.white);
+					traj.DrawTsRay(ball1pos, xd - ball1pos, Color.red);
+				}
+				else if (text == "Banda5" || text == "Banda2")
+				{
+					hitCount++;
+					if (text == "Banda5")
+					{
+						item.x = -12.5f;
+					}
+					else
+					{
+						item.x = 12.5f;
+					}
+					item.y = ball1pos.y;
+					if (dir1.x == 0f)
+					{
+						dir1.x = 1E-11f;
+					}
+					x = dir1.z / dir1.x;
+					item.z = ball1pos.z + (item.x - ball1pos.x) * x;
+					Vector3 vector2 = new Vector3(0f - dir1.x, (float)0, dir1.z);
+					float num5 = force1 - Vector3.Distance(item, ball1pos);
+					traj.DrawTsRay(ball1pos, item - ball1pos, Color.red);
+					GameTrajectories(item, vector2, num5);
+				}
+				else if (text == "Banda1" || text == "Banda3" || text == "Banda4" || text == "Banda6")
+				{
+					hitCount++;
+					if (text == "Banda3" || text == "Banda4")
+					{
+						item.z = -5.99f;
+					}
+					else
+					{
+						item.z = 5.99f;
+					}
+					item.y = ball1pos.y;
+					if (dir1.z == 0f)
+					{
+						dir1.z = 1E-11f;
+					}
+					x = dir1.x / dir1.z;
+					item.x = ball1pos.x + (item.z - ball1pos.z) * x;
+					Vector3 vector3 = new Vector3(dir1.x, (float)0, 0f - dir1.z);
+					float num6 = force1 - Vector3.Distance(item, ball1pos);
+					traj.DrawTsRay(ball1pos, item - ball1pos, Color.red);
+					GameTrajectories(item, vector3, num6);
+				}
+			}
+			else
+			{
+				traj.DrawTsRay(ball1pos, dir1 * force1, Color.green);
+			}
+		}
+	}
+
+	public virtual void LateUpdate()
+	{
+		bool flag = true;
+		if (!GUINavegation.isreplaying && !GUINavegation.isplaybackonline)
+		{
+			if (GUINavegation.savepositions)
+			{
+				GUINavegation.savingcount++;
+				GUINavegation.savedposition[mynumber] = transform.position;
+				GUINavegation.savedrotation[mynumber] = transform.rotation;
+			}
+			if (!(transform.position.y >= 4f) && ballGrabbed)
+			{
+				ballGrabbed = false;
+				CameraControl.cameraGrabbed = false;
+				((Collider)((Component)transform).GetComponent<Collider>()).isTrigger = false;
+			}
+			if (!(transform.position.y >= -3f))
+			{
+				if (!pocketed[mynumber])
+				{
+					transform.position = GUINavegation.initposition[mynumber];
+				}
+				else
+				{
+					transform.position = new Vector3(0f, 3.5f, -7.45f);
+				}
+				((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).velocity = new Vector3(0f, 0f, 0f);
+				((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).angularVelocity = new Vector3(0f, 0f, 0f);
+			}
+			ballmotion[mynumber] = (((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).velocity.magnitude + ((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).angularVelocity.magnitude) * 0.666f;
+			if (!(transform.position.y <= 4.3f) && !(ballmotion[mynumber] >= 1f))
+			{
+				((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).velocity = new Vector3(0f, 0f, 0f);
+				((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).angularVelocity = new Vector3(0f, 0f, 0f);
+			}
+		}
+		if (GUINavegation.isplaybackonline)
+		{
+			ballmotion[mynumber] = 10;
+		}
+		if (!GUINavegation.isreplaying && (GUISettingss.selectionMode < 2 || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer && GUINavegation.shotstarted)))
+		{
+			if (!(transform.position.y >= 4f) && !ballGrabbed && !pocketed[mynumber] && ((Ball_Spin_Straight.pocketedpocket > 0 && Ball_Spin_Straight.selectedball == mynumber) || mynumber != Ball_Spin_Straight.selectedball))
+			{
+				pocketed[mynumber] = true;
+				if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin)
+				{
+					GetComponent<NetworkView>().RPC("RemotePocketed", RPCMode.Others, mynumber);
+				}
+				if (GUINavegation.validshot == flag && mynumber > 0)
+				{
+					if (GUINavegation.currentplayer == 1)
+					{
+						GUINavegation.score1++;
+						GUINavegation.sequence++;
+						GUINavegation.tempscore++;
+						if (GUINavegation.sequence > GUINavegation.rounds1)
+						{
+							GUINavegation.rounds1 = GUINavegation.sequence;
+						}
+					}
+					else
+					{
+						GUINavegation.score2++;
+						GUINavegation.sequence++;
+						GUINavegation.tempscore++;
+						if (GUINavegation.sequence > GUINavegation.rounds2)
+						{
+							GUINavegation.rounds2 = GUINavegation.sequence;
+						}
+					}
+					if (Ball_Spin_Straight.selectedball == mynumber && Ball_Spin_Straight.selectedpocket == Ball_Spin_Straight.pocketedpocket)
+					{
+						SpeakString(phrases[UnityBuiltins.parseInt(Mathf.Round(UnityEngine.Random.Range(1, 16)))]);
+						Ball_Spin_Straight.selectedin = true;
+						if (GUISettingss.selectionMode == 2)
+						{
+							GetComponent<NetworkView>().RPC("RemotePhrase", RPCMode.Others);
+							GetComponent<NetworkView>().RPC("RemoteScore", RPCMode.Others, GUINavegation.turns1, GUINavegation.turns2, GUINavegation.score1, GUINavegation.score2, GUINavegation.rounds1, GUINavegation.rounds2);
+						}
+					}
+				}
+				if (mynumber > 0)
+				{
+					GUINavegation.ballpocketed = true;
+				}
+			}
+			if (mynumber == 0 && GUINavegation.shotstarted && Ball_Spin_Straight.allstopped && !prevmotion)
+			{
+				computershot = false;
+				GUINavegation.shotstarted = false;
+				if (GUISettingss.selectionMode == 0)
+				{
+					GUINavegation.turns1++;
+				}
+				if (GUINavegation.shotcount > 5)
+				{
+					GUINavegation.checklicense = true;
+				}
+				if (pocketed[0])
+				{
+					kitchenstart = false;
+					CameraControl.whitegrabbed = true;
+					if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin)
+					{
+						CameraControl.whitegrabbed = false;
+						GetComponent<NetworkView>().RPC("RemoteWhiteGrab", RPCMode.Others);
+					}
+					if (GUISettingss.selectionMode == 0)
+					{
+						pocketed[0] = false;
+						SpeakString("Fault. Relocate the ball");
+					}
+					StartCoroutine_Auto(Respotwhite());
+					if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin)
+					{
+						GetComponent<NetworkView>().RPC("RemoteRespotwhite", RPCMode.Others);
+					}
+				}
+				if (GUINavegation.validshot)
+				{
+					if (CameraControl.whitegrabbed || pocketed[0] || !Ball_Spin_Straight.selectedin)
+					{
+						if (GUINavegation.currentplayer == 1)
+						{
+							GUINavegation.score1 -= GUINavegation.tempscore;
+						}
+						else
+						{
+							GUINavegation.score2 -= GUINavegation.tempscore;
+						}
+						if (GUISettingss.selectionMode == 2)
+						{
+							GetComponent<NetworkView>().RPC("RemoteScore", RPCMode.Others, GUINavegation.turns1, GUINavegation.turns2, GUINavegation.score1, GUINavegation.score2, GUINavegation.rounds1, GUINavegation.rounds2);
+						}
+					}
+				}
+				if (!Ball_Spin_Straight.selectedin)
+				{
+					GUINavegation.sequence = 0;
+				}
+				ballcounter = 0;
+				for (i = 1; i < 16; i++)
+				{
+					if (pocketed[i])
+					{
+						ballcounter++;
+					}
+				}
+				if (ballcounter > 14)
+				{
+					Ball_Spin_Straight.newrack = true;
+					reracked = true;
+				}
+				if (GUISettingss.selectionMode >= 1)
+				{
+					if (!GUINavegation.validshot && !pocketed[0])
+					{
+						kitchenstart = false;
+						CameraControl.whitegrabbed = true;
+						if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin)
+						{
+							CameraControl.whitegrabbed = false;
+							GetComponent<NetworkView>().RPC("RemoteWhiteGrab", RPCMode.Others);
+						}
+						changeplayer("Fault. Relocate the ball. ");
+						if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin)
+						{
+							GetComponent<NetworkView>().RPC("RemoteScore", RPCMode.Others, GUINavegation.turns1, GUINavegation.turns2, GUINavegation.score1, GUINavegation.score2, GUINavegation.rounds1, GUINavegation.rounds2);
+							GetComponent<NetworkView>().RPC("ChangeRemotePlayer", RPCMode.Others, "Fault. Relocate the ball. ");
+						}
+					}
+					if (GUINavegation.validshot && !pocketed[0] && !Ball_Spin_Straight.selectedin)
+					{
+						changeplayer(string.Empty);
+						if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin)
+						{
+							GetComponent<NetworkView>().RPC("RemoteScore", RPCMode.Others, GUINavegation.turns1, GUINavegation.turns2, GUINavegation.score1, GUINavegation.score2, GUINavegation.rounds1, GUINavegation.rounds2);
+							GetComponent<NetworkView>().RPC("ChangeRemotePlayer", RPCMode.Others, string.Empty);
+						}
+					}
+					if (pocketed[0])
+					{
+						pocketed[0] = false;
+						changeplayer("Fault. Relocate the ball. ");
+						if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin)
+						{
+							GetComponent<NetworkView>().RPC("RemoteScore", RPCMode.Others, GUINavegation.turns1, GUINavegation.turns2, GUINavegation.score1, GUINavegation.score2, GUINavegation.rounds1, GUINavegation.rounds2);
+							if (Ball_Spin_Straight.newrack)
+							{
+								StartCoroutine_Auto(DelayedChangeRemote());
+							}
+							else
+							{
+								GetComponent<NetworkView>().RPC("ChangeRemotePlayer", RPCMode.Others, "Fault. Relocate the ball. ");
+							}
+						}
+					}
+					else if (GUINavegation.validshot && (GUINavegation.score1 >= GUISettingss.targetcount || GUINavegation.score2 >= GUISettingss.targetcount))
+					{
+						if (GUINavegation.currentplayer == 1)
+						{
+							GUINavegation.winner = GUISettingss.player1;
+						}
+						else
+						{
+							GUINavegation.winner = GUISettingss.player2;
+						}
+						if (GUINavegation.winner == GUISettingss.player1)
+						{
+							SpeakString("Player1 is the winner");
+						}
+						else
+						{
+							SpeakString("Player2 is the winner");
+						}
+						GUINavegation.finished = true;
+						if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin)
+						{
+							GetComponent<NetworkView>().RPC("RemoteFinishGame", RPCMode.Others, GUINavegation.winner);
+						}
+					}
+				}
+				Ball_Spin_Straight.selectedball = 0;
+				Ball_Spin_Straight.selectedin = false;
+				Ball_Spin_Straight.pocketedpocket = 0;
+				GUINavegation.tempscore = 0;
+				if (GUISettingss.selectionMode == 2)
+				{
+					GetComponent<NetworkView>().RPC("RemoteInitShot", RPCMode.Others);
+				}
+			}
+			if (mynumber == 0)
+			{
+				prevmotion = Ball_Spin_Straight.allstopped;
+			}
+		}
+		if (Ball_Spin_Straight.allstopped && GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin && remoteselection > 0 && remoteselection == mynumber)
+		{
+			StartCoroutine_Auto(SelectMe());
+			remoteselection = 0;
+		}
+		if (Ball_Spin_Straight.allstopped && GUISettingss.selectionMode == 1 && GUISettingss.computer && remoteselection > 0 && remoteselection == mynumber)
+		{
+			StartCoroutine_Auto(SelectMe());
+			remoteselection = 0;
+		}
+	}
+
+	public virtual void OnCollisionEnter(Collision collision)
+	{
+		if (((Object)collision.gameObject).name.IndexOf("Ball") > -1 && !GUINavegation.isreplaying && !GUINavegation.isplaybackonline)
+		{
+			if (!(collision.relativeVelocity.magnitude <= 1f))
+			{
+				collisioninfo = ((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(((Object)collision.gameObject).name , "#"), collision.relativeVelocity.magnitude));
+			}
+			if (!pocketed[mynumber])
+			{
+				float num = 0.5f + collision.relativeVelocity.magnitude / 75f;
+				GetComponent<AudioSource>().volume = GUISettingss.volumeFX * num;
+				GetComponent<AudioSource>().volume = (GetComponent<AudioSource>().volume * GetComponent<AudioSource>().volume);
+				GetComponent<AudioSource>().Play();
+				if (GUISettingss.selectionMode == 2)
+				{
+					GetComponent<NetworkView>().RPC("PlayHit", RPCMode.Others, num);
+				}
+			}
+			if (mynumber == 0)
+			{
+				GUINavegation.hits++;
+			}
+			if (mynumber == 0 && GUINavegation.hits == 1 && UnityBuiltins.parseInt(((Object)collision.gameObject).name.Substring(5)) > 0)
+			{
+				GUINavegation.validshot = true;
+			}
+		}
+		if (((Object)collision.gameObject).name.IndexOf("Banda") > -1)
+		{
+			ballGrabbed = false;
+			CameraControl.cameraGrabbed = false;
+			((Collider)((Component)transform).GetComponent<Collider>()).isTrigger = false;
+		}
+	}
+
+	public virtual void OnMouseDown()
+	{
+		if (!PlayIntroSound.isMobile)
+		{
+			if (CameraControl.whitegrabbed && mynumber == 0)
+			{
+				((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).velocity = new Vector3(0f, 0f, 0f);
+				((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).angularVelocity = new Vector3(0f, 0f, 0f);
+				CameraControl.whitegrabbed = false;
+			}
+			else
+			{
+				if (GUISettingss.selectionMode == 1 && GUISettingss.computer && GUINavegation.currentplayer == 2)
+				{
+					return;
+				}
+				if (Ball_Spin_Straight.pocketson && mynumber == 0 && (GUISettingss.selectionMode <= 1 || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)))
+				{
+					SpeakString("Please select the pocket first");
+				}
+				if (mynumber == 0 && Ball_Spin_Straight.selectedball == 0 && (GUISettingss.selectionMode <= 1 || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)))
+				{
+					SpeakString("Please select the ball and pocket first");
+				}
+				if (Ball_Spin_Straight.allstopped && mynumber == 0 && !GUINavegation.messagenabler && !Ball_Spin_Straight.pocketson && Ball_Spin_Straight.selectedball > 0 && (GUISettingss.selectionMode <= 1 || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)))
+				{
+					Stick_Control.showme = true;
+					cuestick.transform.position = transform.position;
+					ballx = Screen.width * ballposition[mynumber].x;
+					bally = Screen.height * ballposition[mynumber].y;
+					((Renderer)this.shootingline.gameObject.GetComponent<Renderer>()).enabled = true;
+					((Renderer)this.shootinglineEnd.gameObject.GetComponent<Renderer>()).enabled = true;
+					GUINavegation.allowswap = true;
+					shootpointer = transform.position;
+				}
+			}
+			if (mynumber != 0 && Ball_Spin_Straight.selectedball == 0 && Ball_Spin_Straight.allstopped && (GUISettingss.selectionMode <= 1 || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)))
+			{
+				StartCoroutine_Auto(SelectMe());
+				if (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)
+				{
+					StartCoroutine_Auto(SendMsg((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Ball selection from ", GUIQuabetix.username), " to "),GUIQuabetix.opponent), " Number "), mynumber)));
+				}
+			}
+		}
+	}
+
+	public virtual void OnMouseOver()
+	{
+		if (!PlayIntroSound.isMobile && Input.GetMouseButtonDown(1) && Ball_Spin_Straight.allstopped && GUISettingss.selectionMode == 0)
+		{
+			ballGrabbed = true;
+			CameraControl.cameraGrabbed = true;
+			((Collider)((Component)transform).GetComponent<Collider>()).isTrigger = true;
+		}
+	}
+
+	public virtual void rerack()
+	{
+		Vector3 vector = new Vector3(UnityEngine.Random.Range(-0.02f, 0.02f), (float)0, UnityEngine.Random.Range(-0.02f, 0.02f));
+		transform.position = initpos + vector;
+		transform.rotation = UnityEngine.Random.rotation;
+		((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).velocity = new Vector3(0f, 0f, 0f);
+		((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).angularVelocity = new Vector3(0f, 0f, 0f);
+	}
+
+	public virtual IEnumerator Respotwhite()
+	{
+		yield return null;
+		Collider[] colls;
+		pocketed[0] = false;
+		transform.position = initpos;
+		colls = Physics.OverlapSphere(transform.position, 0.5f);
+		bool xb = false;
+		while (!xb && (colls.Length > 1 || (colls.Length == 1 && ((Object)colls[0]).name != ((Object)transform).name)))
+		{
+			if (!(transform.position.x <= 0.5f))
+			{
+				float num5 = transform.position.x - 0.01f;
+				Vector3 position = transform.position;
+				var rd = position.x = num5;
+				transform.position = position;
+			}
+			if (!(transform.position.x >= -0.5f))
+			{
+				float num6 = transform.position.x + 0.01f;
+				Vector3 position2 = transform.position;
+				var rd2 = position2.x = num6;
+				transform.position = position2;
+			}
+			if (!(transform.position.x > 0.5f))
+			{
+				if (!(transform.position.x < -0.5f))
+				{
+					if (!(transform.position.z <= 0.5f))
+					{
+						float num7 = transform.position.z - 0.01f;
+						Vector3 position3 = transform.position;
+						var rd3 = position3.z = num7;
+						transform.position = position3;
+					}
+					if (!(transform.position.z >= -0.5f))
+					{
+						float num8 = transform.position.z + 0.01f;
+						Vector3 position4 = transform.position;
+						var rd4 = position4.z = num8;
+						transform.position = position4;
+					}
+					if (!(transform.position.z > 0.5f))
+					{
+						if (!(transform.position.z < -0.5f))
+						{
+							float num9 = transform.position.x - 2;
+							Vector3 position5 = transform.position;
+							var rd5 = position5.x = num9;
+							transform.position = position5;
+							xb = true;
+						}
+					}
+				}
+			}
+			colls = Physics.OverlapSphere(transform.position, 0.5f);
+		}
+		((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).velocity = new Vector3(0f, 0f, 0f);
+		((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).angularVelocity = new Vector3(0f, 0f, 0f);
+	}
+
+	public virtual IEnumerator SelectMe()
+	{
+		Ball_Spin_Straight.selectedball = mynumber;
+		Ball_Spin_Straight.playsound = true;
+		((Renderer)gameObject.GetComponent<Renderer>()).enabled = false;
+		yield return new WaitForSeconds(0.2f);
+		((Renderer)gameObject.GetComponent<Renderer>()).enabled = true;
+		yield return new WaitForSeconds(0.2f);
+		((Renderer)gameObject.GetComponent<Renderer>()).enabled = false;
+		yield return new WaitForSeconds(0.2f);
+		((Renderer)gameObject.GetComponent<Renderer>()).enabled = true;
+		Ball_Spin_Straight.showpockets = true;
+	}
+
+	public virtual void Start()
+	{
+		spinScript = (Ball_Spin_Straight)spinball.GetComponent("Ball_Spin_Straight");
+		if (!GUISettingss.reflective)
+		{
+			((Renderer)GetComponent<Renderer>()).materials = nonreflective;
+		}
+		reracked = false;
+		targetball = 1;
+		computingshot = false;
+		relocating = false;
+		computershot = false;
+		trajectories = GameObject.Find("Trajectories");
+		traj = (TrajectoriesControl)trajectories.GetComponent("TrajectoriesControl");
+		phrases = new string[16]
+		{
+			"Splendid shot!",
+			"Wonderful shot!",
+			"Outstanding shot!",
+			"Very Good shot!",
+			"Excellent shot!",
+			"Beautiful shot!",
+			"Marvelous shot!",
+			"Big shot!",
+			"Huge shot!",
+			"Sweet shot!",
+			"Lovely shot!",
+			"Super shot!",
+			"Cool shot!",
+			"Awesome shot!",
+			"Great shot!",
+			"Fantastic shot!"
+		};
+		ballposition = new Vector3[16];
+		worldposition = new Vector3[16];
+		ballmotion = new float[16];
+		currentcueangle = 180f;
+		pushstick = false;
+		stickvel = 0;
+		prevmotion = true;
+		paused = false;
+		float num = GUISettingss.shootline;
+		this.shootingline.transform.localScale = new Vector3(num, this.shootingline.transform.localScale.y, this.shootingline.transform.localScale.z);
+		float num2 = GUISettingss.shootline;
+		this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, num2, this.shootingline.transform.localScale.z);
+		float num3 = GUISettingss.shootline;
+		this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, this.shootingline.transform.localScale.y, num3);
+		float num4 = GUISettingss.shootline;
+		this.shootinglineEnd.transform.localScale = new Vector3(num4, this.shootinglineEnd.transform.localScale.y, this.shootinglineEnd.transform.localScale.z);
+		float num5 = GUISettingss.shootline;
+		this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, num5, this.shootinglineEnd.transform.localScale.z);
+		float num6 = GUISettingss.shootline;
+		this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, this.shootinglineEnd.transform.localScale.y, num6);
+		GUINavegation.sequence = 0;
+		if (GUINavegation.gamestate == "RESTART")
+		{
+			kitchenstart = true;
+			ballGrabbed = false;
+			CameraControl.cameraGrabbed = false;
+			CameraControl.whitegrabbed = true;
+			if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin && GUISettingss.myturn != GUINavegation.currentplayer)
+			{
+				CameraControl.whitegrabbed = false;
+				kitchenstart = false;
+			}
+			pocketed[mynumber] = false;
+			initpos = transform.position;
+			GUINavegation.initposition[mynumber] = transform.position;
+			rerack();
+			Ball_Spin_Straight.playinitrack = true;
+			if (mynumber == 0 && GUISettingss.selectionMode > 0)
+			{
+				if (GUINavegation.currentplayer == 1)
+				{
+					SpeakString("Your turn Player 1");
+				}
+				else
+				{
+					SpeakString("Your turn Player 2");
+				}
+			}
+		}
+		else
+		{
+			transform.position = GUINavegation.savedposition[mynumber];
+			transform.rotation = GUINavegation.savedrotation[mynumber];
+			((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).velocity = new Vector3(0f, 0f, 0f);
+			((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).angularVelocity = new Vector3(0f, 0f, 0f);
+			if (mynumber == 0)
+			{
+				initpos = transform.position;
+			}
+			Ball_Spin_Straight.playinitrack = false;
+		}
+	}
+
+	public virtual void Update()
+	{
+		if (!(mynumber != 0 || CameraControl.whitegrabbed == tmpWG && CameraControl.cameraRotable == tmpCR && CameraControl.cameraZoom == tmpCZ && CameraControl.cameraGrabbed == tmpCG))
+		{
+			tmpWG = CameraControl.whitegrabbed;
+			tmpCR = CameraControl.cameraRotable;
+			tmpCZ = CameraControl.cameraZoom;
+			tmpCG = CameraControl.cameraGrabbed;
+		}
+		GetComponent<Rigidbody>().maxAngularVelocity = 1000f;
+		if (!(transform.position.y <= 4.460135f))
+		{
+			float num2 = 4.46013f;
+			Vector3 position = transform.position;
+			var rd = position.y = num2;
+			transform.position = position;
+		}
+		if (pushstick && Ball_Spin_Straight.allstopped)
+		{
+			kitchenstart = false;
+			reracked = false;
+			stickvel += 0.2f;
+			stick.transform.localPosition = new Vector3(stick.transform.localPosition.x - stickvel, stick.transform.localPosition.y,stick.transform.localPosition.z);
+			if (!(stick.transform.localPosition.x >= 0f))
+			{
+				int num3 = 0;
+				stick.transform.localPosition = new Vector3(num3, stick.transform.localPosition.y,stick.transform.localPosition.z);
+				pushstick = false;
+				stickvel = 0;
+				angvelmult = new Vector2(deltax, deltay).magnitude / 100f;
+				if (!Ball_Spin_Straight.Masse)
+				{
+					tempanglez = spinball.transform.localEulerAngles.y;
+					if (!(tempanglez <= 180f))
+					{
+						tempanglez -= 360f;
+					}
+					GetComponent<Rigidbody>().angularVelocity = new Vector3(GetComponent<Rigidbody>().angularVelocity.x, tempanglez * angvelmult, GetComponent<Rigidbody>().angularVelocity.z);
+					if (tempanglez != 0f)
+					{
+						Cushion_hit.spinspeed = 0.6f;
+					}
+					else
+					{
+						Cushion_hit.spinspeed = 0f;
+					}
+					tempanglexy = spinball.transform.localEulerAngles.x;
+					if (!(tempanglexy <= 180f))
+					{
+						tempanglexy -= 360f;
+					}
+					tempanglex = (float)(0.0 - tempanglexy * Mathf.Cos(Mathf.Atan2(deltax, deltay)));
+					tempangley = (float)((double)tempanglexy * Math.Sin(Mathf.Atan2(deltax, deltay)));
+					GetComponent<Rigidbody>().angularVelocity = new Vector3(tempanglex * angvelmult, GetComponent<Rigidbody>().angularVelocity.y, GetComponent<Rigidbody>().angularVelocity.z);
+					GetComponent<Rigidbody>().angularVelocity = new Vector3(GetComponent<Rigidbody>().angularVelocity.x, GetComponent<Rigidbody>().angularVelocity.y, tempangley * angvelmult);
+					velmult = (100f - new Vector2(tempanglexy, tempanglez).magnitude) / 270f;
+				}
+				else
+				{
+					tempanglez = spinball.transform.localEulerAngles.y;
+					if (!(tempanglez <= 180f))
+					{
+						tempanglez -= 360f;
+					}
+					tempanglexy = spinball.transform.localEulerAngles.x;
+					if (!(tempanglexy <= 180f))
+					{
+						tempanglexy -= 360f;
+					}
+					tempanglex = (float)((double)(0f - tempanglexy) * Mathf.Cos(Mathf.Atan2(deltax, deltay)) - (double)tempanglez * Mathf.Cos(Mathf.Atan2(deltay, deltax)));
+					tempangley = (float)((double)tempanglexy * Math.Sin(Mathf.Atan2(deltax, deltay)) - (double)tempanglez * Math.Sin(Mathf.Atan2(deltay, deltax)));
+					GetComponent<Rigidbody>().angularVelocity = new Vector3(tempanglex * angvelmult, GetComponent<Rigidbody>().angularVelocity.y, GetComponent<Rigidbody>().angularVelocity.z);
+					GetComponent<Rigidbody>().angularVelocity = new Vector3(GetComponent<Rigidbody>().angularVelocity.x, GetComponent<Rigidbody>().angularVelocity.y, tempangley * angvelmult);
+					velmult = (100f - new Vector2(tempanglexy, tempanglez).magnitude) / 1000f;
+				}
+				GetComponent<Rigidbody>().velocity = new Vector3((float)((0.0 - (double)deltax) * velmult), GetComponent<Rigidbody>().velocity.y,GetComponent<Rigidbody>().velocity.z);
+				GetComponent<Rigidbody>().velocity = new Vector3(GetComponent<Rigidbody>().velocity.x, GetComponent<Rigidbody>().velocity.y, (float)((0.0 - (double)deltay) * velmult));
+				Stick_Control.hideme = true;
+				GUINavegation.validshot = false;
+				Ball_Spin_Straight.selectedin = false;
+				GUINavegation.ballpocketed = false;
+				GUINavegation.tempscore = 0;
+				GUINavegation.hits = 0;
+				GUINavegation.shotstarted = true;
+				if (mynumber == 0)
+				{
+					GUINavegation.gamestate = "STARTED";
+				}
+				spinball.transform.localEulerAngles = new Vector3((float)0, (float)0, (float)0);
+				Ball_Spin_Straight.Masse = false;
+				paused = false;
+				lastposition = transform.position;
+				lastrotation = transform.rotation;
+				GUINavegation.shotcount++;
+				GUINavegation.maxshots = GUINavegation.shotcount;
+			}
+		}
+		if (Input.GetMouseButton(1) && ballGrabbed || (CameraControl.whitegrabbed && mynumber == 0))
+		{
+			CameraControl.cameraRotable = false;
+			ballPos = Camera.main.WorldToViewportPoint(transform.position);
+			p = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, ballPos.z));
+			float num4 = p.x;
+			Vector3 position2 = transform.position;
+			var rd2 = position2.x = num4;
+			transform.position = position2;
+			float num5 = 4.46013f;
+			Vector3 position3 = transform.position;
+			var rd3 = position3.y = num5;
+			transform.position = position3;
+			float num6 = p.z;
+			Vector3 position4 = transform.position;
+			var rd4 = position4.z = num6;
+			transform.position = position4;
+			if (CameraControl.whitegrabbed && mynumber == 0 && kitchenstart && !(transform.position.x <= -7f))
+			{
+				float num7 = -7f;
+				Vector3 position5 = transform.position;
+				var rd5 = position5.x = num7;
+				transform.position = position5;
+			}
+			if (!(transform.position.z <= 6f))
+			{
+				float num8 = 6f;
+				Vector3 position6 = transform.position;
+				var rd6 = position6.z = num8;
+				transform.position = position6;
+			}
+			if (!(transform.position.z >= -5.98f))
+			{
+				float num9 = -5.98f;
+				Vector3 position7 = transform.position;
+				var rd7 = position7.z = num9;
+				transform.position = position7;
+			}
+			if (!(transform.position.x <= 12.5f))
+			{
+				float num10 = 12.5f;
+				Vector3 position8 = transform.position;
+				var rd8 = position8.x = num10;
+				transform.position = position8;
+			}
+			if (!(transform.position.x >= -12.5f))
+			{
+				float num11 = -12.5f;
+				Vector3 position9 = transform.position;
+				var rd9 = position9.x = num11;
+				transform.position = position9;
+			}
+			if (!(transform.position.x >= -11f) && !((transform.position - new Vector3(-6f, 4.47f, (float)0)).magnitude <= 8f))
+			{
+				transform.position = (transform.position - new Vector3(-6f, 4.47f, (float)0)).normalized * 8f + new Vector3(-6f, 4.47f, (float)0);
+			}
+			if (!(transform.position.x <= 11f) && !((transform.position - new Vector3(6f, 4.47f, (float)0)).magnitude <= 8f))
+			{
+				transform.position = (transform.position - new Vector3(6f, 4.47f, (float)0)).normalized * 8f + new Vector3(6f, 4.47f, (float)0);
+			}
+			colls = Physics.OverlapSphere(transform.position, 0.5f);
+			incenter = false;
+			while (!incenter && (colls.Length > 1 || (colls.Length == 1 && ((Object)colls[0]).name != ((Object)transform).name)))
+			{
+				if (!(transform.position.x <= 0.5f))
+				{
+					float num12 = transform.position.x - 0.01f;
+					Vector3 position10 = transform.position;
+					var rd10 = position10.x = num12;
+					transform.position = position10;
+				}
+				if (!(transform.position.x >= -0.5f))
+				{
+					float num13 = transform.position.x + 0.01f;
+					Vector3 position11 = transform.position;
+					var rd11 = position11.x = num13;
+					transform.position = position11;
+				}
+				if (!(transform.position.x > 0.5f))
+				{
+					if (!(transform.position.x < -0.5f))
+					{
+						if (!(transform.position.z <= 0.5f))
+						{
+							float num14 = transform.position.z - 0.01f;
+							Vector3 position12 = transform.position;
+							var rd12 = position12.z = num14;
+							transform.position = position12;
+						}
+						if (!(transform.position.z >= -0.5f))
+						{
+							float num15 = transform.position.z + 0.01f;
+							Vector3 position13 = transform.position;
+							var rd13 = position13.z = num15;
+							transform.position = position13;
+						}
+						if (!(transform.position.z > 0.5f))
+						{
+							if (!(transform.position.z < -0.5f))
+							{
+								float num16 = transform.position.x - 2;
+								Vector3 position14 = transform.position;
+								var rd14 = position14.x = num16;
+								transform.position = position14;
+								incenter = true;
+							}
+						}
+					}
+				}
+				colls = Physics.OverlapSphere(transform.position, 0.5f);
+			}
+		}
+		if (!Input.GetMouseButton(1) && ballGrabbed)
+		{
+			ballGrabbed = false;
+			CameraControl.cameraGrabbed = false;
+			((Collider)((Component)transform).GetComponent<Collider>()).isTrigger = false;
+		}
+		if (shootingline.gameObject.GetComponent<Renderer>().enabled == true)
+		{
+			lastposition = transform.position;
+			lastrotation = transform.rotation;
+		}
+		if (Input.GetKeyDown("n") && !GUINavegation.showchat)
+		{
+			temprotation = transform.rotation;
+			transform.rotation = Quaternion.Euler((float)340, (float)90, (float)90);
+		}
+		if (Input.GetKeyDown("k"))
+		{
+			rerack();
+		}
+		if (Input.GetKeyDown("l") && mynumber == 0 && !GUINavegation.showchat)
+		{
+			if (GUISettingss.shootline == 0.1f)
+			{
+				float num17 = 0.5f;
+				this.shootingline.transform.localScale = new Vector3(num17, this.shootingline.transform.localScale.y,this.shootingline.transform.localScale.z);
+				float num18 = 0.5f;
+				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, num18,this.shootingline.transform.localScale.z);
+				float num19 = 0.5f;
+				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, this.shootingline.transform.localScale.y,num19);
+				float num20 = 0.5f;
+				this.shootinglineEnd.transform.localScale = new Vector3(num20, this.shootinglineEnd.transform.localScale.y,this.shootinglineEnd.transform.localScale.z);
+				float num21 = 0.5f;
+				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, num21,this.shootinglineEnd.transform.localScale.z);
+				float num22 = 0.5f;
+				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, this.shootinglineEnd.transform.localScale.y,num22);
+				templine = 0.5f;
+			}
+			if (GUISettingss.shootline == 0.5f)
+			{
+				float num23 = 1f;
+				this.shootingline.transform.localScale = new Vector3(num23, this.shootingline.transform.localScale.y,this.shootingline.transform.localScale.z);
+				float num24 = 1f;
+				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, num24,this.shootingline.transform.localScale.z);
+				float num25 = 1f;
+				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, this.shootingline.transform.localScale.y,num25);
+				float num26 = 1f;
+				this.shootinglineEnd.transform.localScale = new Vector3(num26, this.shootinglineEnd.transform.localScale.y,this.shootinglineEnd.transform.localScale.z);
+				float num27 = 1f;
+				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, num27,this.shootinglineEnd.transform.localScale.z);
+				float num28 = 1f;
+				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, this.shootinglineEnd.transform.localScale.y,num28);
+				templine = 1f;
+			}
+			if (GUISettingss.shootline == 1f)
+			{
+				float num29 = 0.1f;
+				this.shootingline.transform.localScale = new Vector3(num29, this.shootingline.transform.localScale.y,this.shootingline.transform.localScale.z);
+				float num30 = 0.1f;
+				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, num30,this.shootingline.transform.localScale.z);
+				float num31 = 0.1f;
+				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, this.shootingline.transform.localScale.y,num31);
+				float num32 = 0.1f;
+				this.shootinglineEnd.transform.localScale = new Vector3(num32, this.shootinglineEnd.transform.localScale.y,this.shootinglineEnd.transform.localScale.z);
+				float num33 = 0.1f;
+				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, num33,this.shootinglineEnd.transform.localScale.z);
+				float num34 = 0.1f;
+				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, this.shootinglineEnd.transform.localScale.y,num34);
+				templine = 0.1f;
+			}
+			GUISettingss.shootline = templine;
+		}
+		if (Input.GetKeyDown("space") && !(transform.position.y <= 4.3f) && GUISettingss.selectionMode == 0)
+		{
+			((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).velocity = new Vector3(0f, 0f, 0f);
+			((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).angularVelocity = new Vector3(0f, 0f, 0f);
+		}
+		if (Input.GetKeyDown("escape") && mynumber == 0 && stick.GetComponent<Renderer>().enabled == true)
+		{
+			Stick_Control.hidemenow = true;
+			((Renderer)this.shootingline.gameObject.GetComponent<Renderer>()).enabled = false;
+			((Renderer)this.shootinglineEnd.gameObject.GetComponent<Renderer>()).enabled = false;
+			if (GUINavegation.directcamera)
+			{
+				GUINavegation.swapcam = true;
+			}
+			GUINavegation.allowswap = false;
+		}
+		if (Input.GetKeyDown("b") && GUISettingss.selectionMode == 0 && GUINavegation.shotcount > 1)
+		{
+			transform.position = lastposition;
+			transform.rotation = lastrotation;
+			((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).velocity = new Vector3(0f, 0f, 0f);
+			((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).angularVelocity = new Vector3(0f, 0f, 0f);
+		}
+		if (initrackcounter < 15 && mynumber > 0 && GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin && GUISettingss.myturn == GUINavegation.currentplayer)
+		{
+			StartCoroutine_Auto(SendMsg((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Ball position from ",GUIQuabetix.username), " to "), GUIQuabetix.opponent), " Number "), mynumber), " Position: "), transform.position.x), " "), transform.position.y), " "), transform.position.z), " Rotation: "), transform.rotation.x), " "), transform.rotation.y), " "), transform.rotation.z), " "), transform.rotation.w)));
+			initrackcounter++;
+		}
+		if (GUISettingss.selectionMode == 1 && GUISettingss.computer && GUINavegation.currentplayer == 2 && !computershot && mynumber == 0 && CameraControl.whitegrabbed && !GUINavegation.messagenabler && !relocating)
+		{
+			StartCoroutine_Auto(RelocateBall());
+		}
+		if (GUISettingss.selectionMode == 1 && GUISettingss.computer && GUINavegation.currentplayer == 2 && !computershot && mynumber == 0 && !CameraControl.whitegrabbed && !GUINavegation.messagenabler)
+		{
+			allin = true;
+			for (int n = 1; n < 16; n++)
+			{
+				if (!pocketed[n])
+				{
+					allin = false;
+				}
+			}
+			if (!computingshot && !allin)
+			{
+				StartCoroutine_Auto(ComputerShot());
+			}
+		}
+		worldposition[mynumber] = transform.position;
+		if (PlayIntroSound.isMobile)
+		{
+			if (Input.GetMouseButtonUp(0) && Ball_Spin_Straight.allstopped && (GUISettingss.selectionMode == 0 || (GUISettingss.selectionMode == 1 && !GUISettingss.computer) || (GUISettingss.selectionMode == 1 && GUISettingss.computer && GUISettingss.myturn == GUINavegation.currentplayer) || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)))
+			{
+				if (CameraControl.whitegrabbed && mynumber == 0)
+				{
+					((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).velocity = new Vector3(0f, 0f, 0f);
+					((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).angularVelocity = new Vector3(0f, 0f, 0f);
+					CameraControl.whitegrabbed = false;
+					CameraControl.cameraRotable = true;
+					CameraControl.cameraZoom = true;
+				}
+				if (shootingline.gameObject.GetComponent<Renderer>().enabled && mynumber == 0)
+				{
+					if (GUISettingss.selectionMode == 1 && GUISettingss.computer && GUINavegation.currentplayer == 2)
+					{
+						return;
+					}
+					cuestick.GetComponent<AudioSource>().volume = GUISettingss.volumeFX * (new Vector2(deltax, deltay).magnitude / 50f);
+					cuestick.GetComponent<AudioSource>().Play();
+					((Renderer)this.shootingline.gameObject.GetComponent<Renderer>()).enabled = false;
+					((Renderer)this.shootinglineEnd.gameObject.GetComponent<Renderer>()).enabled = false;
+					pushstick = true;
+					CameraControl.cameraRotable = true;
+					CameraControl.cameraZoom = true;
+				}
+			}
+			if (Input.GetMouseButtonDown(0) && CameraControl.cameraRotable)
+			{
+				touchdist = touchDistance(Input.GetTouch(0).position, transform.position);
+				if (Ball_Spin_Straight.allstopped && Ball_Spin_Straight.pocketson && mynumber == 0 && !CameraControl.whitegrabbed && !GUINavegation.finished && !(touchdist >= 2.5f) && (GUISettingss.selectionMode <= 1 || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)))
+				{
+					SpeakString("Please select the pocket first");
+				}
+				if (Ball_Spin_Straight.allstopped && mynumber == 0 && !CameraControl.whitegrabbed && !GUINavegation.finished && !(touchdist >= 2.5f) && Ball_Spin_Straight.selectedball == 0 && (GUISettingss.selectionMode <= 1 || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)))
+				{
+					SpeakString("Please select the ball and pocket first");
+				}
+				if (Input.touchCount == 1 && Ball_Spin_Straight.allstopped && !spinScript.bigSpinBall.active && mynumber == 0 && !CameraControl.whitegrabbed && !GUINavegation.finished && !(touchdist >= 2.5f) && !GUINavegation.messagenabler && !Ball_Spin_Straight.pocketson && Ball_Spin_Straight.selectedball > 0 && (GUISettingss.selectionMode <= 1 || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)))
+				{
+					CameraControl.cameraRotable = false;
+					Stick_Control.showme = true;
+					cuestick.transform.position = transform.position;
+					((Renderer)this.shootingline.gameObject.GetComponent<Renderer>()).enabled = true;
+					((Renderer)this.shootinglineEnd.gameObject.GetComponent<Renderer>()).enabled = true;
+					GUINavegation.allowswap = true;
+					shootpointer = transform.position;
+				}
+				if (mynumber != 0 && !pocketed[mynumber] && Ball_Spin_Straight.selectedball == 0 && !CameraControl.whitegrabbed && !GUINavegation.finished && !(touchdist >= 0.5f) && Ball_Spin_Straight.allstopped && (GUISettingss.selectionMode <= 1 || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)))
+				{
+					float num35 = touchdist;
+					for (int n = 1; n < 16; n++)
+					{
+						if (pocketed[n])
+						{
+							continue;
+						}
+						float num36 = touchDistance(Input.GetTouch(0).position, transform.position);
+						if (!(num36 >= num35))
+						{
+							num35 = num36;
+						}
+					}
+					if (num35 == touchdist)
+					{
+						Ball_Spin_Straight.pocketson = true;
+						StartCoroutine_Auto(SelectMe());
+						if (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)
+						{
+							StartCoroutine_Auto(SendMsg((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Ball selection from ", GUIQuabetix.username), " to "), GUIQuabetix.opponent), " Number "), mynumber)));
+						}
+					}
+				}
+			}
+			if (Input.touchCount > 0 && shootingline.gameObject.GetComponent<Renderer>().enabled && mynumber == 0 && (GUISettingss.selectionMode == 0 || (GUISettingss.selectionMode == 1 && !GUISettingss.computer) || (GUISettingss.selectionMode == 1 && GUISettingss.computer && GUISettingss.myturn == GUINavegation.currentplayer) || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)))
+			{
+				ballPos = Camera.main.WorldToViewportPoint(shootpointer);
+				p = Camera.main.ScreenToWorldPoint(new Vector3(Input.GetTouch(0).position.x, Input.GetTouch(0).position.y, ballPos.z));
+				shootpointer.x = p.x;
+				shootpointer.y = 4.46013f;
+				shootpointer.z = p.z;
+				deltax = (shootpointer.x - transform.position.x) * 20f;
+				deltay = (shootpointer.z - transform.position.z) * 20f;
+				CueStickControl();
+			}
+		}
+	}
+
+	public virtual Vector3 touchPosition(Vector3 touchPos, Vector3 objectPos)
+	{
+		Ray ray = Camera.main.ScreenPointToRay(touchPos);
+		Vector3 position = ((Component)Camera.main).gameObject.transform.position;
+		Vector3 position2 = ((Component)Camera.main).gameObject.transform.position;
+		Plane plane = new Plane(position / position2.magnitude, objectPos);
+		float enter = 0f;
+		Vector3 result = default(Vector3);
+		if (plane.Raycast(ray, out enter))
+		{
+			result = ray.GetPoint(enter);
+		}
+		return result;
+	}
+
+	public virtual float touchDistance(Vector3 touchPos, Vector3 objectPos)
+	{
+		Vector3 vector = touchPosition(touchPos, objectPos);
+		return (objectPos - vector).magnitude;
+	}
+}
