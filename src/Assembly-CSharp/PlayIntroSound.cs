@@ -384,7 +384,7 @@ public class PlayIntroSound : MonoBehaviour
 					}
 					if (Application.platform == RuntimePlatform.LinuxPlayer)
 					{
-						Shell.shell("xdg-open", "http://www.quabetix.com/" + PlayIntroSound.gameNameURL + "/downloads/Linux/" + PlayIntroSound.gameNameZIP + ".zip");
+						Boo.Lang.Builtins.shell("xdg-open", "http://www.quabetix.com/" + PlayIntroSound.gameNameURL + "/downloads/Linux/" + PlayIntroSound.gameNameZIP + ".zip");
 					}
 				}
 			}

@@ -333,7 +333,7 @@ public class Ball_Spin_9Ball : MonoBehaviour
 
     public virtual IEnumerator Beam()
     {
-        var sss = new Array();
+        var sss = new UnityScript.Lang.Array();
         var form = new WWWForm();
         form.AddField("ajx_user", GUIQuabetix.userid);
         form.AddField("ajx_name", GUIQuabetix.status + GUIQuabetix.username);
