@@ -6,7 +6,7 @@ public class LanguageTests
     [Fact]
     public void TheScreensGetTheEnglishTextOfTheirKeys()
     {
-        GUISettingss.defaultLanguage = 0;
+        new Game();
         Assert.Equal("New Game", LanguageManager.GetText("New Game"));
         Assert.Equal("Please enter a valid email address.", LanguageManager.GetText("AboutValidAddress"));
         Assert.True(LanguageManager.allDone);

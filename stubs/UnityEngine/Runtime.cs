@@ -217,6 +217,13 @@ namespace UnityStandIn
             }
         }
 
+        /// <summary>Waits (in real time, the game's clock standing) until the requests that coroutines wait for are answered.</summary>
+        public static void WaitForRequests(TimeSpan max)
+        {
+            var until = DateTime.UtcNow + max;
+            while (routines.Any(r => r.wait is WWW w && !w.isDone) && DateTime.UtcNow < until) System.Threading.Thread.Sleep(1);
+        }
+
         /// <summary>Runs one frame of the game.</summary>
         public static void Frame()
         {

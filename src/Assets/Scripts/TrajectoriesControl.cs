@@ -16,7 +16,8 @@ public class TrajectoriesControl : MonoBehaviour
 
 	[NonSerialized]
 	public List<Segment> segments = new List<Segment>();
-	private int frame = -1;
+	[NonSerialized]
+	public int frame = -1;
 
 	public virtual void DrawTsRay(Vector3 start, Vector3 dir, Color c)
 	{

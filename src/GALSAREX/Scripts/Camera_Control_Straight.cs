@@ -1,0 +1,72 @@
+using UnityEngine;
+
+public class Camera_Control_Straight : MonoBehaviour {
+	
+	public Transform SpinBall;
+	public Transform Ball0;
+	public Transform Ball1;
+	public Transform Ball2;
+	public Transform Ball3;
+	public Transform Ball4;
+	public Transform Ball5;
+	public Transform Ball6;
+	public Transform Ball7;
+	public Transform Ball8;
+	public Transform Ball9;
+	public Transform Ball10;
+	public Transform Ball11;
+	public Transform Ball12;
+	public Transform Ball13;
+	public Transform Ball14;
+	public Transform Ball15;
+	public Transform Mesa;
+	public Transform Tela;
+	public Transform Taco;
+	public Transform[] Bandas;
+	public Material[] Mesas;
+	public Material[] Telas;
+
+	public virtual void Start ()
+	{
+		
+		MeshRenderer temp = (MeshRenderer) Mesa.GetComponent(typeof(MeshRenderer));
+		temp.material = Mesas[GUISettingss.selectTable];
+		
+		temp = (MeshRenderer) Taco.GetComponent(typeof(MeshRenderer));
+		temp.material = Mesas[GUISettingss.selectTable];
+		
+		temp = (MeshRenderer) Tela.GetComponent(typeof(MeshRenderer));
+
+		temp.material = Telas[GUISettingss.selectColor];
+		
+		for (int i = 0; i < 6; i++)
+		{
+			temp = (MeshRenderer) Bandas[i].GetComponent(typeof(MeshRenderer));
+			temp.material = Telas[GUISettingss.selectColor];
+		}
+		
+	}
+	
+	// Update is called once per frame
+	public virtual void Update ()
+	{
+		Ball_Spin_Straight.spinballposition = GetComponent<Camera>().WorldToViewportPoint(SpinBall.position);
+		
+		Ball_Control_Straight.ballposition[0] = GetComponent<Camera>().WorldToViewportPoint(Ball0.position);
+		Ball_Control_Straight.ballposition[1] = GetComponent<Camera>().WorldToViewportPoint(Ball1.position);
+		Ball_Control_Straight.ballposition[2] = GetComponent<Camera>().WorldToViewportPoint(Ball2.position);
+		Ball_Control_Straight.ballposition[3] = GetComponent<Camera>().WorldToViewportPoint(Ball3.position);
+		Ball_Control_Straight.ballposition[4] = GetComponent<Camera>().WorldToViewportPoint(Ball4.position);
+		Ball_Control_Straight.ballposition[5] = GetComponent<Camera>().WorldToViewportPoint(Ball5.position);
+		Ball_Control_Straight.ballposition[6] = GetComponent<Camera>().WorldToViewportPoint(Ball6.position);
+		Ball_Control_Straight.ballposition[7] = GetComponent<Camera>().WorldToViewportPoint(Ball7.position);
+		Ball_Control_Straight.ballposition[8] = GetComponent<Camera>().WorldToViewportPoint(Ball8.position);
+		Ball_Control_Straight.ballposition[9] = GetComponent<Camera>().WorldToViewportPoint(Ball9.position);
+		Ball_Control_Straight.ballposition[10] = GetComponent<Camera>().WorldToViewportPoint(Ball10.position);
+		Ball_Control_Straight.ballposition[11] = GetComponent<Camera>().WorldToViewportPoint(Ball11.position);
+		Ball_Control_Straight.ballposition[12] = GetComponent<Camera>().WorldToViewportPoint(Ball12.position);
+		Ball_Control_Straight.ballposition[13] = GetComponent<Camera>().WorldToViewportPoint(Ball13.position);
+		Ball_Control_Straight.ballposition[14] = GetComponent<Camera>().WorldToViewportPoint(Ball14.position);
+		Ball_Control_Straight.ballposition[15] = GetComponent<Camera>().WorldToViewportPoint(Ball15.position);
+	}
+}
