@@ -251,9 +251,10 @@ public static class Levels
         if (!carom)
             for (int i = 0; i < 6; i++)
             {
-                var d = Make("Detector" + (i + 1), pockets[i], null, typeof(SphereCollider));
-                d.GetComponent<SphereCollider>().radius = i == 2 || i == 5 ? 0.9f : 1.3f;
-                d.GetComponent<SphereCollider>().isTrigger = true;
+                // the pocket's mouth, above the tray (0, 3.5, -7.45) where the pocketed balls go
+                var d = Make("Detector" + (i + 1), pockets[i], null, typeof(BoxCollider));
+                d.GetComponent<BoxCollider>().size = i == 2 || i == 5 ? new Vector3(1.8f, 0.8f, 1.2f) : new Vector3(2f, 0.8f, 2f);
+                d.GetComponent<BoxCollider>().isTrigger = true;
                 Sound(d, "Pocket");
                 Add<Pocket_Detector>(d).mynumber = i + 1;
                 if (game == "8Ball" || game == "Straight")

@@ -58,3 +58,37 @@ public sealed class Game
 
     public static GameObject Find(string name) => GameObject.Find(name);
 }
+
+public static class Table
+{
+    /// <summary>Screen pixels from the top left of a point in the world, as the host's commands take them.</summary>
+    public static string Pixel(Vector3 world)
+    {
+        var s = Camera.main.WorldToScreenPoint(world);
+        return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0.#} {1:0.#}", s.x, Screen.height - s.y);
+    }
+
+    public static Transform Ball(int n) => GameObject.Find("Ball " + n).transform;
+
+    public static void Place(int n, float x, float z)
+    {
+        var b = Ball(n);
+        b.position = new Vector3(x, Levels.BallY, z);
+        b.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        b.GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
+    }
+
+    /// <summary>Puts every ball but the given ones in the tray, out of play.</summary>
+    public static void Clear(int balls, params int[] keep)
+    {
+        for (int n = 1; n <= balls; n++)
+            if (!keep.Contains(n)) Place(n, -20 - n, 20);
+    }
+
+    /// <summary>The commands that aim the cue ball at a point and shoot: press on it, drag away from the point, release.</summary>
+    public static string[] Shoot(float towardX, float towardZ, float pull)
+    {
+        Vector3 cue = Ball(0).position, dir = (new Vector3(towardX, cue.y, towardZ) - cue).normalized;
+        return new[] { "drag " + Pixel(cue) + " " + Pixel(cue - dir * pull) + " 0.3", "wait 8" };
+    }
+}
