@@ -103,6 +103,11 @@ public class GUINavegation : MonoBehaviour
 		NameStyle1.normal.textColor = colorname1;
 		NameStyle2.normal.textColor = colorname2;
 
+		if (swapcam) {
+			swapcam = false;
+			Swapcamera();
+		}
+
 		if (checklicense) {
 			if (GUIAbout.unlocked || GUIAbout.koins > 0) {
 				if (!GUIAbout.coincharged && GUIAbout.koins > 0)
