@@ -11,7 +11,7 @@ public class Host
 {
     public const string Help =
         "commands: move X Y | down [X Y] [right] | up [X Y] [right] | click X Y [right] | drag X1 Y1 X2 Y2 [SECONDS]\n" +
-        "          key NAME | keydown NAME | keyup NAME | type TEXT | wheel DELTA [X Y] | wait SECONDS\n" +
+        "          key NAME | keydown NAME | keyup NAME | type TEXT (\\b: backspace) | wheel DELTA [X Y] | wait SECONDS\n" +
         "          screen | where NAME | level | quit      (positions: pixels from the top left; keys by Unity's names: a, space, escape, left ctrl, up...)";
 
     /// <summary>Runs one frame; the program paces it to real time, tests run it at once.</summary>
@@ -70,7 +70,7 @@ public class Host
             case "key": Input.HostKey(rest, true); frame(); Input.HostKey(rest, false); frame(); break;
             case "keydown": Input.HostKey(rest, true); frame(); break;
             case "keyup": Input.HostKey(rest, false); frame(); break;
-            case "type": Input.HostType(rest); frame(); break;
+            case "type": Input.HostType(rest.Replace("\\b", "\b")); frame(); break;
             case "wheel":
                 if (words.Length >= 4) Mouse(F(words[2]), F(words[3]));
                 Input.HostWheel(F(words[1])); frame();

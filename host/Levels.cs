@@ -13,8 +13,6 @@ public static class Levels
     public const float BallY = 4.46013f;
     static readonly Dictionary<string, Material> materials = new Dictionary<string, Material>();
 
-    public static readonly string[] TableNames = { "Walnut", "Mahogany", "Oak", "Ebony" };
-    public static readonly string[] ClothNames = { "Green", "Blue", "Red", "Purple", "Gray" };
 
     public static readonly string[] Phrases =
     {
@@ -136,7 +134,9 @@ public static class Levels
         MainCamera(Vector3.zero);
         Navigation();
         var settings = Make("Settings", Vector3.zero);
-        Wire(Add<GUISettingss>(settings), ("skinrest", Skin("rest")), ("titleStyle", Style("title", 20)), ("listStyle", Style("list")));
+        var screen = Add<GUISettingss>(settings);
+        screen.skinrest = Skin("rest");
+        screen.titleStyle = Style("title", 18);
         var online = Make("Online", Vector3.zero, null, typeof(NetworkView));
         var q = Add<GUIQuabetix>(online);
         q.listStyle = Style("list"); q.listStyleCopy = Style("list"); q.titleStyleRed = Style("red", 20); q.titleStyleBlue = Style("blue", 20);
@@ -312,7 +312,7 @@ public static class Levels
         Wire(spinScript, ("BallColor", Mat("Spin ball")), ("bigSpinBall", bigSpin), ("bigSpinDot", bigDot), ("triangle", triangle));
         var camScript = Script(cam.gameObject, "Camera_Control_" + game);
         Wire(camScript, ("SpinBall", spin), ("Mesa", mesa), ("Tela", tela), ("Taco", taco), ("Bandas", bandas.Select(b => b.transform).ToArray()),
-            ("Mesas", TableNames.Select(Mat).ToArray()), ("Telas", ClothNames.Select(Mat).ToArray()));
+            ("Mesas", GUISettingss.Tables.Select(Mat).ToArray()), ("Telas", GUISettingss.Cloths.Select(Mat).ToArray()));
         for (int i = 0; i <= balls; i++)
         {
             Wire(spinScript, ("Ball" + i, ballObjects[i]));

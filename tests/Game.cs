@@ -16,8 +16,9 @@ public sealed class Game
     public readonly List<string> Log = new List<string>();
     public readonly string Folder = Path.Combine(Path.GetTempPath(), "billiards-test-" + Guid.NewGuid().ToString("N"));
 
-    public Game(string redirect = "http://127.0.0.1:9", Action<Game> beforeStart = null)
+    public Game(string redirect = "http://127.0.0.1:9", Action<Game> beforeStart = null, string folder = null)
     {
+        Folder = folder ?? Folder;
         Directory.CreateDirectory(Folder);
         Environment.SetEnvironmentVariable("UNITY_PREFS_DIR", Folder);
         Environment.SetEnvironmentVariable("UNITY_WWW_REDIRECT", redirect);
@@ -90,5 +91,15 @@ public static class Table
     {
         Vector3 cue = Ball(0).position, dir = (new Vector3(towardX, cue.y, towardZ) - cue).normalized;
         return new[] { "drag " + Pixel(cue) + " " + Pixel(cue - dir * pull) + " 0.3", "wait 8" };
+    }
+}
+
+public static class Screens
+{
+    /// <summary>The commands that click what the last frame showed with this text (the first of that kind).</summary>
+    public static string Click(string text, string kind = null)
+    {
+        var r = GUI.LastFrame.First(s => s.Text == text && (kind == null || s.Kind.StartsWith(kind))).ScreenRect;
+        return string.Format(System.Globalization.CultureInfo.InvariantCulture, "click {0:0} {1:0}", r.x + r.width / 2, r.y + r.height / 2);
     }
 }

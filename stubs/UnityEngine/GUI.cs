@@ -1,7 +1,7 @@
 // Stand-in for Unity's immediate-mode GUI: draws nothing, records what each frame shows (labels, buttons,
 // fields, in screen pixels after GUI.matrix) and answers the player's clicks and typing the way Unity's
 // controls do: the first control under a press takes it, a button fires when released over it, a text
-// field clicked takes the keyboard.
+// field clicked takes the keyboard (the typed characters, '\b' a backspace).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -95,7 +95,7 @@ namespace UnityEngine
         {
             var mouse = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
             if (Input.GetMouseButtonDown(0)) Pass(scripts, Phase.MouseDown, mouse);
-            if (Input.typed.Length > 0 || Input.GetKeyDown("backspace")) Pass(scripts, Phase.Keys, mouse);
+            if (Input.typed.Length > 0) Pass(scripts, Phase.Keys, mouse);
             if (Input.GetAxis("Mouse ScrollWheel") != 0) Pass(scripts, Phase.Wheel, mouse);
             if (Input.GetMouseButtonUp(0)) { Pass(scripts, Phase.MouseUp, mouse); hot = null; }
             building = new List<Shown>();
@@ -175,8 +175,9 @@ namespace UnityEngine
                 if (phase == Phase.MouseDown && Under(position)) { focus = id; used = true; }
                 if (phase == Phase.Keys && focus.HasValue && focus.Value.Equals(id))
                 {
-                    if (Input.GetKeyDown("backspace") && text.Length > 0) text = text.Substring(0, text.Length - 1);
-                    text += Input.typed.Replace("\n", string.Empty);
+                    // the typed characters, where '\b' is a backspace (as Unity's Input.inputString)
+                    foreach (char c in Input.typed)
+                        text = c == '\b' ? (text.Length > 0 ? text.Substring(0, text.Length - 1) : text) : c == '\n' ? text : text + c;
                     used = true;
                 }
             }

@@ -152,7 +152,7 @@ public class GUINavegation : MonoBehaviour
 
 	public System.Collections.IEnumerator LoadNonGameLevel(string LevelName)
 	{
-		if (gamebutton == "New Game") {
+		if (gamebutton == LanguageManager.GetText("New Game")) {
 			savepositions = true;
 			while (savingcount<22) yield return null;
 			savepositions = false;
@@ -221,7 +221,7 @@ public class GUINavegation : MonoBehaviour
 						if (GUISettingss.selectionMode == 2)
 							GUI.enabled = false;
 						if (GUI.Button(new Rect(((maxwidth/2))-(60*4), 0, 60*2, 60), gamebutton)) {
-							if (gamebutton == "New Game" || gamestate == "RESTART") {
+							if (gamebutton == LanguageManager.GetText("New Game") || gamestate == "RESTART") {
 								whitereset = true;
 								currentplayer = 1;
 								score1 = 0;

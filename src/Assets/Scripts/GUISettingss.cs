@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 
 // The Settings level's script: it holds the settings that the rest of the game reads
-// (PlayIntroSound reads them back from PlayerPrefs at the start, GUINavegation saves them).
+// (PlayIntroSound reads them back from PlayerPrefs at the start, GUINavegation saves them)
+// and draws the Settings screen that changes them.
 [Serializable]
 public class GUISettingss : MonoBehaviour
 {
@@ -37,4 +38,104 @@ public class GUISettingss : MonoBehaviour
 
 	[NonSerialized] public static string[] Game = new string[] {"9-Ball", "8-Ball", "3 Balls", "Straight Pool", "Snooker"};
 	[NonSerialized] public static string[] GameScene = new string[] {"Game_9Ball", "Game_8Ball", "Game_3Balls", "Game_Straight", "Game_Snooker"};
+
+	// the tables and cloths of the games' Camera_Control scripts (Mesas and Telas), in their order
+	[NonSerialized] public static string[] Tables = new string[] {"Walnut", "Mahogany", "Oak", "Ebony"};
+	[NonSerialized] public static string[] Cloths = new string[] {"Green", "Blue", "Red", "Purple", "Gray"};
+
+	public GUISkin skinrest;
+	public GUIStyle titleStyle;
+
+	private float[] volumes = new float[] {0f, 0.25f, 0.5f, 0.75f, 1f};
+	private string[] volumeNames = new string[] {"0", "25", "50", "75", "100"};
+	private float[] lines = new float[] {0.1f, 0.5f, 1f};
+	private int[] targets = new int[] {5, 10, 15, 20, 25, 50};
+	private int maxwidth;
+	private int maxheight;
+
+	public virtual void OnGUI()
+	{
+		maxwidth = Screen.width;
+		maxheight = Screen.height;
+
+		if (Screen.width < widthLimit || PlayIntroSound.isMobile)
+		{
+			GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(0, new Vector3(0, 1, 0)), new Vector3(1f * Screen.width / widthLimit, 1f * Screen.width / widthLimit, 1));
+			maxwidth = widthLimit;
+			maxheight = widthLimit * Screen.height / Screen.width;
+		}
+
+		GUI.skin = skinrest;
+		if (disabled)
+			GUI.enabled = false;
+
+		int x = maxwidth / 2 - 600;
+		int y = 70;
+		string[] onOff = new string[] {LanguageManager.GetText("Off"), LanguageManager.GetText("On")};
+
+		GUI.Label(new Rect(x, y, 200, 30), LanguageManager.GetText("Game"), titleStyle);
+		selectionGame = GUI.SelectionGrid(new Rect(x + 200, y, 600, 30), selectionGame, Game, 5);
+		y += 40;
+		GUI.Label(new Rect(x, y, 200, 30), LanguageManager.GetText("Mode"), titleStyle);
+		selectionMode = GUI.SelectionGrid(new Rect(x + 200, y, 360, 30), selectionMode, new string[] {LanguageManager.GetText("Practice"), LanguageManager.GetText("Two Players"), LanguageManager.GetText("Online")}, 3);
+		y += 40;
+		GUI.Label(new Rect(x, y, 200, 30), LanguageManager.GetText("Computer Player"), titleStyle);
+		computer = GUI.SelectionGrid(new Rect(x + 200, y, 160, 30), computer ? 1 : 0, onOff, 2) == 1;
+		y += 40;
+		GUI.Label(new Rect(x, y, 200, 30), LanguageManager.GetText("Player 1"), titleStyle);
+		player1 = GUI.TextField(new Rect(x + 200, y, 240, 30), player1);
+		GUI.Label(new Rect(x + 460, y, 140, 30), LanguageManager.GetText("Player 2"), titleStyle);
+		player2 = GUI.TextField(new Rect(x + 600, y, 240, 30), player2);
+		y += 40;
+		GUI.Label(new Rect(x, y, 200, 30), LanguageManager.GetText("Table"), titleStyle);
+		selectTable = GUI.SelectionGrid(new Rect(x + 200, y, 480, 30), selectTable, Tables, Tables.Length);
+		y += 40;
+		GUI.Label(new Rect(x, y, 200, 30), LanguageManager.GetText("Cloth"), titleStyle);
+		selectColor = GUI.SelectionGrid(new Rect(x + 200, y, 600, 30), selectColor, Cloths, Cloths.Length);
+		y += 40;
+		GUI.Label(new Rect(x, y, 200, 30), LanguageManager.GetText("Effects Volume"), titleStyle);
+		volumeFX = volumes[GUI.SelectionGrid(new Rect(x + 200, y, 400, 30), Array.IndexOf(volumes, Nearest(volumes, volumeFX)), volumeNames, 5)];
+		y += 40;
+		GUI.Label(new Rect(x, y, 200, 30), LanguageManager.GetText("Music Volume"), titleStyle);
+		volumeBG = volumes[GUI.SelectionGrid(new Rect(x + 200, y, 400, 30), Array.IndexOf(volumes, Nearest(volumes, volumeBG)), volumeNames, 5)];
+		y += 40;
+		GUI.Label(new Rect(x, y, 200, 30), LanguageManager.GetText("Voice Volume"), titleStyle);
+		volumeNT = volumes[GUI.SelectionGrid(new Rect(x + 200, y, 400, 30), Array.IndexOf(volumes, Nearest(volumes, volumeNT)), volumeNames, 5)];
+		y += 40;
+		GUI.Label(new Rect(x, y, 200, 30), LanguageManager.GetText("Shot Line"), titleStyle);
+		shootline = lines[GUI.SelectionGrid(new Rect(x + 200, y, 360, 30), Array.IndexOf(lines, Nearest(lines, shootline)), new string[] {LanguageManager.GetText("Thin"), LanguageManager.GetText("Medium"), LanguageManager.GetText("Wide")}, 3)];
+		y += 40;
+		GUI.Label(new Rect(x, y, 200, 30), LanguageManager.GetText("Reflections"), titleStyle);
+		reflective = GUI.SelectionGrid(new Rect(x + 200, y, 160, 30), reflective ? 1 : 0, onOff, 2) == 1;
+		GUI.Label(new Rect(x + 400, y, 200, 30), LanguageManager.GetText("Effects"), titleStyle);
+		effects = GUI.SelectionGrid(new Rect(x + 600, y, 160, 30), effects ? 1 : 0, onOff, 2) == 1;
+		y += 40;
+		GUI.Label(new Rect(x, y, 200, 30), LanguageManager.GetText("Trajectories"), titleStyle);
+		trajectories = GUI.SelectionGrid(new Rect(x + 200, y, 160, 30), trajectories ? 1 : 0, onOff, 2) == 1;
+		y += 40;
+		if (selectionGame == 2 || selectionGame == 3)
+		{
+			GUI.Label(new Rect(x, y, 200, 30), LanguageManager.GetText("Target Score"), titleStyle);
+			int target = GUI.SelectionGrid(new Rect(x + 200, y, 480, 30), Array.IndexOf(targets, caromcount), Array.ConvertAll(targets, t => t.ToString()), targets.Length);
+			if (target >= 0 && targets[target] != caromcount)
+			{
+				caromcount = targets[target];
+				targetcount = caromcount;
+			}
+			y += 40;
+		}
+		GUI.Label(new Rect(x, y, 200, 30), LanguageManager.GetText("Language"), titleStyle);
+		defaultLanguage = GUI.SelectionGrid(new Rect(x + 200, y, 720, 60), defaultLanguage, LanguageManager.langNames, 6);
+
+		GUI.enabled = true;
+	}
+
+	private static float Nearest(float[] values, float v)
+	{
+		float best = values[0];
+		foreach (float candidate in values)
+			if (Mathf.Abs(candidate - v) < Mathf.Abs(best - v))
+				best = candidate;
+		return best;
+	}
 }
