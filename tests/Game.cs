@@ -16,10 +16,26 @@ public sealed class Game
     public readonly List<string> Log = new List<string>();
     public readonly string Folder = Path.Combine(Path.GetTempPath(), "billiards-test-" + Guid.NewGuid().ToString("N"));
 
-    public Game(string redirect = "http://127.0.0.1:9", Action<Game> beforeStart = null, string folder = null)
+    static System.Net.HttpListener servers;
+
+    /// <summary>Starts the game; with servers, the stand-in servers run on a free loopback port with their data in
+    /// Folder/servers, and the game's requests go to them.</summary>
+    public Game(bool withServers = false, Action<Game> beforeStart = null, string folder = null)
     {
         Folder = folder ?? Folder;
         Directory.CreateDirectory(Folder);
+        servers?.Stop();
+        servers = null;
+        string redirect = "http://127.0.0.1:9";
+        if (withServers)
+        {
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            servers = Servers.Start(port, Path.Combine(Folder, "servers"));
+            redirect = "http://127.0.0.1:" + port;
+        }
         Environment.SetEnvironmentVariable("UNITY_PREFS_DIR", Folder);
         Environment.SetEnvironmentVariable("UNITY_WWW_REDIRECT", redirect);
         Environment.SetEnvironmentVariable("HOME", Folder);
