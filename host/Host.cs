@@ -23,6 +23,9 @@ public class Host
     /// <summary>Starts the game: registers the levels and loads the first one, Splash.</summary>
     public static void Start()
     {
+        // Unity's Mono gives the home folder as the Personal folder, where the game keeps its songs and logs
+        if (Environment.GetEnvironmentVariable("XDG_DOCUMENTS_DIR") == null)
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Environment.GetEnvironmentVariable("HOME"));
         Levels.Register();
         Runtime.LoadLevelNow("Splash");
     }
@@ -79,7 +82,11 @@ public class Host
             case "screen": return Screen();
             case "where": return Where(rest);
             case "level": return Application.loadedLevelName + "\n";
-            case "quit": Runtime.Quit(); Runtime.QuitRequested = true; break;
+            case "quit": // the scripts' last requests (analytics) get their answers before the player closes
+                Runtime.Quit();
+                Runtime.WaitForRequests(TimeSpan.FromSeconds(3));
+                Runtime.QuitRequested = true;
+                break;
             case "help": return Help + "\n";
             default: return "unknown command: " + words[0] + "\n" + Help + "\n";
         }

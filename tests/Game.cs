@@ -39,6 +39,7 @@ public sealed class Game
         Environment.SetEnvironmentVariable("UNITY_PREFS_DIR", Folder);
         Environment.SetEnvironmentVariable("UNITY_WWW_REDIRECT", redirect);
         Environment.SetEnvironmentVariable("HOME", Folder);
+        Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Folder);
         Restart();
         beforeStart?.Invoke(this);
         Host = new Host(() => { Runtime.WaitForRequests(TimeSpan.FromSeconds(5)); Runtime.Frame(); });

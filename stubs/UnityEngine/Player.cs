@@ -167,7 +167,9 @@ namespace UnityEngine
         public static void CancelQuit() { }
         public static void OpenURL(string url) => UnityStandIn.Runtime.Log("[openurl] " + url);
         public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+        /// <summary>Reachable through the local network, unless UNITY_NETWORK_REACHABILITY names another state (NotReachable).</summary>
+        public static NetworkReachability internetReachability =>
+            Enum.TryParse(Environment.GetEnvironmentVariable("UNITY_NETWORK_REACHABILITY"), out NetworkReachability r) ? r : NetworkReachability.ReachableViaLocalAreaNetwork;
         /// <summary>The folder of the game's data: UNITY_DATA_PATH, else a Data folder beside the game.</summary>
         public static string dataPath => Environment.GetEnvironmentVariable("UNITY_DATA_PATH") ?? Path.Combine(AppContext.BaseDirectory, "Data");
         public static string persistentDataPath => PlayerPrefs.Folder;
