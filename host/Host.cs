@@ -50,14 +50,14 @@ public class Host
         switch (words[0])
         {
             case "move": Mouse(F(words[1]), F(words[2])); frame(); break;
-            case "down":
+            case "down": // the mouse moves there first, then the button goes down, as a hand does
             case "up":
-                if (words.Length >= 3 && words[1] != "right") Mouse(F(words[1]), F(words[2]));
+                if (words.Length >= 3 && words[1] != "right") { Mouse(F(words[1]), F(words[2])); frame(); }
                 Input.HostMouseButton(button, words[0] == "down");
                 frame();
                 break;
             case "click":
-                Mouse(F(words[1]), F(words[2]));
+                Mouse(F(words[1]), F(words[2])); frame();
                 Input.HostMouseButton(button, true); frame();
                 Input.HostMouseButton(button, false); frame();
                 break;
@@ -65,7 +65,8 @@ public class Host
             {
                 float x1 = F(words[1]), y1 = F(words[2]), x2 = F(words[3]), y2 = F(words[4]);
                 int steps = Math.Max(2, (int)((words.Length > 5 ? F(words[5]) : 0.5f) / Runtime.FrameTime));
-                Mouse(x1, y1); Input.HostMouseButton(0, true); frame();
+                Mouse(x1, y1); frame();
+                Input.HostMouseButton(0, true); frame();
                 for (int i = 1; i <= steps; i++) { Mouse(x1 + (x2 - x1) * i / steps, y1 + (y2 - y1) * i / steps); frame(); }
                 Input.HostMouseButton(0, false); frame();
                 break;

@@ -85,7 +85,13 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        public Vector3 velocity, angularVelocity;
+        Vector3 v;
+        public Vector3 angularVelocity;
+        public Vector3 velocity
+        {
+            get => v;
+            set { v = value; if (value.sqrMagnitude > 0 && !Time.inFixed) Network.Moved(this); }
+        }
         public float maxAngularVelocity = 7f, drag, angularDrag = 0.05f, mass = 1f;
         public bool isKinematic;
     }

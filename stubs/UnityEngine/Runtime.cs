@@ -55,7 +55,7 @@ namespace UnityStandIn
             objects.Clear(); kept.Clear(); toStart.Clear(); started.Clear(); toAwake.Clear(); toDestroy.Clear();
             routines.Clear(); levels.Clear(); levelOrder.Clear(); pendingLevel = null; LoadedLevel = string.Empty;
             QuitRequested = false; fixedAccumulator = 0; mouseDownTarget = hoverTarget = null;
-            Time.Reset(); Input.Reset(); GUI.Reset(); Camera.ResetMain(); Physics.Reset();
+            Time.Reset(); Input.Reset(); GUI.Reset(); Camera.ResetMain(); Physics.Reset(); Network.Reset();
         }
 
         internal static void Register(GameObject g) => objects.Add(g);
@@ -230,6 +230,7 @@ namespace UnityStandIn
             if (pendingLevel != null) { var l = pendingLevel; pendingLevel = null; LoadLevelNow(l); }
             Time.BeginFrame(FrameTime);
             Input.BeginFrame();
+            Network.Poll();
 
             foreach (var mb in toStart.ToList())
             {
@@ -257,6 +258,7 @@ namespace UnityStandIn
 
             foreach (var o in toDestroy.ToList()) DestroyNow(o);
             toDestroy.Clear();
+            Network.Stream();
             Input.EndFrame();
         }
 
@@ -284,6 +286,12 @@ namespace UnityStandIn
         {
             foreach (var mb in g.components.OfType<MonoBehaviour>().ToList())
                 if (Live(mb)) Send(mb, message, args);
+        }
+
+        /// <summary>A message to every live script, as Unity sends the network's messages.</summary>
+        internal static void Broadcast(string message, params object[] args)
+        {
+            foreach (var mb in Behaviours().ToList()) Send(mb, message, args);
         }
 
         /// <summary>Collision and trigger messages reach disabled scripts too, as in Unity.</summary>

@@ -128,6 +128,81 @@ public class GUISettingss : MonoBehaviour
 		defaultLanguage = GUI.SelectionGrid(new Rect(x + 200, y, 720, 60), defaultLanguage, LanguageManager.langNames, 6);
 
 		GUI.enabled = true;
+		if (selectionMode == 2 && GUIQuabetix.instance != null)
+			OnlinePanel(maxwidth / 2 + 260, 70);
+	}
+
+	// The online lobby: log in, the friends and their status, invitations sent and received, log out.
+	private void OnlinePanel(int x, int y)
+	{
+		GUIQuabetix q = GUIQuabetix.instance;
+		GUI.Label(new Rect(x, y, 340, 30), LanguageManager.GetText("Online"), titleStyle);
+		y += 40;
+		if (!GUIQuabetix.loggedin)
+		{
+			if (GUIAbout.unlocked)
+			{
+				GUI.Label(new Rect(x, y, 120, 30), LanguageManager.GetText("Username"));
+				GUIQuabetix.username = GUI.TextField(new Rect(x + 120, y, 220, 30), GUIQuabetix.username);
+				y += 40;
+				GUI.Label(new Rect(x, y, 120, 30), LanguageManager.GetText("Password"));
+				GUIQuabetix.password = GUI.TextField(new Rect(x + 120, y, 220, 30), GUIQuabetix.password);
+				y += 40;
+			}
+			if (!disabled && GUI.Button(new Rect(x, y, 160, 40), LanguageManager.GetText("Login")))
+				q.StartCoroutine(q.TestAndLogin());
+			y += 50;
+		}
+		else
+		{
+			GUI.Label(new Rect(x, y, 340, 30), GUIQuabetix.username);
+			y += 40;
+			string[] friends = new string[GUIQuabetix.friendslist.Length];
+			for (int i = 0; i < friends.Length; i++)
+				friends[i] = GUIQuabetix.friendslist[i] + " (" + GUIQuabetix.statuslist[i] + ")";
+			GUIQuabetix.scrollViewVector = GUI.BeginScrollView(new Rect(x, y, 340, 200), GUIQuabetix.scrollViewVector, new Rect(0, 0, 320, 30 * friends.Length));
+			GUIQuabetix.selectfriend = GUI.SelectionGrid(new Rect(0, 0, 320, 30 * friends.Length), GUIQuabetix.selectfriend, friends, 1);
+			GUI.EndScrollView();
+			y += 210;
+			if (!GUIQuabetix.hidesome)
+			{
+				if (GUIQuabetix.invitedby != string.Empty)
+				{
+					if (GUI.Button(new Rect(x, y, 160, 40), LanguageManager.GetText("Accept")))
+					{
+						q.StartCoroutine(q.SendMsg(GUIQuabetix.protocol + " Invitation accepted from " + GUIQuabetix.username + " to " + GUIQuabetix.invitedby));
+						GUIQuabetix.opponent = GUIQuabetix.invitedby;
+						GUIQuabetix.msgstring = LanguageManager.GetText("ConnectingPleaseWait");
+						GUIQuabetix.hidesome = true;
+						q.StartCoroutine(q.Gotoplay(2));
+					}
+					if (GUI.Button(new Rect(x + 180, y, 160, 40), LanguageManager.GetText("Decline")))
+					{
+						q.StartCoroutine(q.SendMsg(GUIQuabetix.protocol + " Invitation denied from " + GUIQuabetix.username + " to " + GUIQuabetix.invitedby));
+						GUIQuabetix.invitedby = string.Empty;
+						GUIQuabetix.msgstring = string.Empty;
+					}
+				}
+				else if (GUIQuabetix.invited != string.Empty)
+				{
+					if (GUI.Button(new Rect(x, y, 160, 40), LanguageManager.GetText("Cancel")))
+					{
+						q.StartCoroutine(q.SendMsg(GUIQuabetix.protocol + " Invitation cancelled from " + GUIQuabetix.username + " to " + GUIQuabetix.invited));
+						GUIQuabetix.invited = string.Empty;
+						GUIQuabetix.msgstring = string.Empty;
+					}
+				}
+				else if (GUIQuabetix.friendslist.Length > 0 && GUI.Button(new Rect(x, y, 160, 40), LanguageManager.GetText("Invite")))
+				{
+					q.Invite();
+				}
+				if (GUI.Button(new Rect(x + 180, y + (GUIQuabetix.invitedby != string.Empty ? 50 : 0), 160, 40), LanguageManager.GetText("Logout")))
+					q.StartCoroutine(q.Logout());
+			}
+			y += 100;
+		}
+		GUI.Label(new Rect(x, y, 340, 60), GUIQuabetix.msgstring);
+		GUI.Label(new Rect(x, y + 60, 340, 60), GUIQuabetix.errorstring);
 	}
 
 	private static float Nearest(float[] values, float v)
