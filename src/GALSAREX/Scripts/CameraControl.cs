@@ -201,6 +201,7 @@ public class CameraControl : MonoBehaviour {
 					target2 = GameObject.Find("Ball 0").transform;
 				else
 					target2 = GameObject.Find("Ball 1").transform;
+				target2pos = target2.position;
 			}
 		if (mytarget == target1pos)
 			mytarget = target2pos;
