@@ -281,6 +281,7 @@ public static class Levels
         var spin = Make("SpinBall", new Vector3(4.1f, -2.0f, 5f), cam.transform, typeof(MeshRenderer), typeof(SphereCollider));
         spin.GetComponent<SphereCollider>().radius = 0.35f;
         spin.GetComponent<Renderer>().material = Mat("Spin ball");
+        Sound(spin, "Select"); // Ball_Spin_Straight plays it when a ball is chosen
         var bigSpin = Make("BigSpinBall", new Vector3(0, 0, 5f), cam.transform, typeof(MeshRenderer), typeof(SphereCollider));
         var bigDot = Make("BigSpinDot", new Vector3(0, 0, 4.4f), cam.transform, typeof(MeshRenderer));
         Add<Big_Ball_Spin>(bigSpin).bigSpinDot = bigDot;
