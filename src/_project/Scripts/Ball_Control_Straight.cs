@@ -612,10 +612,10 @@ public class Ball_Control_Straight : MonoBehaviour
 			}
 			else
 			{
-				balltopocket = UnityEngine.Random.Range(1, 15);
+				balltopocket = UnityEngine.Random.Range(1, 16);
 				while (pocketed[balltopocket])
 				{
-					balltopocket = UnityEngine.Random.Range(1, 15);
+					balltopocket = UnityEngine.Random.Range(1, 16);
 					yield return null;
 				}
 			}
