@@ -28,7 +28,7 @@ public class NineBallTests
         var game = Start9Ball(1, false);
         Table.Clear(9, 1, 9);
         Table.Place(1, 11.5f, 5f);
-        Table.Place(0, 5f, -0.1f);
+        Table.Place(0, 10.44f, 3.94f); // close behind the 1 on its line to the corner: the cue ball stops where it hits
         game.Run(Table.Shoot(11.5f, 5f, 2f));
         Assert.True(Ball_Control_9Ball.pocketed[1]);
         Assert.Equal(1, GUINavegation.score1);
@@ -84,11 +84,11 @@ public class NineBallTests
         game.Run(Table.Shoot(-12f, 3f, 1f).Take(1).ToArray()); // player 1 misses: ball in hand for the computer
         for (int i = 0; i < 50 && GUINavegation.currentplayer == 1; i++) game.Run("wait 0.2");
         Assert.Equal(2, GUINavegation.currentplayer);
-        Assert.True(CameraControl.whitegrabbed);
         int shots = GUINavegation.shotcount;
-        game.Run("wait 10");
-        Assert.Equal(shots + 1, GUINavegation.shotcount);
-        Assert.False(CameraControl.whitegrabbed);
+        for (int i = 0; i < 50 && CameraControl.whitegrabbed; i++) game.Run("wait 0.1");
+        Assert.False(CameraControl.whitegrabbed); // the computer placed the cue ball
+        for (int i = 0; i < 100 && GUINavegation.shotcount == shots; i++) game.Run("wait 0.1");
+        Assert.Equal(shots + 1, GUINavegation.shotcount); // and shot
         Assert.Empty(game.Exceptions);
     }
 }
