@@ -17,10 +17,11 @@ public sealed class Game
     public readonly string Folder = Path.Combine(Path.GetTempPath(), "billiards-test-" + Guid.NewGuid().ToString("N"));
 
     static System.Net.HttpListener servers;
+    public string Redirect { get; private set; }
 
     /// <summary>Starts the game; with servers, the stand-in servers run on a free loopback port with their data in
     /// Folder/servers, and the game's requests go to them.</summary>
-    public Game(bool withServers = false, Action<Game> beforeStart = null, string folder = null)
+    public Game(bool withServers = false, Action<Game> beforeStart = null, string folder = null, bool realTime = false)
     {
         Folder = folder ?? Folder;
         Directory.CreateDirectory(Folder);
@@ -36,13 +37,21 @@ public sealed class Game
             servers = Servers.Start(port, Path.Combine(Folder, "servers"));
             redirect = "http://127.0.0.1:" + port;
         }
+        Redirect = redirect;
         Environment.SetEnvironmentVariable("UNITY_PREFS_DIR", Folder);
         Environment.SetEnvironmentVariable("UNITY_WWW_REDIRECT", redirect);
         Environment.SetEnvironmentVariable("HOME", Folder);
         Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Folder);
         Restart();
         beforeStart?.Invoke(this);
-        Host = new Host(() => { Runtime.WaitForRequests(TimeSpan.FromSeconds(5)); Runtime.Frame(); });
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        double next = 0;
+        Host = new Host(() =>
+        {
+            if (!realTime) Runtime.WaitForRequests(TimeSpan.FromSeconds(5));
+            else if ((next += Runtime.FrameTime) > clock.Elapsed.TotalSeconds) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(next - clock.Elapsed.TotalSeconds));
+            Runtime.Frame();
+        });
         Host.Start();
     }
 
