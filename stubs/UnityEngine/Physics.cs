@@ -241,7 +241,7 @@ namespace UnityEngine
                 {
                     float ns = Math.Max(0, speed - rollingResistance * dt);
                     v = new Vector3(v.x * ns / speed, v.y, v.z * ns / speed);
-                    w = new Vector3(-v.z / r, w.y, v.x / r);
+                    w = new Vector3(v.z / r, w.y, -v.x / r);
                 }
             }
             w.y *= Math.Max(0, 1f - 2f * dt);
