@@ -188,8 +188,9 @@ public static class Levels
                     p[rows[r][i]] = new Vector3(foot + r * dx, BallY, (i - (rows[r].Length - 1) / 2f) * 2 * dz);
             return p;
         }
-        // a triangle of 15: the 8 in the middle of the third row (8-Ball, Straight); the reds in Snooker
-        int[] order = game == "Snooker" ? Enumerable.Range(1, 15).ToArray() : new[] { 1, 9, 2, 10, 8, 3, 11, 4, 12, 5, 13, 6, 14, 7, 15 };
+        // a triangle of 15: the 8 in the middle of the third row (Straight); in order, the 5 in the middle, for
+        // 8-Ball (its InitRack swaps the 8 and the 5) and the reds in Snooker
+        int[] order = game == "Snooker" || game == "8Ball" ? Enumerable.Range(1, 15).ToArray() : new[] { 1, 9, 2, 10, 8, 3, 11, 4, 12, 5, 13, 6, 14, 7, 15 };
         float apex = game == "Snooker" ? 7.2f : foot;
         int k = 0;
         for (int r = 0; r < 5; r++)
