@@ -168,6 +168,9 @@ namespace UnityEngine
             var statics = all.Where(c => !c.isTrigger && !(c.attachedRigidbody is Rigidbody r && bodies.Contains(r))).ToList();
             var triggers = all.Where(c => c.isTrigger).ToList();
             var table = statics.OfType<BoxCollider>().FirstOrDefault(c => c.name == "Losa");
+            // a ball under the slate has dropped into a pocket or lies in the tray, where Unity's gravity takes it
+            // away; with no gravity here it touches no other ball (else it bounces a falling ball back to the table)
+            float under = table != null ? table.ClosestPoint(Vector3.up * 100f).y : float.NegativeInfinity;
 
             float maxSpeed = bodies.Count == 0 ? 0 : bodies.Max(b => b.velocity.magnitude);
             int steps = Math.Max(1, Math.Min(64, (int)Math.Ceiling(maxSpeed * dt / 0.1f)));
@@ -198,7 +201,7 @@ namespace UnityEngine
                     for (int j = i + 1; j < bodies.Count; j++)
                     {
                         var c = bodies[j].GetComponent<SphereCollider>();
-                        if (!c.isTrigger) BallBall(bodies[i], a, bodies[j], c, newContacts, nowTouching);
+                        if (!c.isTrigger && Math.Min(bodies[i].transform.position.y, bodies[j].transform.position.y) >= under) BallBall(bodies[i], a, bodies[j], c, newContacts, nowTouching);
                     }
                     foreach (var st in statics) BallStatic(bodies[i], a, st, newContacts, nowTouching);
                 }
