@@ -1832,7 +1832,7 @@ public class Ball_Control_Snooker : MonoBehaviour {
 				}
 				Collider[] colls = Physics.OverlapSphere(transform.position, 0.5f); 
 				bool incenter = false;
-				while (incenter == false && (colls.Length > 1 || (colls.Length == 1 && colls[0].name.Contains("Ball")))) { 
+				while (incenter == false && (colls.Length > 1 || (colls.Length == 1 && colls[0].name != transform.name))) { 
 					if (transform.position.x > 0.5f) {
 						transform.position += new Vector3(-0.01f, 0, 0);
 					}
