@@ -1743,7 +1743,7 @@ public class Ball_Control_Snooker : MonoBehaviour {
 				detectors[4] = GameObject.Find("Detector5").transform.position;
 				detectors[5] = GameObject.Find("Detector6").transform.position;				
 				float longer = 100;
-				targetball = 16;
+				targetball = 22;
 				Vector3 detectorSelected = detectors[0];
 				int tope = 22;
 				if (Ball_Spin_Snooker.redballs) { // If reds are in use, preparing to scan trough all balls
@@ -1777,7 +1777,7 @@ public class Ball_Control_Snooker : MonoBehaviour {
 						}
 					}
 				}
-				if (targetball == 16) { // If only the cue ball is in the table, to locate it to the shortest point
+				if (targetball == 22) { // If only the cue ball is in the table, to locate it to the shortest point
 					tope = 22;
 					if (Ball_Spin_Snooker.redballs) { // If reds are in use, preparing to scan trough all balls
 						tope = 16;
