@@ -949,6 +949,7 @@ public class Ball_Control_Snooker : MonoBehaviour {
 			transform.rotation = GUINavegation.savedrotation[mynumber];
 			GetComponent<Rigidbody>().velocity = new Vector3(0,0,0);
 			GetComponent<Rigidbody>().angularVelocity = new Vector3(0,0,0);
+			amIpocketed = pocketed[mynumber];
 			if (mynumber == 0) {
 				initpos = transform.position;
 			}
