@@ -949,6 +949,7 @@ public class Ball_Control_Snooker : MonoBehaviour {
 			transform.rotation = GUINavegation.savedrotation[mynumber];
 			GetComponent<Rigidbody>().velocity = new Vector3(0,0,0);
 			GetComponent<Rigidbody>().angularVelocity = new Vector3(0,0,0);
+			amIpocketed = pocketed[mynumber];
 			if (mynumber == 0) {
 				initpos = transform.position;
 			}
@@ -1743,7 +1744,7 @@ public class Ball_Control_Snooker : MonoBehaviour {
 				detectors[4] = GameObject.Find("Detector5").transform.position;
 				detectors[5] = GameObject.Find("Detector6").transform.position;				
 				float longer = 100;
-				targetball = 16;
+				targetball = 22;
 				Vector3 detectorSelected = detectors[0];
 				int tope = 22;
 				if (Ball_Spin_Snooker.redballs) { // If reds are in use, preparing to scan trough all balls
@@ -1777,7 +1778,7 @@ public class Ball_Control_Snooker : MonoBehaviour {
 						}
 					}
 				}
-				if (targetball == 16) { // If only the cue ball is in the table, to locate it to the shortest point
+				if (targetball == 22) { // If only the cue ball is in the table, to locate it to the shortest point
 					tope = 22;
 					if (Ball_Spin_Snooker.redballs) { // If reds are in use, preparing to scan trough all balls
 						tope = 16;
@@ -1832,7 +1833,7 @@ public class Ball_Control_Snooker : MonoBehaviour {
 				}
 				Collider[] colls = Physics.OverlapSphere(transform.position, 0.5f); 
 				bool incenter = false;
-				while (incenter == false && (colls.Length > 1 || (colls.Length == 1 && colls[0].name.Contains("Ball")))) { 
+				while (incenter == false && (colls.Length > 1 || (colls.Length == 1 && colls[0].name != transform.name))) { 
 					if (transform.position.x > 0.5f) {
 						transform.position += new Vector3(-0.01f, 0, 0);
 					}
