@@ -67,7 +67,7 @@ public class SnookerTests
         Vector3 cue = Table.Ball(0).position;
         Assert.True(cue.x <= -7f && (cue - new Vector3(-5.96f, cue.y, 0)).magnitude <= 3.05f, "cue ball at " + cue);
 
-        game.Run(Table.Shoot(8.94f, 1.01f, 3f)); // into the reds, clear of the colours
+        game.Run(Table.Shoot(8.94f, 1.01f, 2f)); // into the reds, clear of the colours
         Assert.Equal(2, GUINavegation.currentplayer);
         Assert.Equal(1, GUINavegation.turns1);
         Assert.Equal((0, 0), (GUINavegation.score1, GUINavegation.score2));

@@ -2350,7 +2350,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
 
             colsphere = UnityEngine.Physics.OverlapSphere(transform.position, 0.5f);
             miss = false;
-            while (miss == false && (colsphere.Length > 1 || (colsphere.Length == 1 && colsphere[0].name.Contains("Ball"))))
+            while (miss == false && (colsphere.Length > 1 || (colsphere.Length == 1 && colsphere[0].name != transform.name)))
             {
                 if (transform.position.x > 0.5f)
                     transform.position = new UnityEngine.Vector3(transform.position.x - 0.01f, transform.position.y,

@@ -943,7 +943,7 @@ public class Ball_Control_Straight : MonoBehaviour
 			}
 			Collider[] colls = Physics.OverlapSphere(transform.position, 0.5f);
 			bool incenter = false;
-			while (!incenter && (colls.Length > 1 || (colls.Length == 1 && ((Object)colls[0]).name.Contains("Ball"))))
+			while (!incenter && (colls.Length > 1 || (colls.Length == 1 && ((Object)colls[0]).name != ((Object)transform).name)))
 			{
 				if (!(transform.position.x <= 0.5f))
 				{

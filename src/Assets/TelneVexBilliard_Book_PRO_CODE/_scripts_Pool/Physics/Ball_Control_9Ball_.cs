@@ -1932,7 +1932,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 			}
 			bool flag = false;
 			Collider[] colls = Physics.OverlapSphere(transform.position, 0.5f);
-			while ( ! flag && ( (colls.Length > 1) || ( ( colls.Length == 1 ) && colls[0].name.Contains("Ball") ) ) )
+			while ( ! flag && ( (colls.Length > 1) || ( ( colls.Length == 1 ) && colls[0].name != transform.name ) ) )
 			{
 				if ( transform.position.x > 0.5f )
 				{
