@@ -64,6 +64,7 @@ namespace UnityEngine
         {
             if (activeSelfValue == value) return;
             activeSelfValue = value;
+            UnityStandIn.Runtime.SceneVersion++;
             if (!value) UnityStandIn.Runtime.StopCoroutinesOf(this);
             else UnityStandIn.Runtime.AwakeInactive(this);
         }
@@ -164,19 +165,23 @@ namespace UnityEngine
                 parentValue = value;
                 value?.children.Add(this);
                 position = p; rotation = r;
+                Version++;
             }
         }
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
-        public Vector3 localPosition { get => localPos; set => localPos = value; }
-        public Quaternion localRotation { get => localRot; set => localRot = value; }
-        public Vector3 localScale { get => localScl; set => localScl = value; }
-        public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
+        /// <summary>Counts the moves of every transform (the physics keeps the colliders' places until it changes).</summary>
+        internal static int Version;
+
+        public Vector3 localPosition { get => localPos; set { localPos = value; Version++; } }
+        public Quaternion localRotation { get => localRot; set { localRot = value; Version++; } }
+        public Vector3 localScale { get => localScl; set { localScl = value; Version++; } }
+        public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
         public Quaternion rotation
         {
             get => parentValue == null ? localRot : parentValue.rotation * localRot;
-            set => localRot = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value;
+            set => localRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 
@@ -186,7 +191,7 @@ namespace UnityEngine
         public Vector3 position
         {
             get => parentValue == null ? localPos : parentValue.TransformPoint(localPos);
-            set => localPos = parentValue == null ? value : parentValue.InverseTransformPoint(value);
+            set => localPosition = parentValue == null ? value : parentValue.InverseTransformPoint(value);
         }
         public Vector3 TransformPoint(Vector3 p) => rotation * Scale(LossyScale, p) + position;
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -197,7 +202,7 @@ namespace UnityEngine
         public Vector3 forward => rotation * Vector3.forward;
 
         // Rotates by Euler angles in the transform's own space, as Unity's default Space.Self.
-        public void Rotate(float x, float y, float z) => localRot = localRot * Quaternion.Euler(x, y, z);
+        public void Rotate(float x, float y, float z) => localRotation = localRot * Quaternion.Euler(x, y, z);
     }
 
     [AttributeUsage(AttributeTargets.Method)]

@@ -26,10 +26,22 @@ namespace UnityEngine
     public class SphereCollider : Collider
     {
         public float radius = 0.5f;
-        internal float WorldRadius => radius * Math.Max(transform.localScale.x, Math.Max(transform.localScale.y, transform.localScale.z));
-        internal override bool Raycast(Ray ray, out float distance) => RaySphere(ray, transform.position, WorldRadius, out distance);
-        internal override bool OverlapsSphere(Vector3 c, float r) => (c - transform.position).magnitude < r + WorldRadius;
-        internal override Vector3 ClosestPoint(Vector3 p) => transform.position + (p - transform.position).normalized * WorldRadius;
+        // the world centre and radius, taken again when a transform has moved since
+        Vector3 centre;
+        float worldRadius;
+        int version = -1;
+        void Refresh()
+        {
+            if (version == Transform.Version) return;
+            centre = transform.position;
+            worldRadius = radius * Math.Max(transform.localScale.x, Math.Max(transform.localScale.y, transform.localScale.z));
+            version = Transform.Version;
+        }
+        internal float WorldRadius { get { Refresh(); return worldRadius; } }
+        internal Vector3 Centre { get { Refresh(); return centre; } }
+        internal override bool Raycast(Ray ray, out float distance) => RaySphere(ray, Centre, WorldRadius, out distance);
+        internal override bool OverlapsSphere(Vector3 c, float r) => (c - Centre).magnitude < r + WorldRadius;
+        internal override Vector3 ClosestPoint(Vector3 p) => Centre + (p - Centre).normalized * WorldRadius;
 
         internal static bool RaySphere(Ray ray, Vector3 center, float r, out float distance)
         {
@@ -48,9 +60,22 @@ namespace UnityEngine
     public class BoxCollider : Collider
     {
         public Vector3 center = Vector3.zero, size = Vector3.one;
-        Vector3 Half => new Vector3(Math.Abs(size.x * transform.localScale.x), Math.Abs(size.y * transform.localScale.y), Math.Abs(size.z * transform.localScale.z)) * 0.5f;
-        Vector3 ToLocal(Vector3 p) => Quaternion.Inverse(transform.rotation) * (p - transform.TransformPoint(center));
-        Vector3 ToWorld(Vector3 p) => transform.rotation * p + transform.TransformPoint(center);
+        // the world centre, rotation and half size, taken again when a transform has moved since
+        Vector3 worldCentre, half;
+        Quaternion rotation, inverse;
+        int version = -1;
+        void Refresh()
+        {
+            if (version == Transform.Version) return;
+            half = new Vector3(Math.Abs(size.x * transform.localScale.x), Math.Abs(size.y * transform.localScale.y), Math.Abs(size.z * transform.localScale.z)) * 0.5f;
+            rotation = transform.rotation;
+            inverse = Quaternion.Inverse(rotation);
+            worldCentre = transform.TransformPoint(center);
+            version = Transform.Version;
+        }
+        Vector3 Half { get { Refresh(); return half; } }
+        Vector3 ToLocal(Vector3 p) { Refresh(); return inverse * (p - worldCentre); }
+        Vector3 ToWorld(Vector3 p) { Refresh(); return rotation * p + worldCentre; }
 
         internal override Vector3 ClosestPoint(Vector3 p)
         {
@@ -64,7 +89,7 @@ namespace UnityEngine
         // A ray against the box grown by a radius (a sphere cast against a box, with rounded corners ignored).
         internal bool RayBox(Ray ray, float grow, out float distance)
         {
-            Vector3 o = ToLocal(ray.origin), d = Quaternion.Inverse(transform.rotation) * ray.direction, h = Half + Vector3.one * grow;
+            Vector3 o = ToLocal(ray.origin), d = inverse * ray.direction, h = half + Vector3.one * grow;
             distance = 0;
             if (Math.Abs(o.x) <= h.x && Math.Abs(o.y) <= h.y && Math.Abs(o.z) <= h.z) return false; // starts inside
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
@@ -119,15 +144,25 @@ namespace UnityEngine
         static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
         static readonly HashSet<(Collider, Collider)> inTrigger = new HashSet<(Collider, Collider)>();
 
-        internal static void Reset() { touching.Clear(); inTrigger.Clear(); }
+        internal static void Reset() { touching.Clear(); inTrigger.Clear(); collidersVersion = -1; }
         internal static void Forget(Component c)
         {
             touching.RemoveWhere(p => p.Item1 == c || p.Item2 == c);
             inTrigger.RemoveWhere(p => p.Item1 == c || p.Item2 == c);
         }
 
-        static IEnumerable<Collider> Colliders() =>
-            UnityStandIn.Runtime.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider>());
+        // the scene's active colliders, gathered again only when the scene changed (the computer player casts millions of rays)
+        static Collider[] colliders = new Collider[0];
+        static int collidersVersion = -1;
+        static Collider[] Colliders()
+        {
+            if (collidersVersion != UnityStandIn.Runtime.SceneVersion)
+            {
+                colliders = UnityStandIn.Runtime.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider>()).ToArray();
+                collidersVersion = UnityStandIn.Runtime.SceneVersion;
+            }
+            return colliders;
+        }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) =>
             Raycast(ray.origin, ray.direction, out hitInfo, maxDistance);
@@ -153,7 +188,7 @@ namespace UnityEngine
             foreach (var c in Colliders())
             {
                 float d;
-                bool hit = c is SphereCollider s ? SphereCollider.RaySphere(ray, s.transform.position, s.WorldRadius + radius, out d)
+                bool hit = c is SphereCollider s ? SphereCollider.RaySphere(ray, s.Centre, s.WorldRadius + radius, out d)
                     : c is BoxCollider b ? b.RayBox(ray, radius, out d) : c.Raycast(ray, out d);
                 if (!hit || d > maxDistance) continue;
                 Vector3 centre = ray.GetPoint(d);

@@ -58,10 +58,14 @@ namespace UnityStandIn
             Time.Reset(); Input.Reset(); GUI.Reset(); Camera.ResetMain(); Physics.Reset(); Network.Reset();
         }
 
-        internal static void Register(GameObject g) => objects.Add(g);
+        /// <summary>Counts the changes of the scene's objects, components and active states.</summary>
+        internal static int SceneVersion;
+
+        internal static void Register(GameObject g) { objects.Add(g); SceneVersion++; }
 
         internal static void Added(Component c)
         {
+            SceneVersion++;
             if (!(c is MonoBehaviour mb)) return;
             if (building || !c.gameObject.activeInHierarchy) toAwake.Add(c);
             else { Send(mb, "Awake"); toStart.Add(mb); }
@@ -121,6 +125,7 @@ namespace UnityStandIn
                 g.transform.parent?.children.Remove(g.transform);
                 g.destroyed = true;
                 objects.Remove(g);
+                SceneVersion++;
                 kept.Remove(g);
             }
             else if (obj is Component c)
@@ -128,6 +133,7 @@ namespace UnityStandIn
                 if (c is MonoBehaviour mb) { routines.RemoveAll(r => r.owner == mb); if (started.Contains(mb) || !toAwake.Contains(mb)) Send(mb, "OnDestroy"); }
                 c.destroyed = true;
                 if (!(c is Transform)) c.gameObject.components.Remove(c);
+                SceneVersion++;
                 Physics.Forget(c);
             }
             else obj.destroyed = true;
