@@ -11,6 +11,10 @@ using UnityEngine;
 public static class Levels
 {
     public const float BallY = 4.46013f;
+
+    /// <summary>The pockets' mouths (Detector1..6), numbered around the table from the corner between Banda1 and Banda2.</summary>
+    public static readonly Vector3[] Pockets = { new Vector3(13.45f, BallY, 6.95f), new Vector3(13.45f, BallY, -6.95f), new Vector3(0, BallY, -7.1f),
+                                                 new Vector3(-13.45f, BallY, -6.95f), new Vector3(-13.45f, BallY, 6.95f), new Vector3(0, BallY, 7.1f) };
     static readonly Dictionary<string, Material> materials = new Dictionary<string, Material>();
 
 
@@ -246,8 +250,7 @@ public static class Levels
         }
 
         // pockets, numbered around the table from the corner between Banda1 and Banda2
-        Vector3[] pockets = { new Vector3(13.45f, BallY, 6.95f), new Vector3(13.45f, BallY, -6.95f), new Vector3(0, BallY, -7.1f),
-                              new Vector3(-13.45f, BallY, -6.95f), new Vector3(-13.45f, BallY, 6.95f), new Vector3(0, BallY, 7.1f) };
+        var pockets = Pockets;
         var selectors = new GameObject[6];
         if (!carom)
             for (int i = 0; i < 6; i++)

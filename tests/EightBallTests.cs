@@ -5,17 +5,9 @@ using Xunit;
 /// <summary>8-Ball for two players on one machine: fouls and points, the groups, the pocket called for the 8, the 8's win and loss.</summary>
 public class EightBallTests
 {
-    static readonly Vector3[] Pockets = { new Vector3(13.45f, Levels.BallY, 6.95f), new Vector3(13.45f, Levels.BallY, -6.95f), new Vector3(0, Levels.BallY, -7.1f),
-                                          new Vector3(-13.45f, Levels.BallY, -6.95f), new Vector3(-13.45f, Levels.BallY, 6.95f), new Vector3(0, Levels.BallY, 7.1f) };
-
     static Game Start()
     {
-        var game = new Game();
-        game.WaitForLevel("Game_9Ball");
-        GUISettingss.selectionMode = 1;
-        GUISettingss.computer = false;
-        Application.LoadLevel("Game_8Ball");
-        game.WaitForLevel("Game_8Ball");
+        var game = Game.Level("Game_8Ball", 1, false);
         UnityEngine.Random.seed = 8;
         game.Run("wait 0.5");
         return game;
@@ -35,7 +27,7 @@ public class EightBallTests
     /// where the cue ball goes to send it straight in, three units behind it.</summary>
     static Vector3 Line(int n, int pocket)
     {
-        Vector3 dir = new Vector3(Pockets[pocket - 1].x, 0, Pockets[pocket - 1].z).normalized, ball = Pockets[pocket - 1] - dir * 3;
+        Vector3 dir = new Vector3(Levels.Pockets[pocket - 1].x, 0, Levels.Pockets[pocket - 1].z).normalized, ball = Levels.Pockets[pocket - 1] - dir * 3;
         Table.Place(n, ball.x, ball.z);
         return ball - dir * 3;
     }
@@ -115,7 +107,7 @@ public class EightBallTests
             game.Run("click " + cue, "wait 0.1");
             Assert.Contains("Please select the pocket first", Spoken(game));
             Assert.Contains("hidden", game.Run("where Taco"));
-            game.Run("click " + Table.Pixel(Pockets[called - 1] + new Vector3(0, 1.2f, 0)), "wait 1.5");
+            game.Run("click " + Table.Pixel(Levels.Pockets[called - 1] + new Vector3(0, 1.2f, 0)), "wait 1.5");
             Assert.Contains("inactive", game.Run("where Selector" + called));
 
             Pot(game, 8, pocketed);

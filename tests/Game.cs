@@ -83,6 +83,21 @@ public sealed class Game
 
     public IEnumerable<string> Exceptions => Log.Where(l => l.StartsWith("[exception]"));
 
+    /// <summary>Starts the game and loads a game's level as the Settings screen's choices start it: the mode, the
+    /// computer player, and the seed of UnityEngine.Random, when one is given, set before the level loads.</summary>
+    public static Game Level(string level, int mode, bool computer, int seed = 0)
+    {
+        var game = new Game();
+        game.WaitForLevel("Game_9Ball");
+        GUISettingss.selectionGame = Array.IndexOf(GUISettingss.GameScene, level);
+        GUISettingss.selectionMode = mode;
+        GUISettingss.computer = computer;
+        if (seed != 0) UnityEngine.Random.seed = seed;
+        Application.LoadLevel(level);
+        game.WaitForLevel(level);
+        return game;
+    }
+
     public static GameObject Find(string name) => GameObject.Find(name);
 }
 

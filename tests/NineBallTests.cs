@@ -6,10 +6,7 @@ public class NineBallTests
 {
     static Game Start9Ball(int mode, bool computer)
     {
-        var game = new Game();
-        game.WaitForLevel("Game_9Ball");
-        GUISettingss.selectionMode = mode;
-        GUISettingss.computer = computer;
+        var game = Game.Level("Game_9Ball", mode, computer);
         var kitchen = Table.Pixel(new Vector3(-8f, Levels.BallY, 0));
         game.Run("move " + kitchen, "click " + kitchen); // drops the cue ball in hand
         return game;

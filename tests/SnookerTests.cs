@@ -8,15 +8,7 @@ public class SnookerTests
 {
     static Game Snooker(int mode, bool computer)
     {
-        var game = new Game();
-        game.WaitForLevel("Game_9Ball");
-        GUISettingss.selectionGame = 4;
-        GUISettingss.selectionMode = mode;
-        GUISettingss.computer = computer;
-        Random.seed = 4;
-        Application.LoadLevel("Game_Snooker");
-        game.WaitForLevel("Game_Snooker");
-        return game;
+        return Game.Level("Game_Snooker", mode, computer, seed: 4);
     }
 
     /// <summary>The cue ball in hand follows the mouse; a click on it drops it.</summary>

@@ -6,20 +6,10 @@ using Xunit;
 /// pocketed on the shot, the last ball down brings a new rack, the target score wins and is then raised.</summary>
 public class StraightTests
 {
-    static readonly Vector3[] Pockets = { new Vector3(13.45f, 4.46f, 6.95f), new Vector3(13.45f, 4.46f, -6.95f), new Vector3(0, 4.46f, -7.1f),
-                                          new Vector3(-13.45f, 4.46f, -6.95f), new Vector3(-13.45f, 4.46f, 6.95f), new Vector3(0, 4.46f, 7.1f) };
-
     /// <summary>The Straight level as the Settings screen starts it, with the cue ball dropped in the kitchen.</summary>
     static Game Start(int mode, bool computer = false)
     {
-        var game = new Game();
-        game.WaitForLevel("Game_9Ball");
-        GUISettingss.selectionGame = 3;
-        GUISettingss.selectionMode = mode;
-        GUISettingss.computer = computer;
-        Random.seed = 14;
-        Application.LoadLevel("Game_Straight");
-        game.WaitForLevel("Game_Straight");
+        var game = Game.Level("Game_Straight", mode, computer, seed: 14);
         string kitchen = Table.Pixel(new Vector3(-8f, Levels.BallY, 0));
         game.Run("wait 0.5", "move " + kitchen, "click " + kitchen);
         return game;
@@ -33,7 +23,7 @@ public class StraightTests
 
     /// <summary>Calls a shot as the player does: a click on the ball, then on the pocket's selector when they show.</summary>
     static void Call(Game game, int ball, int pocket) =>
-        game.Run("click " + Table.Pixel(Table.Ball(ball).position), "wait 1", "click " + Table.Pixel(Pockets[pocket - 1] + new Vector3(0, 1.2f, 0)), "wait 1.2");
+        game.Run("click " + Table.Pixel(Table.Ball(ball).position), "wait 1", "click " + Table.Pixel(Levels.Pockets[pocket - 1] + new Vector3(0, 1.2f, 0)), "wait 1.2");
 
     static bool Said(Game game, string phrase) => game.Log.Any(l => l.Contains("Phrases: " + phrase + " at"));
 
@@ -84,7 +74,7 @@ public class StraightTests
         Assert.True(Said(game, "Please select the pocket first"));
         Assert.Equal(1, GUINavegation.shotcount);
 
-        game.Run("click " + Table.Pixel(Pockets[1] + new Vector3(0, 1.2f, 0)), "wait 1.2");
+        game.Run("click " + Table.Pixel(Levels.Pockets[1] + new Vector3(0, 1.2f, 0)), "wait 1.2");
         Assert.Equal(2, Ball_Spin_Straight.selectedpocket);
         game.Run(Table.Shoot(11f, 4.5f, 3f));
         Assert.True(Ball_Control_Straight.pocketed[1]);

@@ -6,13 +6,7 @@ public class ThreeBallsTests
 {
     static Game Start3Balls(int mode, bool computer)
     {
-        var game = new Game();
-        game.WaitForLevel("Game_9Ball");
-        GUISettingss.selectionGame = 2;
-        GUISettingss.selectionMode = mode;
-        GUISettingss.computer = computer;
-        Application.LoadLevel("Game_3Balls");
-        game.WaitForLevel("Game_3Balls");
+        var game = Game.Level("Game_3Balls", mode, computer);
         game.Run("wait 0.5");
         return game;
     }

@@ -170,13 +170,18 @@ namespace UnityEngine
         public static void Disconnect()
         {
             bool was = Connected || listener != null;
+            Close();
+            if (was) UnityStandIn.Runtime.Broadcast("OnDisconnectedFromServer");
+        }
+
+        static void Close()
+        {
             foreach (var p in Peers()) p.client.Close();
             lock (gate) peers.Clear();
             listener?.Stop();
             listener = null;
             isServer = authority = false;
             buffered.Clear();
-            if (was) UnityStandIn.Runtime.Broadcast("OnDisconnectedFromServer");
         }
 
         /// <summary>This machine's answer: a public address when one of its interfaces has one.</summary>
@@ -308,12 +313,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            foreach (var p in Peers()) p.client.Close();
-            lock (gate) peers.Clear();
-            listener?.Stop();
-            listener = null;
-            isServer = authority = false;
-            buffered.Clear();
+            Close();
             lastSent.Clear();
             while (inbox.TryDequeue(out _)) { }
             isMessageQueueRunning = true;
