@@ -38,6 +38,28 @@ public class SettingsTests
     }
 
     [Fact]
+    public void AnotherGameChosenAfterAShotStartsAfresh()
+    {
+        var game = Game.Level("Game_9Ball", 1, false);
+        var kitchen = Table.Pixel(new Vector3(-8f, Levels.BallY, 0));
+        game.Run("move " + kitchen, "click " + kitchen);
+        game.Run(Table.Shoot(-12f, 2f, 1f)); // a miss: the turn passes, the game has started
+        Assert.Equal(1, GUINavegation.turns1);
+        game.Run(Screens.Click("Settings", "button"), "wait 0.2");
+        game.Run(Screens.Click("3 Balls"), "wait 0.1");
+        game.Run(Screens.Click("Game", "button"), "wait 0.5");
+        Assert.Equal("Game_3Balls", Application.loadedLevelName);
+        Assert.Equal((0, 1), (GUINavegation.turns1, GUINavegation.currentplayer));
+        Assert.Equal(GUINavegation.initposition[2], Table.Ball(2).position, new Vector3Tolerance());
+    }
+
+    class Vector3Tolerance : System.Collections.Generic.IEqualityComparer<Vector3>
+    {
+        public bool Equals(Vector3 a, Vector3 b) => (a - b).magnitude < 0.05f;
+        public int GetHashCode(Vector3 v) => 0;
+    }
+
+    [Fact]
     public void TheScreensAndTheInstructionsShowTheLanguageChosen()
     {
         var game = ToSettings(new Game());

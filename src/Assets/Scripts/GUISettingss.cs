@@ -73,12 +73,17 @@ public class GUISettingss : MonoBehaviour
 		int y = 70;
 		string[] onOff = new string[] {LanguageManager.GetText("Off"), LanguageManager.GetText("On")};
 
+		int prevGame = selectionGame;
+		int prevMode = selectionMode;
 		GUI.Label(new Rect(x, y, 200, 30), LanguageManager.GetText("Game"), titleStyle);
 		selectionGame = GUI.SelectionGrid(new Rect(x + 200, y, 600, 30), selectionGame, Game, 5);
 		y += 40;
 		GUI.Label(new Rect(x, y, 200, 30), LanguageManager.GetText("Mode"), titleStyle);
 		selectionMode = GUI.SelectionGrid(new Rect(x + 200, y, 360, 30), selectionMode, new string[] {LanguageManager.GetText("Practice"), LanguageManager.GetText("Two Players"), LanguageManager.GetText("Online")}, 3);
 		y += 40;
+		// another game or mode is a new game: the Game button starts it afresh instead of going on with the saved one
+		if (selectionGame != prevGame || selectionMode != prevMode)
+			GUINavegation.gamestate = "RESTART";
 		GUI.Label(new Rect(x, y, 200, 30), LanguageManager.GetText("Computer Player"), titleStyle);
 		computer = GUI.SelectionGrid(new Rect(x + 200, y, 160, 30), computer ? 1 : 0, onOff, 2) == 1;
 		y += 40;
