@@ -80,7 +80,6 @@ namespace UnityEngine
         static object owner;
         static int controlIndex;
         static (object owner, int index)? hot, focus;
-        static string nextName;
         static readonly List<Vector2> offsets = new List<Vector2>();
         static readonly List<Rect> clips = new List<Rect>();
         static List<Shown> building = new List<Shown>();
@@ -111,7 +110,7 @@ namespace UnityEngine
             {
                 if (!mb || !mb.enabled) continue;
                 owner = mb; controlIndex = 0; matrix = Matrix4x4.identity; enabled = true; current = defaultSkin;
-                offsets.Clear(); clips.Clear(); nextName = null;
+                offsets.Clear(); clips.Clear();
                 UnityStandIn.Runtime.Send(mb, "OnGUI");
             }
             matrix = Matrix4x4.identity; enabled = true; current = defaultSkin;
@@ -163,12 +162,11 @@ namespace UnityEngine
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect) =>
             Record("texture", position, image?.name ?? string.Empty);
 
-        public static void SetNextControlName(string name) => nextName = name;
+        public static void SetNextControlName(string name) { } // names serve GUI.FocusControl, which the game doesn't call
 
         public static string TextField(Rect position, string text)
         {
             var id = (owner, controlIndex++);
-            nextName = null;
             text ??= string.Empty;
             if (enabled && !used)
             {

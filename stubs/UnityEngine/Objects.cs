@@ -66,7 +66,7 @@ namespace UnityEngine
             activeSelfValue = value;
             UnityStandIn.Runtime.SceneVersion++;
             if (!value) UnityStandIn.Runtime.StopCoroutinesOf(this);
-            else UnityStandIn.Runtime.AwakeInactive(this);
+            else UnityStandIn.Runtime.AwakePending();
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -97,7 +97,7 @@ namespace UnityEngine
             bool received = false;
             foreach (var c in components.ToArray())
                 if (c is MonoBehaviour mb && mb)
-                    received |= UnityStandIn.Runtime.Send(mb, methodName, value == null ? Array.Empty<object>() : new[] { value }, false);
+                    received |= UnityStandIn.Runtime.Send(mb, methodName, value == null ? Array.Empty<object>() : new[] { value });
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }

@@ -37,7 +37,7 @@ namespace UnityStandIn
         internal static int LevelIndex(string name) => levelOrder.IndexOf(name);
         public static string LoadedLevel { get; private set; } = string.Empty;
 
-        public class Routine
+        class Routine
         {
             public MonoBehaviour owner;
             public IEnumerator body;
@@ -71,7 +71,8 @@ namespace UnityStandIn
             else { Send(mb, "Awake"); toStart.Add(mb); }
         }
 
-        internal static void AwakeInactive(GameObject g)
+        /// <summary>Awakes the scripts that were waiting for their object to be active (or for their level to be built).</summary>
+        internal static void AwakePending()
         {
             if (building) return;
             foreach (var c in toAwake.Where(c => c.gameObject.activeInHierarchy).ToList())
@@ -107,7 +108,7 @@ namespace UnityStandIn
             finally { building = false; }
             LoadedLevel = name;
             Camera.ResetMain();
-            AwakeInactive(null);
+            AwakePending();
             foreach (var g in objects.ToList())
                 if (kept.Contains(Root(g)))
                     foreach (var mb in g.components.OfType<MonoBehaviour>().ToList()) Send(mb, "OnLevelWasLoaded", new object[] { LevelIndex(name) });
@@ -160,7 +161,7 @@ namespace UnityStandIn
 
         /// <summary>Calls a message on one script as Unity does: by name, public or not, with the arguments it takes;
         /// a method that returns IEnumerator runs as a coroutine. Returns whether the script has the message.</summary>
-        public static bool Send(MonoBehaviour mb, string message, object[] args = null, bool quiet = false)
+        public static bool Send(MonoBehaviour mb, string message, object[] args = null)
         {
             args ??= Array.Empty<object>();
             var candidates = Methods(mb.GetType(), message);
