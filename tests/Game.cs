@@ -83,6 +83,15 @@ public sealed class Game
 
     public IEnumerable<string> Exceptions => Log.Where(l => l.StartsWith("[exception]"));
 
+    /// <summary>Waits for the first game's level, then opens a screen (Settings, Instructions, About) with the navigation bar.</summary>
+    public Game Open(string screen)
+    {
+        WaitForLevel("Game_9Ball");
+        Run("wait 0.1", Screens.Click(screen, "button"), "wait 0.5");
+        Xunit.Assert.Equal(screen, Application.loadedLevelName);
+        return this;
+    }
+
     /// <summary>Starts the game and loads a game's level as the Settings screen's choices start it: the mode, the
     /// computer player, and the seed of UnityEngine.Random, when one is given, set before the level loads.</summary>
     public static Game Level(string level, int mode, bool computer, int seed = 0)

@@ -11,9 +11,7 @@ public class OnlineTests
 {
     static Game ToOnlinePanel(Game game)
     {
-        game.WaitForLevel("Game_9Ball");
-        game.Run("wait 0.1", Screens.Click("Settings", "button"), "wait 0.2");
-        game.Run(Screens.Click("Online"), "wait 0.1");
+        game.Open("Settings").Run(Screens.Click("Online"), "wait 0.1");
         game.Run(Screens.Click("Login", "button"));
         for (int i = 0; i < 100 && !GUIQuabetix.loggedin; i++) game.Run("wait 0.2");
         Assert.True(GUIQuabetix.loggedin);

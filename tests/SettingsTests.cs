@@ -4,18 +4,10 @@ using Xunit;
 
 public class SettingsTests
 {
-    static Game ToSettings(Game game)
-    {
-        game.WaitForLevel("Game_9Ball");
-        game.Run("wait 0.1", Screens.Click("Settings", "button"), "wait 0.2");
-        Assert.Equal("Settings", Application.loadedLevelName);
-        return game;
-    }
-
     [Fact]
     public void ChoicesMadeOnTheSettingsScreenReachTheGameAndTheNextStart()
     {
-        var game = ToSettings(new Game());
+        var game = new Game().Open("Settings");
         game.Run(Screens.Click("8-Ball"), Screens.Click("Two Players"), Screens.Click("Oak"), "wait 0.1");
         var music = GUI.LastFrame.SkipWhile(s => s.Text != "Music Volume").First(s => s.Text == "25").ScreenRect;
         game.Run($"click {music.x + 5} {music.y + 5}");
@@ -62,7 +54,7 @@ public class SettingsTests
     [Fact]
     public void TheScreensAndTheInstructionsShowTheLanguageChosen()
     {
-        var game = ToSettings(new Game());
+        var game = new Game().Open("Settings");
         game.Run(Screens.Click("French"), "wait 0.1");
         game.Run(Screens.Click("Instructions", "button"), "wait 0.2");
         string screen = game.Run("screen");

@@ -25,10 +25,8 @@ public class StraightTests
     static void Call(Game game, int ball, int pocket) =>
         game.Run("click " + Table.Pixel(Table.Ball(ball).position), "wait 1", "click " + Table.Pixel(Levels.Pockets[pocket - 1] + new Vector3(0, 1.2f, 0)), "wait 1.2");
 
-    static bool Said(Game game, string phrase) => game.Log.Any(l => l.Contains("Phrases: " + phrase + " at"));
-
-    [Fact]
-    public void TheCalledBallInTheCalledPocketScoresAndKeepsTheTurnAMissPassesIt()
+    /// <summary>Two players, the 1 before the corner pocket 1 with the cue ball behind it, the 2 in the middle of the table.</summary>
+    static Game TwoBallsLeft()
     {
         var game = Start(1);
         Pocketed(Enumerable.Range(3, 13).ToArray());
@@ -36,6 +34,15 @@ public class StraightTests
         Table.Place(2, 2f, -3f);
         Table.Place(0, 8f, 1.5f);
         game.Run("wait 0.2");
+        return game;
+    }
+
+    static bool Said(Game game, string phrase) => game.Log.Any(l => l.Contains("Phrases: " + phrase + " at"));
+
+    [Fact]
+    public void TheCalledBallInTheCalledPocketScoresAndKeepsTheTurnAMissPassesIt()
+    {
+        var game = TwoBallsLeft();
 
         Call(game, 1, 1);
         game.Run(Table.Shoot(11f, 4.5f, 3f));
@@ -56,12 +63,7 @@ public class StraightTests
     [Fact]
     public void TheGameAsksForTheCallAndABallInAnotherPocketScoresNothing()
     {
-        var game = Start(1);
-        Pocketed(Enumerable.Range(3, 13).ToArray());
-        Table.Place(1, 11f, 4.5f);
-        Table.Place(2, 2f, -3f);
-        Table.Place(0, 8f, 1.5f);
-        game.Run("wait 0.2");
+        var game = TwoBallsLeft();
         Vector3 cue = Table.Ball(0).position;
 
         game.Run(Table.Shoot(11f, 4.5f, 3f)[0], "wait 2");
