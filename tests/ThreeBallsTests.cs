@@ -121,6 +121,18 @@ public class ThreeBallsTests
         Assert.True(GUINavegation.messagenabler);
         Assert.Equal(5, GUISettingss.targetcount);
 
+        // a new game plays to the target chosen in Settings again, not to the raised one
+        yes = GUI.LastFrame.Single(s => s.Kind == "button" && s.Text == "Yes").ScreenRect;
+        game.Run($"click {yes.x + 10} {yes.y + 10}", "wait 0.5");
+        var newGame = GUI.LastFrame.Single(s => s.Kind == "button" && s.Text == "New Game").ScreenRect;
+        game.Run($"click {newGame.x + 10} {newGame.y + 10}", "wait 0.5");
+        Assert.Equal(0, GUINavegation.score1);
+        Carom(game, 0, 2, 1);
+        Assert.False(GUINavegation.messagenabler);
+        Carom(game, 0, 1, 2);
+        Assert.True(GUINavegation.messagenabler);
+        Assert.Contains("Player 1 is the winner. The new target score is 4.", game.Run("screen"));
+
         var no = GUI.LastFrame.Single(s => s.Kind == "button" && s.Text == "No").ScreenRect;
         game.Run($"click {no.x + 10} {no.y + 10}", "wait 0.5");
         Assert.False(GUINavegation.messagenabler);

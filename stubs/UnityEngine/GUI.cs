@@ -73,6 +73,7 @@ namespace UnityEngine
         public static GUISkin skin { get => current; set => current = value ?? defaultSkin; }
         public static Matrix4x4 matrix = Matrix4x4.identity;
         public static bool enabled = true;
+        public static bool changed; // set when the player changes a control's value (a grid cell clicked, a field typed into)
 
         static Phase phase;
         static bool used;
@@ -109,7 +110,7 @@ namespace UnityEngine
             foreach (var mb in scripts)
             {
                 if (!mb || !mb.enabled) continue;
-                owner = mb; controlIndex = 0; matrix = Matrix4x4.identity; enabled = true; current = defaultSkin;
+                owner = mb; controlIndex = 0; changed = false; matrix = Matrix4x4.identity; enabled = true; current = defaultSkin;
                 offsets.Clear(); clips.Clear();
                 UnityStandIn.Runtime.Send(mb, "OnGUI");
             }
@@ -176,7 +177,7 @@ namespace UnityEngine
                     // the typed characters, where '\b' is a backspace (as Unity's Input.inputString)
                     foreach (char c in Input.typed)
                         text = c == '\b' ? (text.Length > 0 ? text.Substring(0, text.Length - 1) : text) : c == '\n' ? text : text + c;
-                    used = true;
+                    used = changed = true;
                 }
             }
             Record("field", position, text, focus.HasValue && focus.Value.Equals(id));
@@ -190,7 +191,7 @@ namespace UnityEngine
             for (int i = 0; i < texts.Length; i++)
             {
                 var cell = new Rect(position.x + (i % xCount) * w, position.y + (i / xCount) * h, w, h);
-                if (Clicked(cell)) selected = i;
+                if (Clicked(cell)) { selected = i; changed = true; }
                 Record(i == selected ? "grid*" : "grid", cell, texts[i]);
             }
             return selected;

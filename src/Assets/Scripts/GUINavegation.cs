@@ -230,6 +230,7 @@ public class GUINavegation : MonoBehaviour
 								rounds2 = 0;
 								turns1 = 0;
 								turns2 = 0;
+								GUISettingss.targetcount = GUISettingss.caromcount;
 								gamestate = "RESTART";
 							}
 						

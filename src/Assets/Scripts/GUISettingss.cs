@@ -121,8 +121,9 @@ public class GUISettingss : MonoBehaviour
 		if (selectionGame == 2 || selectionGame == 3)
 		{
 			GUI.Label(new Rect(x, y, 200, 30), LanguageManager.GetText("Target Score"), titleStyle);
+			GUI.changed = false;
 			int target = GUI.SelectionGrid(new Rect(x + 200, y, 480, 30), Array.IndexOf(targets, caromcount), Array.ConvertAll(targets, t => t.ToString()), targets.Length);
-			if (target >= 0 && targets[target] != caromcount)
+			if (target >= 0 && GUI.changed)
 			{
 				caromcount = targets[target];
 				targetcount = caromcount;
