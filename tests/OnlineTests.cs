@@ -58,7 +58,9 @@ public class OnlineTests
         Assert.Contains(bob.Beam(), l => l.StartsWith("003 0 10 invitation to Bob withpublicip 127.0.0.1 andlocalip 127.0.0.1 natstatus"));
         bob.Beam("003 Invitation denied from Bob to " + me);
         game.Run("wait 3");
-        Assert.Contains("Bob did not accept your invitation.", game.Run("screen"));
+        string declined = game.Run("screen");
+        Assert.Contains("Bob did not accept your invitation.", declined);
+        Assert.DoesNotContain("Waiting for the response of Bob.", declined); // the ended invitation's message is gone
         Assert.Equal(string.Empty, GUIQuabetix.invited);
 
         game.Run("wait 4", Screens.Click("Invite", "button"), "wait 0.5");

@@ -266,7 +266,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random rng = new System.Random(Environment.GetEnvironmentVariable("UNITY_RANDOM_SEED") is string s && int.TryParse(s, out int n) ? n : Environment.TickCount);
+        static System.Random rng = Environment.GetEnvironmentVariable("UNITY_RANDOM_SEED") is string s && int.TryParse(s, out int n) ? new System.Random(n) : new System.Random();
         public static int seed { set => rng = new System.Random(value); }
         // int: the maximum is excluded (and a range that is empty gives min); float: both ends included
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);

@@ -207,7 +207,7 @@ public class GUISettingss : MonoBehaviour
 			}
 			y += 100;
 		}
-		GUI.Label(new Rect(x, y, 340, 60), GUIQuabetix.msgstring);
+		GUI.Label(new Rect(x, y, 340, 60), GUIQuabetix.invited != string.Empty || GUIQuabetix.invitedby != string.Empty || GUIQuabetix.hidesome ? GUIQuabetix.msgstring : string.Empty);
 		GUI.Label(new Rect(x, y + 60, 340, 60), GUIQuabetix.errorstring);
 	}
 
