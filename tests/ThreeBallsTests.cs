@@ -122,10 +122,8 @@ public class ThreeBallsTests
         Assert.Equal(5, GUISettingss.targetcount);
 
         // a new game plays to the target chosen in Settings again, not to the raised one
-        yes = GUI.LastFrame.Single(s => s.Kind == "button" && s.Text == "Yes").ScreenRect;
-        game.Run($"click {yes.x + 10} {yes.y + 10}", "wait 0.5");
-        var newGame = GUI.LastFrame.Single(s => s.Kind == "button" && s.Text == "New Game").ScreenRect;
-        game.Run($"click {newGame.x + 10} {newGame.y + 10}", "wait 0.5");
+        game.Run(Screens.Click("Yes", "button"), "wait 0.5");
+        game.Run(Screens.Click("New Game", "button"), "wait 0.5");
         Assert.Equal(0, GUINavegation.score1);
         Carom(game, 0, 2, 1);
         Assert.False(GUINavegation.messagenabler);
