@@ -1,7 +1,8 @@
 // Stand-in for the ArabicSupport plug-in: ArabicFixer.Fix shapes Arabic text for a renderer that draws
 // left to right. Here it joins each letter to its neighbours with Unicode presentation forms (lam + alef as
 // the one lam-alef ligature) and reverses the order of the characters, as the plug-in does, keeping runs of
-// Latin letters and digits in their own left-to-right order.
+// Latin letters and digits in their own left-to-right order and mirroring the brackets of the right-to-left
+// line so that they face the words they enclose.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -30,6 +31,7 @@ namespace ArabicSupport
 
         static bool JoinsForward(char c) => forms.TryGetValue(c, out var f) && f[2] != 0;
         static bool Joins(char c) => forms.TryGetValue(c, out var f) && f[1] != 0;
+        static char Mirror(char c) => c == '(' ? ')' : c == ')' ? '(' : c;
 
         public static string Fix(string text)
         {
@@ -41,14 +43,14 @@ namespace ArabicSupport
                     char c = line[i];
                     int alef = c == '\u0644' && i + 1 < line.Length ? "\u0622\u0623\u0625\u0627".IndexOf(line[i + 1]) : -1;
                     if (alef >= 0) { shaped.Append((char)(0xFEF5 + 2 * alef + (i > 0 && JoinsForward(line[i - 1]) ? 1 : 0))); i++; continue; }
-                    if (!forms.TryGetValue(c, out var f)) { shaped.Append(c); continue; }
+                    if (!forms.TryGetValue(c, out var f)) { shaped.Append(Mirror(c)); continue; }
                     bool before = i > 0 && JoinsForward(line[i - 1]), after = i + 1 < line.Length && Joins(line[i + 1]) && f[2] != 0;
                     int form = before && after ? f[3] : before ? f[1] : after ? f[2] : f[0];
                     shaped.Append((char)(form != 0 ? form : f[0]));
                 }
                 var chars = shaped.ToString().ToCharArray();
                 System.Array.Reverse(chars);
-                return Regex.Replace(new string(chars), @"[A-Za-z0-9](?:[^\u0600-\u06FF\uFB50-\uFEFF]*[A-Za-z0-9])?", m => new string(m.Value.Reverse().ToArray()));
+                return Regex.Replace(new string(chars), @"[A-Za-z0-9](?:[^\u0600-\u06FF\uFB50-\uFEFF]*[A-Za-z0-9])?", m => new string(m.Value.Reverse().Select(Mirror).ToArray()));
             }));
         }
     }
