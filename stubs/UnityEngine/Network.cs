@@ -280,21 +280,27 @@ namespace UnityEngine
 
         static string F(float f) => f.ToString("R", CultureInfo.InvariantCulture);
 
-        /// <summary>After a frame: the process that has the state sends what changed.</summary>
+        static bool restSent;
+
+        /// <summary>After a frame: the process that has the state sends every body while any moves, all once more
+        /// when they come to rest, and then what changed.</summary>
         internal static void Stream()
         {
             if (!authority || !isMessageQueueRunning || sendingDisabled.Contains(0) || !Connected) return;
-            foreach (var g in UnityStandIn.Runtime.Objects.Where(o => o.activeInHierarchy && o.GetComponent<NetworkView>() && o.GetComponent<Rigidbody>()))
+            var views = UnityStandIn.Runtime.Objects.Where(o => o.activeInHierarchy && o.GetComponent<NetworkView>() && o.GetComponent<Rigidbody>()).ToList();
+            bool moving = views.Any(o => o.GetComponent<Rigidbody>().velocity.sqrMagnitude > 0);
+            foreach (var g in views)
             {
                 var b = g.GetComponent<Rigidbody>();
                 Vector3 p = g.transform.position, v = b.velocity, w = b.angularVelocity;
                 Quaternion r = g.transform.rotation;
                 var fields = new[] { "state", g.name, F(p.x), F(p.y), F(p.z), F(r.x), F(r.y), F(r.z), F(r.w), F(v.x), F(v.y), F(v.z), F(w.x), F(w.y), F(w.z) };
                 string key = string.Join(" ", fields.Skip(2).Take(7));
-                if (lastSent.TryGetValue(g.name, out var last) && last == key && v.sqrMagnitude == 0) continue;
+                if (restSent && !moving && lastSent.TryGetValue(g.name, out var last) && last == key) continue;
                 lastSent[g.name] = key;
                 SendTo(Peers(), fields);
             }
+            restSent = !moving;
         }
 
         static void ApplyState(string[] m)
