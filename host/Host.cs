@@ -83,8 +83,9 @@ public class Host
             case "screen": return Screen();
             case "where": return Where(rest);
             case "level": return Application.loadedLevelName + "\n";
-            case "quit": // the scripts' last requests (analytics) get their answers before the player closes
-                Runtime.Quit();
+            case "quit": // the player closes when the scripts let it (within a second); their last requests (analytics) get their answers first
+                Application.Quit();
+                for (int i = 0; i < 60 && !Runtime.QuitRequested; i++) frame();
                 Runtime.WaitForRequests(TimeSpan.FromSeconds(3));
                 Runtime.QuitRequested = true;
                 break;

@@ -74,5 +74,10 @@ public class AboutTests
         });
         game.Run("wait 1.5");
         Assert.Equal(offered, game.Run("screen").Contains("\"Download New Version\""));
+        if (offered)
+        {
+            game.Run(Screens.Click("Download New Version", "button"));
+            Assert.Contains("[shell] xdg-open https://www.quabetix.com/Billiards/downloads/Linux/Billiards.zip", game.Log);
+        }
     }
 }

@@ -56,6 +56,7 @@ public class OnlineTests
         game.Run(Screens.Click("Bob (available)"), "wait 0.1");
         game.Run(Screens.Click("Invite", "button"), "wait 0.5");
         Assert.Contains(bob.Beam(), l => l.StartsWith("003 0 10 invitation to Bob withpublicip 127.0.0.1 andlocalip 127.0.0.1 natstatus"));
+        bob.Beam("ok"); // a short line in the room is read past
         bob.Beam("003 Invitation denied from Bob to " + me);
         game.Run("wait 3");
         string declined = game.Run("screen");
@@ -77,6 +78,7 @@ public class OnlineTests
         other.Beam("003 0 10 invitation to " + me + " withpublicip 127.0.0.1 andlocalip 127.0.0.1 natstatus N");
         game.Run("wait 3");
         Assert.Contains(other.Beam(), l => l == "003 Invitation denied from " + me + " to Carol"); // busy: a late invitation is cut
+        Assert.Empty(game.Exceptions);
     }
 
     [Fact]

@@ -14,9 +14,11 @@ public class SettingsTests
         var fields = GUI.LastFrame.Where(s => s.Kind == "field").Select(s => s.ScreenRect).ToList();
         game.Run($"click {fields[0].x + 5} {fields[0].y + 5}", "type " + string.Concat(Enumerable.Repeat("\\b", 8)) + "Alice");
         game.Run($"click {fields[1].x + 5} {fields[1].y + 5}", "type " + string.Concat(Enumerable.Repeat("\\b", 8)) + "Bob");
+        GUIQuabetix.password = "secret"; // as a registered player types it to log in
         game.Run(Screens.Click("Game", "button"), "wait 0.5");
 
         Assert.Equal("Game_8Ball", Application.loadedLevelName);
+        Assert.DoesNotContain("secret", System.IO.File.ReadAllText(System.IO.Path.Combine(game.Folder, "prefs.txt"))); // the password is not kept on disk
         string screen = game.Run("screen");
         Assert.Contains("\"Alice\"", screen);
         Assert.Contains("\"Bob\"", screen);

@@ -13,7 +13,7 @@ public class SoundTests
         {
             string list = Path.Combine(g.Folder, "servers", "www.audio-host.example", "audio");
             Directory.CreateDirectory(list);
-            File.WriteAllText(Path.Combine(list, "billiardssongs.txt"), "First Song,Band,5\nSecond Song,Band,5");
+            File.WriteAllText(Path.Combine(list, "billiardssongs.txt"), "First Song,Band,5\nSecond Song,Band,5\nThird Song,Band,5");
             PlayerPrefs.SetFloat("VolumeBG", 0.8f);
         });
         game.WaitForLevel("Game_9Ball");
@@ -37,8 +37,16 @@ public class SoundTests
             offline.WaitForLevel("Game_9Ball");
             offline.Run("wait 6");
             Assert.Single(offline.Log, l => l.StartsWith("[audio] Radio:"));
+            offline.Run("wait 18"); // the two songs kept, then again one of them
+            Assert.Equal(3, offline.Log.Count(l => l.StartsWith("[audio] Radio:")));
         }
         finally { Environment.SetEnvironmentVariable("UNITY_NETWORK_REACHABILITY", null); }
+
+        var again = new Game(withServers: true, folder: game.Folder, beforeStart: g => // a list that ends with a line break
+            File.WriteAllText(Path.Combine(g.Folder, "servers", "www.audio-host.example", "audio", "billiardssongs.txt"), "First Song,Band,5\n"));
+        again.WaitForLevel("Game_9Ball");
+        again.Run("wait 16");
+        Assert.Equal(2, again.Log.Count(l => l.StartsWith("[audio] Radio:")));
     }
 
     [Fact]
@@ -55,11 +63,16 @@ public class SoundTests
     {
         var game = new Game(withServers: true);
         game.WaitForLevel("Game_9Ball");
-        game.Run("wait 0.5", "quit");
+        game.Run("wait 0.5");
+        Application.Quit();
+        game.Run("wait 0.1");
+        Assert.True(UnityStandIn.Runtime.QuitRequested); // the game lets the player close once it saved
+        game.Run("quit");
         var events = File.ReadAllLines(Path.Combine(game.Folder, "servers", "analytics.log"));
+        Assert.All(events, e => Assert.StartsWith("https ", e)); // sent over https
         Assert.Contains(events, e => e.Contains("myform_escena=Splash") && e.Contains("myform_accion=Start%20Game"));
         Assert.Contains(events, e => e.Contains("myform_platform=LinuxPlayer") && e.Contains("myform_sw=1280"));
         Assert.Contains(events, e => e.Contains("myform_escena=Game_9Ball") && e.Contains("myform_accion=Load%20Scene"));
-        Assert.Contains(events, e => e.Contains("myform_escena=Game_9Ball") && e.Contains("myform_accion=Quit%20Game"));
+        Assert.Single(events, e => e.Contains("myform_escena=Game_9Ball") && e.Contains("myform_accion=Quit%20Game"));
     }
 }

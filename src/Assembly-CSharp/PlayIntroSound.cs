@@ -339,13 +339,13 @@ public class PlayIntroSound : MonoBehaviour
 		}
 		if ((int)this.appStore == 0)
 		{
-			WWW www = new WWW("http://www.quabetix.com/" + PlayIntroSound.gameNameURL + "/downloads/version.txt");
+			WWW www = new WWW("https://www.quabetix.com/" + PlayIntroSound.gameNameURL + "/downloads/version.txt");
 			yield return www;
 			if (string.IsNullOrEmpty(www.error))
 			{
 				PlayIntroSound.publishedversion = www.text;
 			}
-			www = new WWW("http://www.quabetix.com/" + PlayIntroSound.gameNameURL + "/downloads/mayorversion.txt");
+			www = new WWW("https://www.quabetix.com/" + PlayIntroSound.gameNameURL + "/downloads/mayorversion.txt");
 			yield return www;
 			if (string.IsNullOrEmpty(www.error))
 			{
@@ -376,15 +376,15 @@ public class PlayIntroSound : MonoBehaviour
 				{
 					if (Application.platform == RuntimePlatform.OSXPlayer)
 					{
-						Application.OpenURL("http://www.quabetix.com/" + PlayIntroSound.gameNameURL + "/downloads/MacOSX/" + PlayIntroSound.gameNameZIP + ".zip");
+						Application.OpenURL("https://www.quabetix.com/" + PlayIntroSound.gameNameURL + "/downloads/MacOSX/" + PlayIntroSound.gameNameZIP + ".zip");
 					}
 					if (Application.platform == RuntimePlatform.WindowsPlayer)
 					{
-						Application.OpenURL("http://www.quabetix.com/" + PlayIntroSound.gameNameURL + "/downloads/Windows/" + PlayIntroSound.gameNameZIP + ".zip");
+						Application.OpenURL("https://www.quabetix.com/" + PlayIntroSound.gameNameURL + "/downloads/Windows/" + PlayIntroSound.gameNameZIP + ".zip");
 					}
 					if (Application.platform == RuntimePlatform.LinuxPlayer)
 					{
-						Boo.Lang.Builtins.shell("xdg-open", "http://www.quabetix.com/" + PlayIntroSound.gameNameURL + "/downloads/Linux/" + PlayIntroSound.gameNameZIP + ".zip");
+						Boo.Lang.Builtins.shell("xdg-open", "https://www.quabetix.com/" + PlayIntroSound.gameNameURL + "/downloads/Linux/" + PlayIntroSound.gameNameZIP + ".zip");
 					}
 				}
 			}

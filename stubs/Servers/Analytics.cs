@@ -1,5 +1,5 @@
 // A plain stand-in of the analytics server (analytics.example) for this machine's loopback: analytik/index.php keeps
-// each posted event as one line of <data folder>/analytics.log ("key=value&key=value", url-encoded); a GET lists them.
+// each posted event as one line of <data folder>/analytics.log ("scheme key=value&key=value", url-encoded); a GET lists them.
 using System;
 using System.IO;
 using System.Linq;
@@ -22,7 +22,7 @@ internal class Analytics
             string line = string.Join("&", call.Fields.AllKeys.Where(k => k != null)
                 .Select(k => Uri.EscapeDataString(k) + "=" + Uri.EscapeDataString(call.Fields[k] ?? string.Empty)));
             Directory.CreateDirectory(Path.GetDirectoryName(log));
-            File.AppendAllText(log, line + "\n");
+            File.AppendAllText(log, call.Scheme + " " + line + "\n");
             return "OK";
         }
     }

@@ -16,6 +16,7 @@ internal class Call
     public string Path;
     public NameValueCollection Fields;
     public string Address;
+    public string Scheme; // the scheme the game asked for (X-Forwarded-Proto of the redirect)
 }
 
 public static class Servers
@@ -57,6 +58,7 @@ public static class Servers
                 Path = slash < 0 ? string.Empty : full.Substring(slash + 1),
                 Fields = HttpUtility.ParseQueryString(request.Url.Query),
                 Address = request.RemoteEndPoint.Address.ToString(),
+                Scheme = request.Headers["X-Forwarded-Proto"] ?? request.Url.Scheme,
             };
             if (request.HasEntityBody)
                 using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))

@@ -163,8 +163,9 @@ namespace UnityEngine
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static string loadedLevelName => UnityStandIn.Runtime.LoadedLevel;
         public static void LoadLevel(string name) => UnityStandIn.Runtime.LoadLevel(name);
-        public static void Quit() => UnityStandIn.Runtime.QuitRequested = true;
-        public static void CancelQuit() { }
+        /// <summary>Asks to close: the player sends OnApplicationQuit at the end of the frame.</summary>
+        public static void Quit() => UnityStandIn.Runtime.quitAsked = true;
+        public static void CancelQuit() => UnityStandIn.Runtime.quitCancelled = true;
         public static void OpenURL(string url) => UnityStandIn.Runtime.Log("[openurl] " + url);
         public static SystemLanguage systemLanguage => SystemLanguage.English;
         /// <summary>Reachable through the local network, unless UNITY_NETWORK_REACHABILITY names another state (NotReachable).</summary>

@@ -32,6 +32,7 @@ namespace UnityStandIn
         public static Action<string> Log = s => Console.Error.WriteLine(s);
         public static float FrameTime = 1f / 60f;
         public static bool QuitRequested;
+        internal static bool quitAsked, quitCancelled;
 
         public static IReadOnlyList<GameObject> Objects => objects;
         internal static int LevelIndex(string name) => levelOrder.IndexOf(name);
@@ -54,7 +55,7 @@ namespace UnityStandIn
         {
             objects.Clear(); kept.Clear(); toStart.Clear(); started.Clear(); toAwake.Clear(); toDestroy.Clear();
             routines.Clear(); levels.Clear(); levelOrder.Clear(); pendingLevel = null; LoadedLevel = string.Empty;
-            QuitRequested = false; fixedAccumulator = 0; mouseDownTarget = hoverTarget = null;
+            QuitRequested = quitAsked = false; fixedAccumulator = 0; mouseDownTarget = hoverTarget = null;
             Time.Reset(); Input.Reset(); GUI.Reset(); Camera.ResetMain(); Physics.Reset(); Network.Reset();
         }
 
@@ -267,6 +268,7 @@ namespace UnityStandIn
             toDestroy.Clear();
             Network.Stream();
             Input.EndFrame();
+            if (quitAsked) Quit();
         }
 
         // OnMouseDown / Drag / Up / Over by a ray from the main camera through the mouse to the colliders.
@@ -321,11 +323,14 @@ namespace UnityStandIn
             }
         }
 
-        /// <summary>Sends OnApplicationQuit to every script, as Unity does before it closes.</summary>
+        /// <summary>Sends OnApplicationQuit to every script, as Unity does before it closes; the player closes
+        /// (QuitRequested) unless a script calls Application.CancelQuit.</summary>
         public static void Quit()
         {
+            quitAsked = quitCancelled = false;
             foreach (var mb in Behaviours().ToList()) Send(mb, "OnApplicationQuit");
             PlayerPrefs.Save();
+            if (!quitCancelled) QuitRequested = true;
         }
     }
 }

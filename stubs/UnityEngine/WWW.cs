@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.WWW / WWWForm: real HTTP (GET, or POST of a url-encoded form) and file:// reads.
 // With UNITY_WWW_REDIRECT set (for instance http://127.0.0.1:8600), every http(s) request goes to that
-// server instead, with the original host kept as the first path segment, so that nothing leaves the machine.
+// server instead, with the original host kept as the first path segment and the original scheme in the header
+// X-Forwarded-Proto, so that nothing leaves the machine.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -41,6 +42,7 @@ namespace UnityEngine
         }
 
         public string url { get; }
+        public static string EscapeURL(string s) => Uri.EscapeDataString(s);
 
         /// <summary>Where a request really goes: UNITY_WWW_REDIRECT/host/path for http(s) when the setting is made.</summary>
         public static string Redirect(string url)
@@ -55,8 +57,9 @@ namespace UnityEngine
         {
             try
             {
-                using var response = form == null ? await client.GetAsync(target).ConfigureAwait(false)
-                    : await client.PostAsync(target, new FormUrlEncodedContent(form.fields)).ConfigureAwait(false);
+                using var request = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, target) { Content = form == null ? null : new FormUrlEncodedContent(form.fields) };
+                if (target != url) request.Headers.Add("X-Forwarded-Proto", new Uri(url).Scheme); // as a proxy tells the server the scheme the game asked for
+                using var response = await client.SendAsync(request).ConfigureAwait(false);
                 data = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
                 if (!response.IsSuccessStatusCode) failure = (int)response.StatusCode + " " + response.ReasonPhrase;
             }

@@ -63,7 +63,7 @@ public void Start () {
 }
 
 public static IEnumerator reportDevice() {
-	var url = "http://analytics.example/analytik/index.php";
+	var url = "https://analytics.example/analytik/index.php";
 	var form = new WWWForm();
 	form.AddField( "myform_clave", gameName );
     form.AddField( "myform_so", SystemInfo.operatingSystem );
@@ -82,7 +82,7 @@ public static IEnumerator reportDevice() {
 }
 
 public static IEnumerator LogEvent(string scene, string @event) {
-	var url = "http://analytics.example/analytik/index.php";
+	var url = "https://analytics.example/analytik/index.php";
 	var form = new WWWForm();
 	form.AddField( "myform_clave", gameName );
     form.AddField( "myform_escena", scene );

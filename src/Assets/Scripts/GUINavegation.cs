@@ -62,6 +62,7 @@ public class GUINavegation : MonoBehaviour
 	int scstate;
 
 	string myText = "";
+	bool quitsaved;
 
 	private Rect chatwindowRect;
 	private int maxwidth;
@@ -125,7 +126,7 @@ public class GUINavegation : MonoBehaviour
 		if (Application.loadedLevelName == "Game_9Ball" || Application.loadedLevelName == "Game_8Ball" || Application.loadedLevelName == "Game_3Balls" || Application.loadedLevelName == "Game_Straight" || Application.loadedLevelName == "Game_Snooker") {	
 			gamebutton = LanguageManager.GetText("New Game");
 
-			if (showchat && (Input.GetKeyDown("return") || Input.GetKeyDown("enter")))
+			if (showchat && (Input.GetKeyDown("return") || Input.GetKeyDown("enter")) && myText != "")
 				SendChatMsg();
 
 			if (finished) {
@@ -557,6 +558,9 @@ public class GUINavegation : MonoBehaviour
 
 	public void OnApplicationQuit()
 	{
+		if (quitsaved)
+			return;
+		quitsaved = true;
 		Application.CancelQuit();
 		
 		StartCoroutine(Analytiks.LogEvent(Application.loadedLevelName, "Quit Game"));
@@ -576,7 +580,7 @@ public class GUINavegation : MonoBehaviour
 		PlayerPrefs.SetString("Player2", GUISettingss.player2);
 		PlayerPrefs.SetFloat("ShootLine", GUISettingss.shootline);
 		PlayerPrefs.SetString("Username", GUIQuabetix.username);
-		PlayerPrefs.SetString("Password", GUIQuabetix.password);
+		PlayerPrefs.SetString("Password", string.Empty); // the password is not kept on disk
 		PlayerPrefs.SetInt("Reflections", GUISettingss.reflective==false?0:1);
 		PlayerPrefs.SetInt("Effects", GUISettingss.effects==false?0:1);
 		PlayerPrefs.SetInt("ComputerPlayer", GUISettingss.computer==false?0:1);

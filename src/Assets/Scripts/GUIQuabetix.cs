@@ -377,7 +377,7 @@ public class GUIQuabetix : MonoBehaviour {
 			WWWForm loginform = new WWWForm();
 			loginform.AddField("req_username",	username);
 			loginform.AddField("req_password",	password);
-			www	= new WWW ("http://www.billiards-lobby.example/forum/GameLogin.php", loginform);
+			www	= new WWW ("https://www.billiards-lobby.example/forum/GameLogin.php", loginform);
 			errorstring = LanguageManager.GetText("Connecting");
 			yield return www;
 			
@@ -493,7 +493,7 @@ public class GUIQuabetix : MonoBehaviour {
 
 			yield break;
 		} else {
-			www = new WWW (servername+"blab.php?blab_name="+status+username);
+			www = new WWW (servername+"blab.php?blab_name="+status+WWW.EscapeURL(username));
 			yield return www;
 			if(!string.IsNullOrEmpty(www.error)){
 				errorstring		= LanguageManager.GetText("Error")+": "+www.error;
@@ -521,7 +521,7 @@ public class GUIQuabetix : MonoBehaviour {
 	
 	public IEnumerator Beacon(){
 		while (loggedin && Application.loadedLevelName == "Settings"){
-			StartCoroutine(Beam());
+			yield return StartCoroutine(Beam());
 			yield return new WaitForSeconds(2);
 		}
 	}
@@ -617,13 +617,13 @@ public class GUIQuabetix : MonoBehaviour {
 				StartCoroutine(Gotoplay(1));
 			}
 			//SIMULTANEOUS INVITATIONS
-			if(invited == tmpstatus2 && tmpmsg2.Substring(0, 3)==protocol && tmpline[1]==GUISettingss.selectionGame.ToString()  && tmpmsg2.IndexOf("invitation to "+username)>-1){
+			if(invited == tmpstatus2 && tmpmsg2.StartsWith(protocol) && tmpline[1]==GUISettingss.selectionGame.ToString()  && tmpmsg2.IndexOf("invitation to "+username)>-1){
 				errorstring = LanguageManager.GetText("SimultaneousInvitations");
 				invitedby = string.Empty;
 				StartCoroutine(FadeMessage());
 			}
 			//INVITATION RECIEVED
-			if(invited == string.Empty && invitedby == string.Empty && tmpmsg2.Substring(0, 3)==protocol && tmpmsg2.IndexOf("invitation to "+username)>-1){
+			if(invited == string.Empty && invitedby == string.Empty && tmpmsg2.StartsWith(protocol) && tmpmsg2.IndexOf("invitation to "+username)>-1){
 				invitedby = tmpstatus2;
 				// response
 				int 	mypub = tmpmsg2.IndexOf(" withpublicip ",8)+14;
@@ -645,7 +645,7 @@ public class GUIQuabetix : MonoBehaviour {
 				if (tempgame == 2 || tempgame == 3)
 					msgstring = LanguageManager.GetText("InvitedToPlay")+" "+GUISettingss.Game[tempgame]+LanguageManager.GetText("WithATarget")+" "+tempcount+" "+LanguageManager.GetText("by")+" "+tmpstatus2+LanguageManager.GetText("DoYouWantAccept");
 			}
-			if(invited == tmpstatus2 && tmpmsg2.Substring(0, 3)==protocol && tmpline[1]!=GUISettingss.selectionGame.ToString()  && tmpmsg2.IndexOf("invitation to "+username)>-1){
+			if(invited == tmpstatus2 && tmpmsg2.StartsWith(protocol) && tmpline[1]!=GUISettingss.selectionGame.ToString()  && tmpmsg2.IndexOf("invitation to "+username)>-1){
 				errorstring = invited+" sent you an invitation to play a different game. Please try again.";
 				StartCoroutine(SendMsg(protocol+" Invitation denied from "+username+" to "+tmpstatus2));
 				invited = string.Empty;
@@ -657,11 +657,11 @@ public class GUIQuabetix : MonoBehaviour {
 
 			//LATE RESPONSES CUT INVITATION
 			if((invited != tmpstatus2 && invited != string.Empty) || (invitedby != tmpstatus2 && invitedby != string.Empty)){
-				if(tmpmsg2.Substring(0, 3)==protocol && tmpmsg2.IndexOf("invitation to "+username)>-1)
+				if(tmpmsg2.StartsWith(protocol) && tmpmsg2.IndexOf("invitation to "+username)>-1)
 					StartCoroutine(SendMsg(protocol+" Invitation denied from "+username+" to "+tmpstatus2));
 			}
 			//VERSION ERRORS
-			if(tmpmsg2.Substring(0, 3)!=protocol && tmpmsg2.IndexOf("invitation to "+username)>-1){
+			if(!tmpmsg2.StartsWith(protocol) && tmpmsg2.IndexOf("invitation to "+username)>-1){
 				StartCoroutine(SendMsg(protocol+" Different protocols from "+username+" to "+tmpstatus2));
 				if (invited == string.Empty && invitedby == string.Empty){
 					errorstring = tmpstatus2+" "+LanguageManager.GetText("SentInvitationDiffVersion");
@@ -830,7 +830,7 @@ public class GUIQuabetix : MonoBehaviour {
 		ConnectionTesterStatus natCapableB = Network.TestConnectionNAT();
 
 		while (natCapableB == ConnectionTesterStatus.Undetermined) {
-			natCapableB = Network.TestConnection();
+			natCapableB = Network.TestConnectionNAT();
 			yield return null;
 		}
 		

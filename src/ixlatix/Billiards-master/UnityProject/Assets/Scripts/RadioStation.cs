@@ -105,7 +105,7 @@ public class RadioStation : MonoBehaviour {
 		if(status=="failed"  || !(Time.time - starttime < 10*Time.timeScale))
 			offline=true;
 
-		if(Application.internetReachability != NetworkReachability.ReachableViaLocalAreaNetwork)
+		if(offline || Application.internetReachability != NetworkReachability.ReachableViaLocalAreaNetwork)
 			offline=true;
 		else
 			offline=false;
@@ -220,7 +220,7 @@ public class RadioStation : MonoBehaviour {
 		songfilename=songn+ext;
 		
 
-		while(played(thenewsong) || offline && !System.IO.File.Exists(songspath + separator +songfilename)){
+		while(played(thenewsong) || !choosable(theinfo)){
 			thenewsong=thesong[Random.Range(0,thesong.Length)];
 
 
@@ -234,7 +234,7 @@ public class RadioStation : MonoBehaviour {
 		
 		playedSongs.Add(thenewsong);
 		
-		if(thesong.Length==playedSongs.Count)
+		if(System.Array.TrueForAll(thesong, s => played(s) || !choosable(s.Split(","[0]))))
 			playedSongs.Clear();
 		
 
@@ -256,6 +256,10 @@ public class RadioStation : MonoBehaviour {
 		if(!System.IO.File.Exists(songspath + separator +songfilename)){
 			www = new WWW(theurl+songfilename);
 			yield return www;
+			if(!string.IsNullOrEmpty(www.error)){
+				status="failed";
+				yield break;
+			}
 			StartCoroutine(SaveSong());
 		}else{
 			www = new WWW("file://"+songspath + separator +songfilename);
@@ -293,6 +297,12 @@ public class RadioStation : MonoBehaviour {
 		
 	}
 	
+	// A line of the list that can be played: a song with its fields, a plain file name, kept here when offline.
+	private bool choosable(string[] info){
+		string name=info[0].Replace(" ", "")+ext;
+		return info.Length>=3 && IsPlainFileName(name) && !(offline && !System.IO.File.Exists(songspath + separator +name));
+	}
+
 	private bool IsPlainFileName(string name){
 		if(name.IndexOf('/')>=0 || name.IndexOf('\\')>=0)
 			return false;
