@@ -274,7 +274,7 @@ public class Ball_Control_Snooker : MonoBehaviour {
 	
 	[RPC]
 	public virtual void RemotePhrase () {
-		SpeakString(phrases[(int)(Mathf.Round(Random.Range(1,16)))]); // Speak last phrase remotely
+		SpeakString(phrases[(int)(Mathf.Round(Random.Range(0,16)))]); // Speak last phrase remotely
 	}
 	
 	[RPC]
@@ -391,7 +391,7 @@ public class Ball_Control_Snooker : MonoBehaviour {
 									GUINavegation.score2 += tempscoreadd;
 									GUINavegation.tempscore += tempscoreadd;
 								}
-								SpeakString(phrases[(int)(Mathf.Round(Random.Range(1,16)))]);
+								SpeakString(phrases[(int)(Mathf.Round(Random.Range(0,16)))]);
 								if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin) {
 									GetComponent<NetworkView>().RPC("RemotePhrase", RPCMode.Others);
 									GetComponent<NetworkView>().RPC("RemoteScore", RPCMode.Others, GUINavegation.turns1, GUINavegation.turns2, GUINavegation.score1, GUINavegation.score2, GUINavegation.rounds1, GUINavegation.rounds2);
@@ -624,7 +624,7 @@ public class Ball_Control_Snooker : MonoBehaviour {
 							GetComponent<Rigidbody>().velocity = new Vector3(0,0,0); // Stops the ball from falling down
 							GetComponent<Rigidbody>().angularVelocity = new Vector3(0,0,0);// Stops the ball from falling down	
 							Ball_Spin_Snooker.allballsin = false;
-							pocketed[16] = false;
+							GameObject.Find("Ball 21").GetComponent<Ball_Control_Snooker>().ReposBall(); // Respots the black
 							if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin) {
 								GetComponent<NetworkView>().RPC("RemoteTie",RPCMode.Others);
 							}
@@ -1337,7 +1337,7 @@ public class Ball_Control_Snooker : MonoBehaviour {
 		GetComponent<Rigidbody>().velocity = new Vector3(0,0,0); // Stops the ball from falling down
 		GetComponent<Rigidbody>().angularVelocity = new Vector3(0,0,0);// Stops the ball from falling down	
 		Ball_Spin_Snooker.allballsin = false;
-		pocketed[16] = false;
+		GameObject.Find("Ball 21").GetComponent<Ball_Control_Snooker>().ReposBall(); // Respots the black
 	}
 	
 	[RPC]
@@ -1567,7 +1567,7 @@ public class Ball_Control_Snooker : MonoBehaviour {
 				deltax = grabpoint.x;
 				deltay = grabpoint.z;
 				CueStickControl();
-				grabpoint = Vector3.Slerp(grabpoint1, grabpoint2, n*0.02f);
+				grabpoint = Vector3.Slerp(grabpoint1, grabpoint2, (n+2)*0.02f); // the last step applies the computed aim
 				yield return null;
 			}
 		}
@@ -1730,6 +1730,7 @@ public class Ball_Control_Snooker : MonoBehaviour {
 		yield return null;
 		if (Ball_Spin_Snooker.allballsin == true) { // If everyone was pocketed, nothing to relocate
 			computingshot = false;
+			relocating = false;
 		}
 		else {
 			if (kitchenstart) {

@@ -88,4 +88,21 @@ public class NineBallTests
         Assert.Equal(shots + 1, GUINavegation.shotcount); // and shot
         Assert.Empty(game.Exceptions);
     }
+
+    [Fact]
+    public void TheComputerKicksAroundABallInTheWayIntoTheLowestBall()
+    {
+        var game = Start9Ball(1, true);
+        Table.Clear(9, 1, 9);
+        Table.Place(0, -6f, 0f);
+        Table.Place(9, -1.5f, 0f);
+        Table.Place(1, 3f, 0f);
+        Table.Ball(0).GetComponent<Ball_Control_9Ball>().kitchenstart = false; // play from where the cue ball lies
+        game.Run("wait 0.1");
+        int mark = game.Log.Count;
+        GUINavegation.currentplayer = 2;
+        for (int i = 0; i < 100 && !game.Log.Skip(mark).Any(l => l.StartsWith("[audio] Phrases:")); i++) game.Run("wait 0.1");
+        Assert.Contains("[audio] Phrases: Your turn Player 1 at volume 1", game.Log.Skip(mark)); // a legal shot, not a foul
+        Assert.Empty(game.Exceptions);
+    }
 }

@@ -51,6 +51,18 @@ public class SnookerTests
         game.Run(Table.Shoot(towardX, towardZ, pull));
     }
 
+    /// <summary>Two players; player 1 pots the last red.</summary>
+    static Game AfterTheLastRed()
+    {
+        var game = Snooker(1, false);
+        DropCueBall(game, -7.5f, 0);
+        for (int n = 2; n <= 15; n++) Pot(n);
+        Table.Place(1, 11f, 4.5f);
+        Shoot(game, 8f, 1.5f, 11f, 4.5f, 3f);
+        Assert.Equal(1, GUINavegation.score1);
+        return game;
+    }
+
     [Fact]
     public void TheCueBallGoesInTheDAndAShotThatPotsNothingPassesTheTurn()
     {
@@ -102,12 +114,7 @@ public class SnookerTests
     [Fact]
     public void OnceTheRedsAreGoneTheColoursGoInOrder()
     {
-        var game = Snooker(1, false);
-        DropCueBall(game, -7.5f, 0);
-        for (int n = 2; n <= 15; n++) Pot(n);
-        Table.Place(1, 11f, 4.5f);
-        Shoot(game, 8f, 1.5f, 11f, 4.5f, 3f); // the last red
-        Assert.Equal(1, GUINavegation.score1);
+        var game = AfterTheLastRed();
 
         Table.Place(21, 11f, -4.5f);
         Shoot(game, 8f, -1.5f, 11f, -4.5f, 3f); // any colour after the last red, and it comes back
@@ -125,6 +132,23 @@ public class SnookerTests
         Shoot(game, 8f, -1.5f, 11f, -4.5f, 3f); // the yellow: it stays down
         Assert.Equal((10, 1), (GUINavegation.score1, GUINavegation.currentplayer));
         Assert.True(Pocketed(16));
+        Assert.Empty(game.Exceptions);
+    }
+
+    [Fact]
+    public void TheLastBlackLevellingTheScoresIsRespotted()
+    {
+        var game = AfterTheLastRed();
+        for (int n = 16; n <= 20; n++) Pot(n);
+        Ball_Spin_Snooker.lastred = false; // the colours went in order: the black is on
+        GUINavegation.score2 = 8;
+        Table.Place(21, 11f, -4.5f);
+        Shoot(game, 8f, -1.5f, 11f, -4.5f, 3f);
+        Assert.Equal((8, 8), (GUINavegation.score1, GUINavegation.score2));
+        Assert.Contains("[audio] Phrases: Tied Score at volume 1", game.Log);
+        Assert.True((Table.Ball(21).position - new Vector3(11.2f, Levels.BallY, 0)).magnitude < 0.1f, "black at " + Table.Ball(21).position);
+        Assert.False(Ball_Control_Snooker.pocketed[21]);
+        Assert.True(Pocketed(16) && Ball_Control_Snooker.pocketed[16]); // the yellow stays down
         Assert.Empty(game.Exceptions);
     }
 

@@ -56,7 +56,7 @@ public class StraightTests
         Assert.False(Ball_Control_Straight.pocketed[2]);
         Assert.Equal(1, GUINavegation.score1);
         Assert.Equal(2, GUINavegation.currentplayer);
-        Assert.True(Said(game, "Your turn Player 2"));
+        Assert.True(Said(game, "Fault. Relocate the ball. Your turn Player 2")); // no ball hit: a foul, the cue ball in hand
         Assert.Empty(game.Exceptions);
     }
 

@@ -145,8 +145,10 @@ public class ThreeBallsTests
         Table.Place(2, -2f, 0.8f);
         Table.Place(1, -4f, 0f);
         game.Run(Shoot(0, 0f, -1.5f, 0.3f)[0]); // player 1 barely moves the white: the computer's turn
+        int mark = game.Log.Count;
         for (int i = 0; i < 50 && GUINavegation.score2 == 0; i++) game.Run("wait 0.2");
         Assert.Equal(1, GUINavegation.score2);
+        Assert.Single(game.Log.Skip(mark), l => l.StartsWith("[audio] Cue:")); // one stroke
         Assert.Equal(2, GUINavegation.currentplayer);
         int shots = GUINavegation.shotcount;
         game.Run("wait 10");

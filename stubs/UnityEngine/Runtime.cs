@@ -44,6 +44,7 @@ namespace UnityStandIn
             public IEnumerator body;
             public object wait;
             public float resumeAt;
+            public int steppedFrame; // a routine resumes at most once a frame: one started in Update waits for the next
             public Coroutine handle = new Coroutine();
         }
 
@@ -196,6 +197,7 @@ namespace UnityStandIn
 
         static bool Step(Routine r)
         {
+            r.steppedFrame = Time.frameCount;
             try
             {
                 if (!r.body.MoveNext()) { r.handle.done = true; return false; }
@@ -220,7 +222,7 @@ namespace UnityStandIn
             {
                 if (!routines.Contains(r)) continue;
                 if (!r.owner || !r.owner.gameObject.activeInHierarchy) { routines.Remove(r); continue; }
-                if (!Ready(r)) continue;
+                if (r.steppedFrame == Time.frameCount || !Ready(r)) continue;
                 if (!Step(r)) routines.Remove(r);
             }
         }

@@ -381,7 +381,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
     [UnityEngine.RPC]
     public virtual void RemotePhrase()
     {
-        SpeakString(phrases[UnityScript.Lang.UnityBuiltins.parseInt(UnityEngine.Mathf.Round(UnityEngine.Random.Range(1, 16)))]);
+        SpeakString(phrases[UnityScript.Lang.UnityBuiltins.parseInt(UnityEngine.Mathf.Round(UnityEngine.Random.Range(0, 16)))]);
     }
 
     [UnityEngine.RPC]
@@ -533,7 +533,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                     GUINavegation.tempscore += 5;
                 }
 
-                SpeakString(phrases[UnityScript.Lang.UnityBuiltins.parseInt(UnityEngine.Mathf.Round(UnityEngine.Random.Range(1, 16)))]);
+                SpeakString(phrases[UnityScript.Lang.UnityBuiltins.parseInt(UnityEngine.Mathf.Round(UnityEngine.Random.Range(0, 16)))]);
                 GUINavegation.ballpocketed = true;
                 if (GUISettingss.selectionMode == 2)
                 {
@@ -1907,7 +1907,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
             deltax = grabpoint.x;
             deltay = grabpoint.z;
             CueStickControl();
-            grabpoint = UnityEngine.Vector3.Slerp(grabpoint1, grabpoint2, n * 0.02f);
+            grabpoint = UnityEngine.Vector3.Slerp(grabpoint1, grabpoint2, (n + 2) * 0.02f); // the last step applies the computed aim
             yield return null;
             n++;
         }

@@ -285,7 +285,7 @@ public class Ball_Control_3Balls : MonoBehaviour
 	[RPC]
 	public virtual void RemotePhrase()
 	{
-		SpeakString(phrases[UnityBuiltins.parseInt(Mathf.Round(UnityEngine.Random.Range(1, 16)))]);
+		SpeakString(phrases[UnityBuiltins.parseInt(Mathf.Round(UnityEngine.Random.Range(0, 16)))]);
 	}
 
 	[RPC]
@@ -458,7 +458,7 @@ public class Ball_Control_3Balls : MonoBehaviour
 							GUINavegation.rounds2 = GUINavegation.sequence;
 						}
 					}
-					SpeakString(phrases[UnityBuiltins.parseInt(Mathf.Round(UnityEngine.Random.Range(1, 16)))]);
+					SpeakString(phrases[UnityBuiltins.parseInt(Mathf.Round(UnityEngine.Random.Range(0, 16)))]);
 					if (GUISettingss.selectionMode == 2)
 					{
 						GetComponent<NetworkView>().RPC("RemotePhrase", RPCMode.Others, new object[0]);
@@ -1031,8 +1031,8 @@ public class Ball_Control_3Balls : MonoBehaviour
 
 	public virtual IEnumerator ComputerShot()
 	{
-		yield return null;
 		computershot = true;
+		yield return null;
 		Vector3 closerpos;
 		if (Vector3.Distance(worldposition[1], worldposition[0]) < Vector3.Distance(worldposition[1], worldposition[2]))
 		{
@@ -1135,7 +1135,7 @@ public class Ball_Control_3Balls : MonoBehaviour
 			deltax = grabpoint.x;
 			deltay = grabpoint.z;
 			CueStickControl();
-			grabpoint = Vector3.Slerp(grabpoint1, grabpoint2, n * 0.02f);
+			grabpoint = Vector3.Slerp(grabpoint1, grabpoint2, (n + 2) * 0.02f); // the last step applies the computed aim
 			yield return null;
 		}
 		yield return new WaitForSeconds(0.2f);

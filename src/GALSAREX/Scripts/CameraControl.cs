@@ -116,7 +116,7 @@ public class CameraControl : MonoBehaviour {
 
 			if(Input.touchCount == 1)
 			{
-				if(Input.GetTouch(0).tapCount == 2 && !whitegrabbed){
+				if(Input.GetTouch(0).tapCount == 2 && Input.GetTouch(0).phase == TouchPhase.Began && !whitegrabbed){
 					cameraRotable = true;
 					cameraZoom = true;
 					SwapTarget();
@@ -160,6 +160,8 @@ public class CameraControl : MonoBehaviour {
 				UpdateCam();
 				Quaternion rotation = Quaternion.Euler (cameraY, cameraX, 0);
 				Vector3 position = rotation*new Vector3 (0, 0, -camdistance)+mytarget;
+				if(position.y < 6.14f)
+					position.y = 6.14f;
 			
 				transform.rotation = rotation;
 				transform.position = position;	

@@ -302,7 +302,7 @@ public class Ball_Control_Straight : MonoBehaviour
 	[RPC]
 	public virtual void RemotePhrase()
 	{
-		SpeakString(phrases[UnityBuiltins.parseInt(Mathf.Round(UnityEngine.Random.Range(1, 16)))]);
+		SpeakString(phrases[UnityBuiltins.parseInt(Mathf.Round(UnityEngine.Random.Range(0, 16)))]);
 	}
 
 	[RPC]
@@ -353,13 +353,13 @@ public class Ball_Control_Straight : MonoBehaviour
 		{
 			GUINavegation.turns1++;
 			GUINavegation.currentplayer = 2;
-			SpeakString("Your turn Player 2");
+			SpeakString(RuntimeServices.Stringify(initphrase) + "Your turn Player 2");
 		}
 		else
 		{
 			GUINavegation.turns2++;
 			GUINavegation.currentplayer = 1;
-			SpeakString("Your turn Player 1");
+			SpeakString(RuntimeServices.Stringify(initphrase) + "Your turn Player 1");
 		}
 		GUINavegation.sequence = 0;
 	}
@@ -622,7 +622,7 @@ public class Ball_Control_Straight : MonoBehaviour
 		}
 		if (lowerpocket < 1 || lowerpocket > 6)
 		{
-			lowerpocket = UnityEngine.Random.Range(1, 6);
+			lowerpocket = UnityEngine.Random.Range(1, 7);
 		}
 		remoteselection = balltopocket;
 		yield return new WaitForSeconds(1f);
@@ -649,7 +649,7 @@ public class Ball_Control_Straight : MonoBehaviour
 			deltax = grabpoint.x;
 			deltay = grabpoint.z;
 			CueStickControl();
-			grabpoint = Vector3.Slerp(grabpoint1, grabpoint2, (float)n2 * 0.02f);
+			grabpoint = Vector3.Slerp(grabpoint1, grabpoint2, (float)(n2 + 2) * 0.02f); // the last step applies the computed aim
 			yield return null;
 			n2++;
 		}
@@ -1168,7 +1168,7 @@ public class Ball_Control_Straight : MonoBehaviour
 					}
 					if (Ball_Spin_Straight.selectedball == mynumber && Ball_Spin_Straight.selectedpocket == Ball_Spin_Straight.pocketedpocket)
 					{
-						SpeakString(phrases[UnityBuiltins.parseInt(Mathf.Round(UnityEngine.Random.Range(1, 16)))]);
+						SpeakString(phrases[UnityBuiltins.parseInt(Mathf.Round(UnityEngine.Random.Range(0, 16)))]);
 						Ball_Spin_Straight.selectedin = true;
 						if (GUISettingss.selectionMode == 2)
 						{
@@ -2003,7 +2003,7 @@ public class Ball_Control_Straight : MonoBehaviour
 						{
 							continue;
 						}
-						float num36 = touchDistance(Input.GetTouch(0).position, transform.position);
+						float num36 = touchDistance(Input.GetTouch(0).position, worldposition[n]);
 						if (!(num36 >= num35))
 						{
 							num35 = num36;

@@ -291,7 +291,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 	[RPC]
 	public virtual void RemotePhrase()
 	{
-		SpeakString(phrases[UnityBuiltins.parseInt(Mathf.Round(UnityEngine.Random.Range(1, 16)))]);
+		SpeakString(phrases[UnityBuiltins.parseInt(Mathf.Round(UnityEngine.Random.Range(0, 16)))]);
 	}
 	
 	[RPC]
@@ -395,7 +395,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 							GUINavegation.score2 += mynumber;
 							GUINavegation.tempscore += mynumber;
 						}
-						SpeakString(phrases[UnityBuiltins.parseInt(Mathf.Round(UnityEngine.Random.Range(1, 16)))]);
+						SpeakString(phrases[UnityBuiltins.parseInt(Mathf.Round(UnityEngine.Random.Range(0, 16)))]);
 						if ( GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin)
 						{
 							GetComponent<NetworkView>().RPC("RemotePhrase", RPCMode.Others);
@@ -1651,7 +1651,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 			deltax = grabpoint10.x;
 			deltay = grabpoint10.z;
 			CueStickControl();
-			grabpoint10 = Vector3.Slerp(grabpoint3, grabpoint21, n * 0.02f);
+			grabpoint10 = Vector3.Slerp(grabpoint3, grabpoint21, (n + 2) * 0.02f); // the last step applies the computed aim
 			yield return null;
 		}
 		yield return new WaitForSeconds(0.2f);
