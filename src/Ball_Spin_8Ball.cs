@@ -809,7 +809,7 @@ public class Ball_Spin_8Ball : MonoBehaviour
 	{
 		while (GUIQuabetix.loggedin)
 		{
-			StartCoroutine(Beam());
+			yield return StartCoroutine(Beam());
 			yield return new WaitForSeconds(2f);
 		}
 	}
@@ -869,6 +869,7 @@ public class Ball_Spin_8Ball : MonoBehaviour
 			disconncounter++;
 			if (disconncounter > 3)
 			{
+				disconncounter = 0;
 				GUINavegation.chatLog += "\n" + GUIQuabetix.opponent + " is not online. Disconnecting...";
 				GUINavegation.showchat = true;
 				yield return new WaitForSeconds(2f);
@@ -926,7 +927,7 @@ public class Ball_Spin_8Ball : MonoBehaviour
 
 	public virtual System.Collections.IEnumerator Logout()
 	{
-		WWW hs_out = new WWW(GUIQuabetix.servername + "login.php?blab_name=" + GUIQuabetix.username);
+		WWW hs_out = new WWW(GUIQuabetix.servername + "login.php?blab_name=" + WWW.EscapeURL(GUIQuabetix.username));
 		yield return hs_out;
 		if (!string.IsNullOrEmpty(hs_out.error))
 		{

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -79,6 +80,21 @@ public class OnlineTests
         game.Run("wait 3");
         Assert.Contains(other.Beam(), l => l == "003 Invitation denied from " + me + " to Carol"); // busy: a late invitation is cut
         Assert.Empty(game.Exceptions);
+    }
+
+    [Fact]
+    public void AnOpponentGoneFromTheRoomEndsTheOnlineGameOnce()
+    {
+        var game = ToOnlinePanel(new Game(withServers: true));
+        GUIQuabetix.opponent = "Bob"; // never in the room
+        GUISettingss.selectionMode = 2;
+        Application.LoadLevel("Game_8Ball");
+        game.WaitForLevel("Game_8Ball");
+        for (int i = 0; i < 100 && GUIQuabetix.loggedin; i++) game.Run("wait 0.2");
+        game.Run("wait 4");
+        Assert.False(GUIQuabetix.loggedin);
+        Assert.Equal(0, GUISettingss.selectionMode); // back to practice
+        Assert.Single(Regex.Matches(GUINavegation.chatLog, "Bob is not online. Disconnecting...")); // the polls one at a time
     }
 
     [Fact]

@@ -473,7 +473,7 @@ public class Ball_Spin_Straight : MonoBehaviour
 	public virtual IEnumerator Beacon ()
 	{
 		while (GUIQuabetix.loggedin) {
-			StartCoroutine_Auto(Beam());
+			yield return StartCoroutine_Auto(Beam());
 			yield return new WaitForSeconds(2);
 		}
 	}
@@ -529,6 +529,7 @@ public class Ball_Spin_Straight : MonoBehaviour
 		else {
 			disconncounter += 1;
 			if (disconncounter > 3) {
+				disconncounter = 0;
 				GUINavegation.chatLog = GUINavegation.chatLog + "\n" + GUIQuabetix.opponent + " is not online. Disconnecting...";
 				GUINavegation.showchat = true;
 				yield return new WaitForSeconds(2);
@@ -575,7 +576,7 @@ public class Ball_Spin_Straight : MonoBehaviour
 	public virtual IEnumerator Logout ()
 	{
 		WWW hs_out;
-		hs_out = new WWW((GUIQuabetix.servername + "login.php?blab_name=" + GUIQuabetix.username));
+		hs_out = new WWW((GUIQuabetix.servername + "login.php?blab_name=" + WWW.EscapeURL(GUIQuabetix.username)));
 		yield return hs_out;
 		if (!string.IsNullOrEmpty(hs_out.error)) {
 			print("Error: " + hs_out.error);

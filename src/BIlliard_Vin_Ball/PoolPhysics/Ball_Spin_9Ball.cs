@@ -325,7 +325,7 @@ public class Ball_Spin_9Ball : MonoBehaviour
     {
         while (GUIQuabetix.loggedin)
         {
-            StartCoroutine(Beam());
+            yield return StartCoroutine(Beam());
             yield return new WaitForSeconds(2f);
         }
     }
@@ -376,6 +376,7 @@ public class Ball_Spin_9Ball : MonoBehaviour
                 disconncounter++;
                 if (disconncounter > 3)
                 {
+                    disconncounter = 0;
                     GUINavegation.chatLog = GUINavegation.chatLog + "\n" + GUIQuabetix.opponent + " is not online. Disconnecting...";
                     GUINavegation.showchat = true;
                     yield return new WaitForSeconds(2f);
@@ -409,7 +410,7 @@ public class Ball_Spin_9Ball : MonoBehaviour
                 
                 if (ids == GUIQuabetix.opponent&&content.IndexOf("Stop Game from "+GUIQuabetix.opponent+" to "+GUIQuabetix.username) > -1)
                 {
-                    GUINavegation.chatLog = GUINavegation.chatLog + "#n" + "Game terminated by "+ GUIQuabetix.opponent+"\nDisconnecting...";
+                    GUINavegation.chatLog = GUINavegation.chatLog + "\n" + "Game terminated by "+ GUIQuabetix.opponent+"\nDisconnecting...";
                     GUINavegation.messagenabler = false;
                     GUINavegation.showchat = true;
                     yield return new WaitForSeconds(2f);
@@ -440,7 +441,7 @@ public class Ball_Spin_9Ball : MonoBehaviour
 
     public virtual IEnumerator Logout()
     {
-        var hs_out = new WWW(GUIQuabetix.servername + "login.php?blab_name=" + GUIQuabetix.username);
+        var hs_out = new WWW(GUIQuabetix.servername + "login.php?blab_name=" + WWW.EscapeURL(GUIQuabetix.username));
         yield return hs_out;
 
         if (!string.IsNullOrEmpty(hs_out.error))

@@ -259,7 +259,7 @@ public class Ball_Spin_Snooker : MonoBehaviour{
 	}
 	public virtual IEnumerator  Beacon (){
 		while (GUIQuabetix.loggedin) {
-			StartCoroutine(Beam());
+			yield return StartCoroutine(Beam());
 			yield return new WaitForSeconds(2);
 		}
 	}
@@ -306,6 +306,7 @@ public class Ball_Spin_Snooker : MonoBehaviour{
 			if (!opponentonline) {
 				disconncounter ++;
 				if (disconncounter > 3) {
+					disconncounter = 0;
 					GUINavegation.chatLog += "\n" + GUIQuabetix.opponent + " is not online. Disconnecting...";
 					GUINavegation.showchat = true;
 					yield return new WaitForSeconds(2);
@@ -351,7 +352,7 @@ public class Ball_Spin_Snooker : MonoBehaviour{
 		}
 	}
 	public virtual IEnumerator  Logout (){
-		WWW hs_out = new WWW(GUIQuabetix.servername + "login.php?blab_name="+GUIQuabetix.username);
+		WWW hs_out = new WWW(GUIQuabetix.servername + "login.php?blab_name="+WWW.EscapeURL(GUIQuabetix.username));
 		yield return hs_out;
 		if (!string.IsNullOrEmpty(hs_out.error)) {
 			print("Error: "+hs_out.error);

@@ -236,7 +236,7 @@ public class Ball_Spin_3Balls : MonoBehaviour
 	{
 		while (GUIQuabetix.loggedin)
 		{
-			StartCoroutine(Beam());
+			yield return StartCoroutine(Beam());
 			yield return new WaitForSeconds(2f);
 		}
 	}
@@ -294,6 +294,7 @@ public class Ball_Spin_3Balls : MonoBehaviour
 			disconncounter++;
 			if (disconncounter > 3)
 			{
+				disconncounter = 0;
 				GUINavegation.chatLog = GUINavegation.chatLog + "\n" + GUIQuabetix.opponent + " is not online. Disconnecting...";
 				GUINavegation.showchat = true;
 				yield return new WaitForSeconds(2f);
@@ -345,7 +346,7 @@ public class Ball_Spin_3Balls : MonoBehaviour
 
 	public virtual IEnumerator Logout()
 	{
-		WWW hs_out = new WWW(GUIQuabetix.servername + "login.php?blab_name=" + GUIQuabetix.username);
+		WWW hs_out = new WWW(GUIQuabetix.servername + "login.php?blab_name=" + WWW.EscapeURL(GUIQuabetix.username));
 		yield return hs_out;
 		if (!string.IsNullOrEmpty(hs_out.error))
 		{
