@@ -553,7 +553,7 @@ public class GUIQuabetix : MonoBehaviour {
 
 		lastID = tmpmsg.Substring(0, tmpmsg.IndexOf("^"));
 		tmpmsg = tmpmsg.Substring(tmpmsg.IndexOf("^")+1);
-		string tmpstatus = tmpmsg.Substring(0, tmpmsg.IndexOf("^"))+"|";
+		string messages = tmpmsg.Substring(0, tmpmsg.IndexOf("^"))+"|";
 		tmpmsg = tmpmsg.Substring(tmpmsg.IndexOf("^")+1)+"|";
 
 
@@ -588,66 +588,66 @@ public class GUIQuabetix : MonoBehaviour {
 			}
 		} else disconncounter = 0;
 
-		while (tmpstatus.Length>1) {
-			string tmpusername	= tmpstatus.Substring(0, tmpstatus.IndexOf("*"));
-			tmpstatus			= tmpstatus.Substring(tmpstatus.IndexOf("*")+1);
-			string tmpstatus2	= tmpstatus.Substring(tmpstatus.IndexOf("#")+1, tmpstatus.IndexOf("*")-tmpstatus.IndexOf("#")-1);
-			tmpstatus			= tmpstatus.Substring(tmpstatus.IndexOf("*")+1);
-			string tmpmsg2 		= tmpstatus.Substring(0, tmpstatus.IndexOf("|"));
-			tmpstatus			= tmpstatus.Substring(tmpstatus.IndexOf("|")+1);
+		while (messages.Length>1) {
+			string messageId	= messages.Substring(0, messages.IndexOf("*"));
+			messages			= messages.Substring(messages.IndexOf("*")+1);
+			string sender	= messages.Substring(messages.IndexOf("#")+1, messages.IndexOf("*")-messages.IndexOf("#")-1);
+			messages			= messages.Substring(messages.IndexOf("*")+1);
+			string line 		= messages.Substring(0, messages.IndexOf("|"));
+			messages			= messages.Substring(messages.IndexOf("|")+1);
 			
-			string[] tmpline = tmpmsg2.Split(" "[0]);
+			string[] words = line.Split(" "[0]);
 
-			if(invited == tmpstatus2 && tmpmsg2.IndexOf(protocol+" Invitation denied from "+invited+" to "+username)>-1){
+			if(invited == sender && line.IndexOf(protocol+" Invitation denied from "+invited+" to "+username)>-1){
 				errorstring = invited+" "+LanguageManager.GetText("DidNotAccept");
 				invited = string.Empty;
 				StartCoroutine(FadeMessage());
 			}
-			if(invitedby == tmpstatus2 && tmpmsg2.IndexOf(protocol+" Invitation cancelled from "+invitedby+" to "+username)>-1){
+			if(invitedby == sender && line.IndexOf(protocol+" Invitation cancelled from "+invitedby+" to "+username)>-1){
 				errorstring = LanguageManager.GetText("InvitationCancelled")+" "+invitedby;
 				invitedby = string.Empty;
 				StartCoroutine(FadeMessage());
 			}
 
 			//INVITATION ACCEPTED
-			if(invited == tmpstatus2 && tmpmsg2.IndexOf(protocol+" Invitation accepted from "+invited+" to "+username)>-1){
+			if(invited == sender && line.IndexOf(protocol+" Invitation accepted from "+invited+" to "+username)>-1){
 				opponent = invited;
 				msgstring = LanguageManager.GetText("ConnectingPleaseWait");
 				hidesome = true;
 				StartCoroutine(Gotoplay(1));
 			}
 			//SIMULTANEOUS INVITATIONS
-			if(invited == tmpstatus2 && tmpmsg2.StartsWith(protocol) && tmpline[1]==GUISettingss.selectionGame.ToString()  && tmpmsg2.IndexOf("invitation to "+username)>-1){
+			if(invited == sender && line.StartsWith(protocol) && words[1]==GUISettingss.selectionGame.ToString()  && line.IndexOf("invitation to "+username)>-1){
 				errorstring = LanguageManager.GetText("SimultaneousInvitations");
 				invitedby = string.Empty;
 				StartCoroutine(FadeMessage());
 			}
 			//INVITATION RECIEVED
-			if(invited == string.Empty && invitedby == string.Empty && tmpmsg2.StartsWith(protocol) && tmpmsg2.IndexOf("invitation to "+username)>-1){
-				invitedby = tmpstatus2;
+			if(invited == string.Empty && invitedby == string.Empty && line.StartsWith(protocol) && line.IndexOf("invitation to "+username)>-1){
+				invitedby = sender;
 				// response
-				int 	mypub = tmpmsg2.IndexOf(" withpublicip ",8)+14;
-				int 	myloc = tmpmsg2.IndexOf(" andlocalip ",8);
-				int 	natst = tmpmsg2.Length-12;
+				int 	pubstart = line.IndexOf(" withpublicip ",8)+14;
+				int 	locstart = line.IndexOf(" andlocalip ",8);
+				int 	natstart = line.Length-12;
 				
-				senderpubip 	= tmpmsg2.Substring(mypub, myloc-mypub);
-				senderlocip 	= tmpmsg2.Substring(myloc+12, natst-(myloc+12));
-				string tmpnat	= tmpmsg2.Substring(tmpmsg2.Length-1, 1);
+				senderpubip 	= line.Substring(pubstart, locstart-pubstart);
+				senderlocip 	= line.Substring(locstart+12, natstart-(locstart+12));
+				string tmpnat	= line.Substring(line.Length-1, 1);
 				if (tmpnat == "N")
 					sendernat = true;
 				else 
 					sendernat = false;
 				
-				tempgame 	= int.Parse(tmpline[1]);
-				tempcount 	= int.Parse(tmpline[2]);
+				tempgame 	= int.Parse(words[1]);
+				tempcount 	= int.Parse(words[2]);
 
-				msgstring = LanguageManager.GetText("InvitedToPlay")+" "+GUISettingss.Game[tempgame]+" "+LanguageManager.GetText("by")+" "+tmpstatus2+LanguageManager.GetText("DoYouWantAccept");
+				msgstring = LanguageManager.GetText("InvitedToPlay")+" "+GUISettingss.Game[tempgame]+" "+LanguageManager.GetText("by")+" "+sender+LanguageManager.GetText("DoYouWantAccept");
 				if (tempgame == 2 || tempgame == 3)
-					msgstring = LanguageManager.GetText("InvitedToPlay")+" "+GUISettingss.Game[tempgame]+LanguageManager.GetText("WithATarget")+" "+tempcount+" "+LanguageManager.GetText("by")+" "+tmpstatus2+LanguageManager.GetText("DoYouWantAccept");
+					msgstring = LanguageManager.GetText("InvitedToPlay")+" "+GUISettingss.Game[tempgame]+LanguageManager.GetText("WithATarget")+" "+tempcount+" "+LanguageManager.GetText("by")+" "+sender+LanguageManager.GetText("DoYouWantAccept");
 			}
-			if(invited == tmpstatus2 && tmpmsg2.StartsWith(protocol) && tmpline[1]!=GUISettingss.selectionGame.ToString()  && tmpmsg2.IndexOf("invitation to "+username)>-1){
+			if(invited == sender && line.StartsWith(protocol) && words[1]!=GUISettingss.selectionGame.ToString()  && line.IndexOf("invitation to "+username)>-1){
 				errorstring = invited+" sent you an invitation to play a different game. Please try again.";
-				StartCoroutine(SendMsg(protocol+" Invitation denied from "+username+" to "+tmpstatus2));
+				StartCoroutine(SendMsg(protocol+" Invitation denied from "+username+" to "+sender));
 				invited = string.Empty;
 				StartCoroutine(FadeMessage());
 			}
@@ -656,25 +656,25 @@ public class GUIQuabetix : MonoBehaviour {
 
 
 			//LATE RESPONSES CUT INVITATION
-			if((invited != tmpstatus2 && invited != string.Empty) || (invitedby != tmpstatus2 && invitedby != string.Empty)){
-				if(tmpmsg2.StartsWith(protocol) && tmpmsg2.IndexOf("invitation to "+username)>-1)
-					StartCoroutine(SendMsg(protocol+" Invitation denied from "+username+" to "+tmpstatus2));
+			if((invited != sender && invited != string.Empty) || (invitedby != sender && invitedby != string.Empty)){
+				if(line.StartsWith(protocol) && line.IndexOf("invitation to "+username)>-1)
+					StartCoroutine(SendMsg(protocol+" Invitation denied from "+username+" to "+sender));
 			}
 			//VERSION ERRORS
-			if(!tmpmsg2.StartsWith(protocol) && tmpmsg2.IndexOf("invitation to "+username)>-1){
-				StartCoroutine(SendMsg(protocol+" Different protocols from "+username+" to "+tmpstatus2));
+			if(!line.StartsWith(protocol) && line.IndexOf("invitation to "+username)>-1){
+				StartCoroutine(SendMsg(protocol+" Different protocols from "+username+" to "+sender));
 				if (invited == string.Empty && invitedby == string.Empty){
-					errorstring = tmpstatus2+" "+LanguageManager.GetText("SentInvitationDiffVersion");
+					errorstring = sender+" "+LanguageManager.GetText("SentInvitationDiffVersion");
 					StartCoroutine(FadeMessage());
 				}
 			}
-			if(invited == tmpstatus2 && tmpmsg2.IndexOf(protocol+" Different protocols from "+invited+" to "+username)>-1){
+			if(invited == sender && line.IndexOf(protocol+" Different protocols from "+invited+" to "+username)>-1){
 				errorstring = LanguageManager.GetText("VersionIncompatible");
 				invited = string.Empty;
 				StartCoroutine(FadeMessage());
 			}
 			//QUABETIX MESSAGES
-			if(tmpstatus2 == "quabeTix controller" && tmpmsg2.IndexOf("Unallowed game version "+username)>-1){
+			if(sender == "quabeTix controller" && line.IndexOf("Unallowed game version "+username)>-1){
 				errorstring = LanguageManager.GetText("Disconnected401");
 				invited = string.Empty;
 				invitedby = string.Empty;
@@ -683,8 +683,8 @@ public class GUIQuabetix : MonoBehaviour {
 			}
 
 			//SERVER READY
-			if(invitedby == tmpstatus2 && tmpmsg2.IndexOf("Server ready from "+invitedby+" to "+username)>-1){
-				serverGUID = tmpline[0];
+			if(invitedby == sender && line.IndexOf("Server ready from "+invitedby+" to "+username)>-1){
+				serverGUID = words[0];
 				Debug.Log(LanguageManager.GetText("ServerReady")+" "+serverGUID);
 				serverready = true;
 			}
