@@ -279,8 +279,7 @@ Esc 키: 현재 샷을 취소합니다
 		int k = 0;
 		while (k < translations.Length)
 		{
-			GUIContent guiTrans = new GUIContent(translations[k]);
-			textheight[k] = (int)CustomTextBox.CalcHeight(guiTrans, 950);
+			textheight[k] = (int)CustomTextBox.CalcHeight(new GUIContent(translations[k]), 950);
 			k++;
 		}
 	}

@@ -74,8 +74,7 @@ public class NetworkLevelLoad : MonoBehaviour {
 		// Notify our objects that the level and the network is ready
 		int i = 0;
 		GameObject[] objects = (GameObject[])FindObjectsOfType(typeof(GameObject));
-		int _len = objects.Length;
-		while (i < _len){
+		while (i < objects.Length){
 			objects[i].SendMessage("OnNetworkLoadedLevel", SendMessageOptions.DontRequireReceiver);
 			++i;
                 }

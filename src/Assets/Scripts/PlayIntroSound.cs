@@ -93,10 +93,10 @@ public class PlayIntroSound : MonoBehaviour
 		GUISettingss.shootline = PlayerPrefs.GetFloat("ShootLine", 0.5f);
 		GUIQuabetix.username = PlayerPrefs.GetString("Username", string.Empty);
 		GUIQuabetix.password = PlayerPrefs.GetString("Password", string.Empty);
-		GUISettingss.reflective = PlayerPrefs.GetInt("Reflections", 1) == 1 ? true : false;
-		GUISettingss.effects = PlayerPrefs.GetInt("Effects", 1) == 1 ? true : false;
-		GUISettingss.computer = PlayerPrefs.GetInt("ComputerPlayer", 1) == 1 ? true : false;
-		GUISettingss.trajectories = PlayerPrefs.GetInt("Trajectories", 1) == 1 ? true : false;
+		GUISettingss.reflective = PlayerPrefs.GetInt("Reflections", 1) == 1;
+		GUISettingss.effects = PlayerPrefs.GetInt("Effects", 1) == 1;
+		GUISettingss.computer = PlayerPrefs.GetInt("ComputerPlayer", 1) == 1;
+		GUISettingss.trajectories = PlayerPrefs.GetInt("Trajectories", 1) == 1;
 		GUISettingss.customColor.r = PlayerPrefs.GetFloat("CustomColorR", 0.5f);
 		GUISettingss.customColor.g = PlayerPrefs.GetFloat("CustomColorG", 0.5f);
 		GUISettingss.customColor.b = PlayerPrefs.GetFloat("CustomColorB", 0.5f);
@@ -111,14 +111,14 @@ public class PlayIntroSound : MonoBehaviour
 			theLangIndex = 5;
 		}
 		string theLang = Application.systemLanguage.ToString();
-		int i1 = 0;
-		while (i1 < 12)
+		int i = 0;
+		while (i < LanguageManager.langNames.Length)
 		{
-			if (LanguageManager.langNames[i1] == theLang)
+			if (LanguageManager.langNames[i] == theLang)
 			{
-				theLangIndex = i1;
+				theLangIndex = i;
 			}
-			i1++;
+			i++;
 		}
 		GUISettingss.defaultLanguage = PlayerPrefs.GetInt("Language", theLangIndex);
 		string l = "Arabic,1\nChinese,1\nEnglish,1\nFrench,1\nGerman,1\nHindi,1\nItalian,1\nJapanese,1\nKorean,1\nPortuguese,1\nRussian,1\nSpanish,1";
@@ -337,7 +337,7 @@ public class PlayIntroSound : MonoBehaviour
 		} else {
 			GUIAbout.unlocked = false;
 		}
-		if ((int)this.appStore == 0)
+		if (this.appStore == AppStore.WebStore)
 		{
 			WWW www = new WWW("https://www.quabetix.com/" + PlayIntroSound.gameNameURL + "/downloads/version.txt");
 			yield return www;
@@ -361,14 +361,14 @@ public class PlayIntroSound : MonoBehaviour
 		int theGUIHeight = Screen.height;
 		if (Screen.width < GUISettingss.widthLimit)
 		{
-			GUI.matrix = Matrix4x4.TRS(new Vector3(0, 0, 0), Quaternion.AngleAxis(0, new Vector3(0, 1, 0)), new Vector3(1f * Screen.width / GUISettingss.widthLimit, 1f * Screen.width / GUISettingss.widthLimit, 1));
+			GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(0, new Vector3(0, 1, 0)), new Vector3(1f * Screen.width / GUISettingss.widthLimit, 1f * Screen.width / GUISettingss.widthLimit, 1));
 			theGUIWidth = GUISettingss.widthLimit;
 			theGUIHeight = (GUISettingss.widthLimit * Screen.height / Screen.width);
 		}
 		GUI.skin = this.skinrest;
 		GUI.skin.label.alignment = TextAnchor.UpperCenter;
 		GUI.Label(new Rect(theGUIWidth / 2 - 100 * 2, theGUIHeight * 0.1f, 400, 50), this.messageString);
-		if ((int)this.appStore == 0)
+		if (this.appStore == AppStore.WebStore)
 		{
 			if (PlayIntroSound.publmayorversion != PlayIntroSound.mayorversion)
 			{

@@ -266,12 +266,12 @@ public class RadioStation : MonoBehaviour {
 			yield return www;
 
 
-			byte[] myarray=www.bytes;
-			for(int i=0;i<myarray.Length;i++)
-   				myarray[i]=(byte)~myarray[i];
+			byte[] songbytes=www.bytes;
+			for(int i=0;i<songbytes.Length;i++)
+   				songbytes[i]=(byte)~songbytes[i];
 
    		
-   			System.IO.File.WriteAllBytes(songspath + separator +"Temp"+ext,myarray );
+   			System.IO.File.WriteAllBytes(songspath + separator +"Temp"+ext,songbytes );
 	
 			www = new WWW("file://"+songspath + separator +"Temp"+ext);
 			yield return www;
@@ -309,13 +309,13 @@ public class RadioStation : MonoBehaviour {
 		return System.IO.Path.GetFileName(name)==name;
 	}
 	
-	public bool played(object songnumber){
+	public bool played(object songline){
 		bool ok=false;
 		
 		ok=false;
 
 		for(int i=0;i<playedSongs.Count;i++){
-			if(object.Equals(playedSongs[i], songnumber))
+			if(object.Equals(playedSongs[i], songline))
 				ok=true;
 		}
 		return ok;
@@ -330,13 +330,13 @@ public class RadioStation : MonoBehaviour {
 
 	
 
-		byte[] myarray2=www.bytes;
-		for(int i=0;i<myarray2.Length;i++)
-   			myarray2[i]=(byte)~myarray2[i];
+		byte[] songbytes=www.bytes;
+		for(int i=0;i<songbytes.Length;i++)
+   			songbytes[i]=(byte)~songbytes[i];
 
 	if (string.IsNullOrEmpty(www.error))
 			
-		System.IO.File.WriteAllBytes(songspath + separator +songfilename, myarray2);
+		System.IO.File.WriteAllBytes(songspath + separator +songfilename, songbytes);
 	else
 		Debug.Log("Error");
 
