@@ -138,12 +138,12 @@ public class CameraControl : MonoBehaviour {
 				   		 Vector2 tempPosition = Input.GetTouch(0).position;
 			        	Vector2 tempPosition2 = Input.GetTouch(1).position;
 						
-						float deltaDistance = (tempPosition - tempPosition2).magnitude;
-						if(prevdistance == 0){prevdistance = deltaDistance;deltadistance = 0;}else{
-							deltadistance = deltaDistance - prevdistance;
+						float touchDistance = (tempPosition - tempPosition2).magnitude;
+						if(prevdistance == 0){prevdistance = touchDistance;deltadistance = 0;}else{
+							deltadistance = touchDistance - prevdistance;
 			        		camdistance -= deltadistance*0.02f;
 						}
-						prevdistance = deltaDistance;
+						prevdistance = touchDistance;
 						
 					
 					}
@@ -190,9 +190,8 @@ public class CameraControl : MonoBehaviour {
 		
 		if(transform.position.y < 6.14f)
 		{
-			float templimit = 6.14f;
 			Vector3 temppos = transform.position; 
-			temppos.y = templimit;
+			temppos.y = 6.14f;
 			transform.position = temppos;
 		}
 	}
