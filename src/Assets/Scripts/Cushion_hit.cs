@@ -13,8 +13,7 @@ public class Cushion_hit : MonoBehaviour {
  }
 
 public void OnCollisionEnter(Collision collision){
-		var relativeVelocity  = collision.relativeVelocity;
-		float magnitude = relativeVelocity.magnitude;
+		float magnitude = collision.relativeVelocity.magnitude;
 	  if (collision.gameObject.name.IndexOf("Ball")>-1) {
 		GetComponent<AudioSource>().volume=(GUISettingss.volumeFX)*(0.3f+magnitude/100);
 		GetComponent<AudioSource>().Play();

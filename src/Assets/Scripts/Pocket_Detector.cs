@@ -32,9 +32,9 @@ public void OnTriggerEnter(Collider other) {
 		
 					if(other.attachedRigidbody){
 						int forceDown = -10;
-Vector3 itsMe = other.attachedRigidbody.velocity;
-itsMe.y=forceDown;
-other.attachedRigidbody.velocity=itsMe;
+Vector3 velocity = other.attachedRigidbody.velocity;
+velocity.y=forceDown;
+other.attachedRigidbody.velocity=velocity;
 						
 					}
 		
