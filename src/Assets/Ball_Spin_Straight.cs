@@ -292,7 +292,6 @@ public class Ball_Spin_Straight : MonoBehaviour
 	}
 	public virtual void Update ()
 	{
-		bool ali = true;
 		if (playinitrack) {
 			InitRack ();
 			playinitrack = false;
@@ -409,7 +408,7 @@ public class Ball_Spin_Straight : MonoBehaviour
 		if (Input.GetKeyDown("m") && !(GUINavegation.showchat)) {
 			Masse = !(Masse);
 		}
-		if (Masse == ali) {
+		if (Masse) {
 			BallColor.SetColor("_Color", new Color(0.7f, 0.7f, 0.1f, 1f));
 		}
 		else {

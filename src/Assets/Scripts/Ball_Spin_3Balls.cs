@@ -89,7 +89,6 @@ public class Ball_Spin_3Balls : MonoBehaviour
 
 	public virtual void Update()
 	{
-		bool flag = true;
 		AllStopped();
 		if ((Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl) || Input.GetKey(KeyCode.LeftCommand) || Input.GetKey(KeyCode.RightCommand)) && Input.GetKey("down"))
 		{
@@ -201,7 +200,7 @@ public class Ball_Spin_3Balls : MonoBehaviour
 		{
 			Masse = !Masse;
 		}
-		if (Masse == flag)
+		if (Masse)
 		{
 			BallColor.SetColor("_Color", new Color(0.7f, 0.7f, 0.1f, 1f));
 		}

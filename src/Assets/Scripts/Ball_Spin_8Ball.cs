@@ -331,7 +331,6 @@ public class Ball_Spin_8Ball : MonoBehaviour
 
 	public virtual void Update()
 	{
-		bool masseOn = true;
 		if (playinitrack)
 		{
 			InitRack();
@@ -448,7 +447,7 @@ public class Ball_Spin_8Ball : MonoBehaviour
 		{
 			Masse = !Masse;
 		}
-		if (Masse == masseOn)
+		if (Masse)
 		{
 			BallColor.SetColor("_Color", new Color(0.7f, 0.7f, 0.1f, 1f));
 		}

@@ -111,7 +111,6 @@ public class Ball_Spin_9Ball : MonoBehaviour
 
     public virtual void Update()
     {
-        const bool alg = true;
         AllStopped();
         float num;
         Vector3 vv5;
@@ -285,7 +284,7 @@ public class Ball_Spin_9Ball : MonoBehaviour
             Masse = !Masse;
         }
 
-        if (Masse == alg)
+        if (Masse)
         {
             BallColor.SetColor("_Color", new Color(0.7f, 0.7f, 0.1f, 1f));
         } else

@@ -129,7 +129,6 @@ public class Ball_Spin_Snooker : MonoBehaviour{
 	}
 	
 	public virtual void  Update (){
-		bool ald = true;
 		if (playinitrack) {
 			InitRack();
 			playinitrack = false;
@@ -237,7 +236,7 @@ public class Ball_Spin_Snooker : MonoBehaviour{
 		if (Input.GetKeyDown ("m") && !GUINavegation.showchat) {
 			Masse = !Masse;
 		}
-		if (Masse == ald){
+		if (Masse){
 			BallColor.SetColor("_Color", new Color(0.7f,0.7f,0.1f,1));
 		} else {
 			BallColor.SetColor("_Color", new Color(1,1,1,1));
