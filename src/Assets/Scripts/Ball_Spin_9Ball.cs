@@ -69,22 +69,17 @@ public class Ball_Spin_9Ball : MonoBehaviour
 
             if (new Vector2(x, y).magnitude > 60f)
             {
-                var nn = new Vector2(x, y).normalized * 60;
-                x = (int) nn.x;
-                y = (int) nn.y;
+                var clamped = new Vector2(x, y).normalized * 60;
+                x = (int) clamped.x;
+                y = (int) clamped.y;
             }
 
-            var x2 = x;
-            var a = -x2;
-            var vv = transform.localEulerAngles;
-            float ll;
-            vv.y = ll = a;
-            transform.localEulerAngles = vv;
-            int num = y;
-            var vv2 = transform.localEulerAngles;
-            float num2;
-            vv2.x = num2 = num;
-            transform.localEulerAngles = vv2;
+            var angles = transform.localEulerAngles;
+            angles.y = -x;
+            transform.localEulerAngles = angles;
+            angles = transform.localEulerAngles;
+            angles.x = y;
+            transform.localEulerAngles = angles;
         }
     }
 
@@ -112,30 +107,6 @@ public class Ball_Spin_9Ball : MonoBehaviour
     public virtual void Update()
     {
         AllStopped();
-        float num;
-        Vector3 vv5;
-        int num2;
-        Vector3 vv6;
-        float num3;
-        Vector3 vv7;
-        int num4;
-        Vector3 vv8;
-        float num5;
-        Vector3 vv9;
-        int num6;
-        Vector3 vv10;
-        float num7;
-        Vector3 vv11;
-        int num8;
-        Vector3 vv12;
-        float num9;
-        Vector3 vv13;
-        int num10;
-        Vector3 vv14;
-        float num11;
-        Vector3 vv15;
-        int num12;
-        Vector3 vv16;
 
         if (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl) || (Input.GetKey(KeyCode.LeftCommand) || Input.GetKey(KeyCode.RightCommand)))
         {
@@ -147,18 +118,14 @@ public class Ball_Spin_9Ball : MonoBehaviour
                     tempxAngles -= 360f;
                 }
 
-                var num13 = tempxAngles - 1f;
-                var vv = transform.localEulerAngles;
-                float yy;
-                vv.x = yy = num13;
-                transform.localEulerAngles = vv;
+                var angles = transform.localEulerAngles;
+                angles.x = tempxAngles - 1f;
+                transform.localEulerAngles = angles;
                 if (!(tempxAngles - 1f >= -60))
                 {
-                    int num14 = -60;
-                    var vv2 = transform.localEulerAngles;
-                    float num15;
-                    vv2.x = num15 = num14;
-                    transform.localEulerAngles = vv2;
+                    angles = transform.localEulerAngles;
+                    angles.x = -60;
+                    transform.localEulerAngles = angles;
                 }
             }
         }
@@ -173,18 +140,14 @@ public class Ball_Spin_9Ball : MonoBehaviour
                     tempxAngles -= 360f;
                 }
 
-                num3 = tempxAngles + 1f;
-                vv7 = transform.localEulerAngles;
-                float zz;
-                vv7.x = zz = num3;
-                transform.localEulerAngles = vv7;
+                var angles = transform.localEulerAngles;
+                angles.x = tempxAngles + 1f;
+                transform.localEulerAngles = angles;
                 if (!(tempxAngles + 1f <= 60))
                 {
-                    num4 = 60;
-                    vv8 = transform.localEulerAngles;
-                    float aaa;
-                    vv8.x = aaa = num4;
-                    transform.localEulerAngles = vv8;
+                    angles = transform.localEulerAngles;
+                    angles.x = 60;
+                    transform.localEulerAngles = angles;
                 }
             }
         }
@@ -199,18 +162,14 @@ public class Ball_Spin_9Ball : MonoBehaviour
                     tempxAngles -= 360f;
                 }
 
-                num5 = tempxAngles - 1f;
-                vv9 = transform.localEulerAngles;
-                float bbb;
-                vv9.y = bbb = num5;
-                transform.localEulerAngles = vv9;
+                var angles = transform.localEulerAngles;
+                angles.y = tempxAngles - 1f;
+                transform.localEulerAngles = angles;
                 if (!(tempxAngles - 1f >= -60))
                 {
-                    num6 = -60;
-                    vv10 = transform.localEulerAngles;
-                    float ccc;
-                    vv10.y = ccc = num6;
-                    transform.localEulerAngles = vv10;
+                    angles = transform.localEulerAngles;
+                    angles.y = -60;
+                    transform.localEulerAngles = angles;
                 }
             }
         }
@@ -225,27 +184,23 @@ public class Ball_Spin_9Ball : MonoBehaviour
                     tempxAngles -= 360f;
                 }
 
-                num7 = tempxAngles + 1f;
-                vv11 = transform.localEulerAngles;
-                float ddd;
-                vv11.y = ddd = num7;
-                transform.localEulerAngles = vv11;
+                var angles = transform.localEulerAngles;
+                angles.y = tempxAngles + 1f;
+                transform.localEulerAngles = angles;
                 if (!(tempxAngles + 1f <= 60))
                 {
-                    num8 = 60;
-                    vv12 = transform.localEulerAngles;
-                    float eee;
-                    vv12.y = eee = num8;
-                    transform.localEulerAngles = vv12;
+                    angles = transform.localEulerAngles;
+                    angles.y = 60;
+                    transform.localEulerAngles = angles;
                 }
             }
         }
 
         if (Input.GetMouseButtonDown(0) && Input.touchCount == 1)
         {
-            num = touchDistance(Input.mousePosition, transform.position);
+            float distance = touchDistance(Input.mousePosition, transform.position);
 
-            if (num < 0.2f)
+            if (distance < 0.2f)
                 if (GUISettingss.selectionMode < 2 ||
                     (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer))
                 {
@@ -297,26 +252,25 @@ public class Ball_Spin_9Ball : MonoBehaviour
     public virtual Vector3 touchPosition(Vector3 touchPos, Vector3 objectPos)
     {
         var ray = Camera.main.ScreenPointToRay(touchPos);
-        var a = Camera.main.gameObject.transform.position;
+        var cameraPosition = Camera.main.gameObject.transform.position;
 
-        var a2 = Camera.main.gameObject.transform.position;
-        var plane = new Plane(a/a2.magnitude, objectPos);
-        float num = 0f;
-        var vector = default(Vector3);
-        if (plane.Raycast(ray, out num))
+        var cameraOffset = Camera.main.gameObject.transform.position;
+        var plane = new Plane(cameraPosition/cameraOffset.magnitude, objectPos);
+        float enter = 0f;
+        var result = default(Vector3);
+        if (plane.Raycast(ray, out enter))
         {
-            vector = ray.GetPoint(num);
+            result = ray.GetPoint(enter);
         }
 
-        return vector;
+        return result;
     }
 
 
     public virtual float touchDistance(Vector3 touchPos, Vector3 objectPos)
     {
-        var cilknu = touchPosition(touchPos, objectPos);
-        float magnitude = (objectPos - cilknu).magnitude;
-        return magnitude;
+        var touchPoint = touchPosition(touchPos, objectPos);
+        return (objectPos - touchPoint).magnitude;
     }
 
 
