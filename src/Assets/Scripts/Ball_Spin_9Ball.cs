@@ -286,7 +286,7 @@ public class Ball_Spin_9Ball : MonoBehaviour
 
     public virtual IEnumerator Beam()
     {
-        var sss = new UnityScript.Lang.Array();
+        var users = new UnityScript.Lang.Array();
         var form = new WWWForm();
         form.AddField("ajx_user", GUIQuabetix.userid);
         form.AddField("ajx_name", GUIQuabetix.status + GUIQuabetix.username);
@@ -301,30 +301,30 @@ public class Ball_Spin_9Ball : MonoBehaviour
             string text = www.text;
             GUIQuabetix.lastID = text.Substring(0,text.IndexOf("^"));
             text = text.Substring(text.IndexOf("^")+1);
-            string nicklist = text.Substring(0,text.IndexOf("^"))+"|";
+            string messages = text.Substring(0,text.IndexOf("^"))+"|";
             text = text.Substring(text.IndexOf("^") + 1) + "|";
             while (text.Length>1)
             {
-                if ((text.Substring(0,text.IndexOf("*"))).ToLower().IndexOf("quabetix") < 0) sss.Push(text.Substring(0, text.IndexOf("*")));
+                if ((text.Substring(0,text.IndexOf("*"))).ToLower().IndexOf("quabetix") < 0) users.Push(text.Substring(0, text.IndexOf("*")));
                 text = text.Substring(text.IndexOf("|")+1);
             }
 
-            bool oppnline = false;
-            if (sss.length > 0)
+            bool opponentOnline = false;
+            if (users.length > 0)
             {
-                string[] username = new string[sss.length];
-                string[] id = new string[sss.length];
+                string[] username = new string[users.length];
+                string[] id = new string[users.length];
                 int ii = 0;
-                while (ii < sss.length)
+                while (ii < users.length)
                 {
-                    string itt = (string)sss[ii];
-                    id[ii] = itt.Substring(0, itt.IndexOf("#"));
-                    username[ii] = itt.Substring(itt.IndexOf("#") + 1);
-                    if (GUIQuabetix.opponent == username[ii]) oppnline = true;
+                    string entry = (string)users[ii];
+                    id[ii] = entry.Substring(0, entry.IndexOf("#"));
+                    username[ii] = entry.Substring(entry.IndexOf("#") + 1);
+                    if (GUIQuabetix.opponent == username[ii]) opponentOnline = true;
                     ii++;
                 }
             }
-            if (!oppnline)
+            if (!opponentOnline)
             {
                 disconncounter++;
                 if (disconncounter > 3)
@@ -344,24 +344,24 @@ public class Ball_Spin_9Ball : MonoBehaviour
                 disconncounter = 0;
             }
 
-            while (nicklist.Length > 1)
+            while (messages.Length > 1)
             {
-                string username = nicklist.Substring(0, nicklist.IndexOf("*"));
-                nicklist = nicklist.Substring(nicklist.IndexOf("*") + 1);
-                string ids = nicklist.Substring(nicklist.IndexOf("#") + 1, nicklist.IndexOf("*") - nicklist.IndexOf("#")-1);
-                nicklist = nicklist.Substring(nicklist.IndexOf("*") + 1);
-                string content = nicklist.Substring(0, nicklist.IndexOf("|"));
-                nicklist = nicklist.Substring(nicklist.IndexOf("|") + 1);
+                string messageId = messages.Substring(0, messages.IndexOf("*"));
+                messages = messages.Substring(messages.IndexOf("*") + 1);
+                string sender = messages.Substring(messages.IndexOf("#") + 1, messages.IndexOf("*") - messages.IndexOf("#")-1);
+                messages = messages.Substring(messages.IndexOf("*") + 1);
+                string content = messages.Substring(0, messages.IndexOf("|"));
+                messages = messages.Substring(messages.IndexOf("|") + 1);
                 string[] contentarr = content.Split(" "[0]);
 
-                if (ids == GUIQuabetix.opponent&&content.IndexOf("Ball position from " + GUIQuabetix.opponent + " to " + GUIQuabetix.username)> -1)
+                if (sender == GUIQuabetix.opponent&&content.IndexOf("Ball position from " + GUIQuabetix.opponent + " to " + GUIQuabetix.username)> -1)
                 {
                     Balls[UnityBuiltins.parseInt(contentarr[7])].transform.position = new Vector3(UnityBuiltins.parseFloat(contentarr[9]), UnityBuiltins.parseFloat(contentarr[10]), UnityBuiltins.parseFloat(contentarr[11]));
                     Balls[UnityBuiltins.parseInt(contentarr[7])].transform.rotation = new Quaternion(UnityBuiltins.parseFloat(contentarr[13]), UnityBuiltins.parseFloat(contentarr[14]), UnityBuiltins.parseFloat(contentarr[15]), UnityBuiltins.parseFloat(contentarr[16]));
 
                 }
                 
-                if (ids == GUIQuabetix.opponent&&content.IndexOf("Stop Game from "+GUIQuabetix.opponent+" to "+GUIQuabetix.username) > -1)
+                if (sender == GUIQuabetix.opponent&&content.IndexOf("Stop Game from "+GUIQuabetix.opponent+" to "+GUIQuabetix.username) > -1)
                 {
                     GUINavegation.chatLog = GUINavegation.chatLog + "\n" + "Game terminated by "+ GUIQuabetix.opponent+"\nDisconnecting...";
                     GUINavegation.messagenabler = false;
@@ -374,7 +374,7 @@ public class Ball_Spin_9Ball : MonoBehaviour
                     GUISettingss.selectionMode = 0;
                 }
 
-                if (ids == GUIQuabetix.opponent && content.IndexOf("Send Message from " + GUIQuabetix.opponent + " to " + GUIQuabetix.username) > -1)
+                if (sender == GUIQuabetix.opponent && content.IndexOf("Send Message from " + GUIQuabetix.opponent + " to " + GUIQuabetix.username) > -1)
                 {
                     GUINavegation.chatLog = GUINavegation.chatLog + "\n" + (GUIQuabetix.opponent + "        ").Substring(0, 8) + ": " + content.Substring(content.IndexOf(":")+1);
                     GUINavegation.showchat = true;
