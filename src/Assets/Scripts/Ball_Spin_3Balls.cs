@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -55,19 +54,19 @@ public class Ball_Spin_3Balls : MonoBehaviour
 	{
 		if (allstopped)
 		{
-			float num = Input.mousePosition.x - (float)Screen.width * spinballposition.x;
-			float num2 = Input.mousePosition.y - (float)Screen.height * spinballposition.y;
-			Vector2 vector = new Vector2(num, num2);
-			if (!(vector.magnitude <= 60f))
+			float dx = Input.mousePosition.x - Screen.width * spinballposition.x;
+			float dy = Input.mousePosition.y - Screen.height * spinballposition.y;
+			Vector2 offset = new Vector2(dx, dy);
+			if (!(offset.magnitude <= 60f))
 			{
-				vector = new Vector2(num, num2).normalized * 60;
-				num = vector.x;
-				num2 = vector.y;
+				offset = new Vector2(dx, dy).normalized * 60;
+				dx = offset.x;
+				dy = offset.y;
 			}
-			float y = 0f - num;
+			float y = 0f - dx;
 			Vector3 localEulerAngles = base.transform.localEulerAngles;
 			base.transform.localEulerAngles = new Vector3(localEulerAngles.x, y, localEulerAngles.z);
-			float x = num2;
+			float x = dy;
 			Vector3 localEulerAngles2 = base.transform.localEulerAngles;
 			base.transform.localEulerAngles = new Vector3(x, localEulerAngles2.y, localEulerAngles2.z);
 		}
@@ -97,15 +96,13 @@ public class Ball_Spin_3Balls : MonoBehaviour
 			{
 				tempxAngles -= 360f;
 			}
-			float num = tempxAngles - 1f;
 			Vector3 localEulerAngles = base.transform.localEulerAngles;
-			localEulerAngles.x = num;
+			localEulerAngles.x = tempxAngles - 1f;
 			base.transform.localEulerAngles = localEulerAngles;
 			if (tempxAngles - 1f < -60f)
 			{
-				num = -60f;
 				Vector3 localEulerAngles2 = base.transform.localEulerAngles;
-				localEulerAngles2.x = num;
+				localEulerAngles2.x = -60f;
 				base.transform.localEulerAngles = localEulerAngles2;
 			}
 		}
@@ -116,15 +113,13 @@ public class Ball_Spin_3Balls : MonoBehaviour
 			{
 				tempxAngles -= 360f;
 			}
-			float num2 = tempxAngles + 1f;
 			Vector3 localEulerAngles3 = base.transform.localEulerAngles;
-			localEulerAngles3.x = num2;
+			localEulerAngles3.x = tempxAngles + 1f;
 			base.transform.localEulerAngles = localEulerAngles3;
 			if (tempxAngles + 1f > 60f)
 			{
-				num2 = 60f;
 				Vector3 localEulerAngles4 = base.transform.localEulerAngles;
-				localEulerAngles4.x = num2;
+				localEulerAngles4.x = 60f;
 				base.transform.localEulerAngles = localEulerAngles4;
 			}
 		}
@@ -135,15 +130,13 @@ public class Ball_Spin_3Balls : MonoBehaviour
 			{
 				tempxAngles -= 360f;
 			}
-			float num3 = tempxAngles - 1f;
 			Vector3 localEulerAngles5 = base.transform.localEulerAngles;
-			localEulerAngles5.y = num3;
+			localEulerAngles5.y = tempxAngles - 1f;
 			base.transform.localEulerAngles = localEulerAngles5;
 			if (tempxAngles - 1f < -60f)
 			{
-				num3 = -60f;
 				Vector3 localEulerAngles6 = base.transform.localEulerAngles;
-				localEulerAngles6.y = num3;
+				localEulerAngles6.y = -60f;
 				base.transform.localEulerAngles = localEulerAngles6;
 			}
 		}
@@ -154,22 +147,20 @@ public class Ball_Spin_3Balls : MonoBehaviour
 			{
 				tempxAngles -= 360f;
 			}
-			float num4 = tempxAngles + 1f;
 			Vector3 localEulerAngles7 = base.transform.localEulerAngles;
-			localEulerAngles7.y = num4;
+			localEulerAngles7.y = tempxAngles + 1f;
 			base.transform.localEulerAngles = localEulerAngles7;
 			if (tempxAngles + 1f > 60f)
 			{
-				num4 = 60f;
 				Vector3 localEulerAngles8 = base.transform.localEulerAngles;
-				localEulerAngles8.y = num4;
+				localEulerAngles8.y = 60f;
 				base.transform.localEulerAngles = localEulerAngles8;
 			}
 		}
 		if (Input.GetMouseButtonDown(0) && Input.touchCount == 1)
 		{
-			float num5 = touchDistance(Input.mousePosition, base.transform.position);
-			if (!(num5 >= 0.2f) && (GUISettingss.selectionMode < 2 || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)))
+			float distance = touchDistance(Input.mousePosition, base.transform.position);
+			if (!(distance >= 0.2f) && (GUISettingss.selectionMode < 2 || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)))
 			{
 				if (!bigSpinBall.active)
 				{
@@ -227,8 +218,8 @@ public class Ball_Spin_3Balls : MonoBehaviour
 
 	public virtual float touchDistance(Vector3 touchPos, Vector3 objectPos)
 	{
-		Vector3 vector = touchPosition(touchPos, objectPos);
-		return (objectPos - vector).magnitude;
+		Vector3 touchPoint = touchPosition(touchPos, objectPos);
+		return (objectPos - touchPoint).magnitude;
 	}
 
 	public virtual IEnumerator Beacon()
@@ -261,34 +252,34 @@ public class Ball_Spin_3Balls : MonoBehaviour
 		string text = www.text;
 		GUIQuabetix.lastID = text.Substring(0, text.IndexOf("^"));
 		text = text.Substring(text.IndexOf("^") + 1);
-		string text2 = text.Substring(0, text.IndexOf("^")) + "|";
+		string messages = text.Substring(0, text.IndexOf("^")) + "|";
 		text = text.Substring(text.IndexOf("^") + 1) + "|";
-		UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+		UnityScript.Lang.Array users = new UnityScript.Lang.Array();
 		while (text.Length > 1)
 		{
 			if (text.Substring(0, text.IndexOf("*")).ToLower().IndexOf("quabetix") < 0)
 			{
-				array.Push(text.Substring(0, text.IndexOf("*")));
+				users.Push(text.Substring(0, text.IndexOf("*")));
 			}
 			text = text.Substring(text.IndexOf("|") + 1);
 		}
-		bool flag = false;
-		if (array.length > 0)
+		bool opponentOnline = false;
+		if (users.length > 0)
 		{
-			string[] array2 = new string[array.length];
-			string[] array3 = new string[array.length];
-			for (n = 0; n < array.length; n++)
+			string[] names = new string[users.length];
+			string[] ids = new string[users.length];
+			for (n = 0; n < users.length; n++)
 			{
-				string text3 = (string)((!(array[n] is string)) ? RuntimeServices.Coerce(array[n], typeof(string)) : array[n]);
-				array3[n] = text3.Substring(0, text3.IndexOf("#"));
-				array2[n] = text3.Substring(text3.IndexOf("#") + 1);
-				if (GUIQuabetix.opponent == array2[n])
+				string entry = (string)users[n];
+				ids[n] = entry.Substring(0, entry.IndexOf("#"));
+				names[n] = entry.Substring(entry.IndexOf("#") + 1);
+				if (GUIQuabetix.opponent == names[n])
 				{
-					flag = true;
+					opponentOnline = true;
 				}
 			}
 		}
-		if (!flag)
+		if (!opponentOnline)
 		{
 			disconncounter++;
 			if (disconncounter > 3)
@@ -306,26 +297,26 @@ public class Ball_Spin_3Balls : MonoBehaviour
 		{
 			disconncounter = 0;
 		}
-		while (text2.Length > 1)
+		while (messages.Length > 1)
 		{
-			string text4 = text2.Substring(0, text2.IndexOf("*"));
-			text2 = text2.Substring(text2.IndexOf("*") + 1);
-			string text5 = text2.Substring(text2.IndexOf("#") + 1, text2.IndexOf("*") - text2.IndexOf("#") - 1);
-			text2 = text2.Substring(text2.IndexOf("*") + 1);
-			string text6 = text2.Substring(0, text2.IndexOf("|"));
-			text2 = text2.Substring(text2.IndexOf("|") + 1);
-			string[] array4 = text6.Split(" "[0]);
-			if (text5 == GUIQuabetix.opponent && text6.IndexOf("Ball position from " + GUIQuabetix.opponent + " to " + GUIQuabetix.username) > -1)
+			string messageId = messages.Substring(0, messages.IndexOf("*"));
+			messages = messages.Substring(messages.IndexOf("*") + 1);
+			string sender = messages.Substring(messages.IndexOf("#") + 1, messages.IndexOf("*") - messages.IndexOf("#") - 1);
+			messages = messages.Substring(messages.IndexOf("*") + 1);
+			string line = messages.Substring(0, messages.IndexOf("|"));
+			messages = messages.Substring(messages.IndexOf("|") + 1);
+			string[] words = line.Split(" "[0]);
+			if (sender == GUIQuabetix.opponent && line.IndexOf("Ball position from " + GUIQuabetix.opponent + " to " + GUIQuabetix.username) > -1)
 			{
-				int num = -1;
-				float[] array5 = new float[7];
-				if (array4.Length > 16 && int.TryParse(array4[7], out num) && num >= 0 && num < Balls.Length && float.TryParse(array4[9], out array5[0]) && float.TryParse(array4[10], out array5[1]) && float.TryParse(array4[11], out array5[2]) && float.TryParse(array4[13], out array5[3]) && float.TryParse(array4[14], out array5[4]) && float.TryParse(array4[15], out array5[5]) && float.TryParse(array4[16], out array5[6]))
+				int ballIndex = -1;
+				float[] values = new float[7];
+				if (words.Length > 16 && int.TryParse(words[7], out ballIndex) && ballIndex >= 0 && ballIndex < Balls.Length && float.TryParse(words[9], out values[0]) && float.TryParse(words[10], out values[1]) && float.TryParse(words[11], out values[2]) && float.TryParse(words[13], out values[3]) && float.TryParse(words[14], out values[4]) && float.TryParse(words[15], out values[5]) && float.TryParse(words[16], out values[6]))
 				{
-					Balls[num].transform.position = new Vector3(array5[0], array5[1], array5[2]);
-					Balls[num].transform.rotation = new Quaternion(array5[3], array5[4], array5[5], array5[6]);
+					Balls[ballIndex].transform.position = new Vector3(values[0], values[1], values[2]);
+					Balls[ballIndex].transform.rotation = new Quaternion(values[3], values[4], values[5], values[6]);
 				}
 			}
-			if (text5 == GUIQuabetix.opponent && text6.IndexOf("Stop Game from " + GUIQuabetix.opponent + " to " + GUIQuabetix.username) > -1)
+			if (sender == GUIQuabetix.opponent && line.IndexOf("Stop Game from " + GUIQuabetix.opponent + " to " + GUIQuabetix.username) > -1)
 			{
 				GUINavegation.chatLog = GUINavegation.chatLog + "\nGame terminated by" + " " + GUIQuabetix.opponent + "\nDisconnecting...";
 				GUINavegation.messagenabler = false;
@@ -335,9 +326,9 @@ public class Ball_Spin_3Balls : MonoBehaviour
 				GUINavegation.showchat = false;
 				GUISettingss.selectionMode = 0;
 			}
-			if (text5 == GUIQuabetix.opponent && text6.IndexOf("Send Message from " + GUIQuabetix.opponent + " to " + GUIQuabetix.username) > -1)
+			if (sender == GUIQuabetix.opponent && line.IndexOf("Send Message from " + GUIQuabetix.opponent + " to " + GUIQuabetix.username) > -1)
 			{
-				GUINavegation.chatLog = GUINavegation.chatLog + "\n" + (GUIQuabetix.opponent + "        ").Substring(0, 8) + ": " + text6.Substring(text6.IndexOf(":") + 1);
+				GUINavegation.chatLog = GUINavegation.chatLog + "\n" + (GUIQuabetix.opponent + "        ").Substring(0, 8) + ": " + line.Substring(line.IndexOf(":") + 1);
 				GUINavegation.showchat = true;
 			}
 		}
