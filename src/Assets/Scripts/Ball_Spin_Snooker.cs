@@ -102,11 +102,11 @@ public class Ball_Spin_Snooker : MonoBehaviour{
 			}
 			px = -px;
 			Vector3 localEulerAngles = transform.localEulerAngles;
-			float _localEulerAngles_y_ = localEulerAngles.y = px;
-			Vector3 _transform_localEulerAngles_ = transform.localEulerAngles = localEulerAngles;
+			localEulerAngles.y = px;
+			transform.localEulerAngles = localEulerAngles;
 			Vector3 localEulerAngles2 = transform.localEulerAngles;
-			float _localEulerAngles_x_ = localEulerAngles2.x = py;
-			Vector3 _transform_localEulerAngles_2 = transform.localEulerAngles = localEulerAngles2;
+			localEulerAngles2.x = py;
+			transform.localEulerAngles = localEulerAngles2;
 		}
 	}
 	
@@ -150,13 +150,12 @@ public class Ball_Spin_Snooker : MonoBehaviour{
 				}
 				newangle = angle-1;
 				Vector3 localEulerAngles3 = transform.localEulerAngles;
-				float _localEulerAngles_x_3 = localEulerAngles3.x = newangle;
-				Vector3 _transform_localEulerAngles_3 = transform.localEulerAngles = localEulerAngles3;
+				localEulerAngles3.x = newangle;
+				transform.localEulerAngles = localEulerAngles3;
 				if (angle-1< -60) {
-					int num_01 = -60;
 					Vector3 localEulerAngles4 = transform.localEulerAngles;
-					float _localEulerAngles_x_4 = localEulerAngles4.x = num_01;
-					Vector3 _transform_localEulerAngles_4 = transform.localEulerAngles = localEulerAngles4;
+					localEulerAngles4.x = -60;
+					transform.localEulerAngles = localEulerAngles4;
 				}
 			}
 			if (Input.GetKey ("up")) {
@@ -166,13 +165,12 @@ public class Ball_Spin_Snooker : MonoBehaviour{
 				}
 				degree_alpha = angle+1;
 				Vector3 localEulerAngles5 = transform.localEulerAngles;
-				float _localEulerAngles_x_5 = localEulerAngles5.x = degree_alpha;
-				Vector3 _transform_localEulerAngles_5 = transform.localEulerAngles = localEulerAngles5;
+				localEulerAngles5.x = degree_alpha;
+				transform.localEulerAngles = localEulerAngles5;
 				if (angle+1 > 60) {
-					int num_02 = 60;
 					Vector3 localEulerAngles6 = transform.localEulerAngles;
-					float _localEulerAngles_x_6 = localEulerAngles6.x = num_02;
-					Vector3 _transform_localEulerAngles_6 = transform.localEulerAngles = localEulerAngles6;
+					localEulerAngles6.x = 60;
+					transform.localEulerAngles = localEulerAngles6;
 				}
 			}
 			if (Input.GetKey ("right")) {
@@ -182,13 +180,12 @@ public class Ball_Spin_Snooker : MonoBehaviour{
 				}
 				newangle = angle-1;
 				Vector3 localEulerAngles7 = transform.localEulerAngles;
-				float _localEulerAngles_y_7 = localEulerAngles7.y = newangle;
-				Vector3 _transform_localEulerAngles_7 = transform.localEulerAngles = localEulerAngles7;
+				localEulerAngles7.y = newangle;
+				transform.localEulerAngles = localEulerAngles7;
 				if (angle-1< -60) {
-					int num_03 = -60;
 					Vector3 localEulerAngles8 = transform.localEulerAngles;
-					float _localEulerAngles_y_8 = localEulerAngles8.y = num_03;
-					Vector3 _transform_localEulerAngles_8 = transform.localEulerAngles = localEulerAngles8;
+					localEulerAngles8.y = -60;
+					transform.localEulerAngles = localEulerAngles8;
 				}
 			}
 			if (Input.GetKey ("left")) {
@@ -198,19 +195,17 @@ public class Ball_Spin_Snooker : MonoBehaviour{
 				}
 				degree_alpha = angle+1;
 				Vector3 localEulerAngles9 = transform.localEulerAngles;
-				float _localEulerAngles_y_9 = localEulerAngles9.y = degree_alpha;
-				Vector3 _transform_localEulerAngles_9 = transform.localEulerAngles = localEulerAngles9;
+				localEulerAngles9.y = degree_alpha;
+				transform.localEulerAngles = localEulerAngles9;
 				if (angle+1 > 60) {
-					int num_04 = 60;
 					Vector3 localEulerAngles10 = transform.localEulerAngles;
-					float _localEulerAngles_y_10 = localEulerAngles10.y = num_04;
-					Vector3 _transform_localEulerAngles_10 = transform.localEulerAngles = localEulerAngles10;
+					localEulerAngles10.y = 60;
+					transform.localEulerAngles = localEulerAngles10;
 				}
 			}
 		}
 		if (Input.GetMouseButtonDown (0) && (Input.touchCount == 1)) {
-		Vector3 _touchPos_ = Input.mousePosition;
-		float dist = touchDistance(_touchPos_,transform.position);
+		float dist = touchDistance(Input.mousePosition,transform.position);
 		if (dist < 0.2f) {
 			if (GUISettingss.selectionMode < 2 || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)) {
 				if (!bigSpinBall.active && !CameraControl.whitegrabbed) {
@@ -229,8 +224,8 @@ public class Ball_Spin_Snooker : MonoBehaviour{
 		if (bigSpinBall.active) {
 			transform.localEulerAngles = bigSpinBall.transform.localEulerAngles;
 		}
-		if ((prevRotation != new Vector3((float)0, (float)0, (float)0)) && (transform.localEulerAngles == new Vector3((float)0, (float)0, (float)0))) {
-			bigSpinBall.transform.localEulerAngles = new Vector3((float)0, (float)0, (float)0);
+		if ((prevRotation != new Vector3(0f, 0f, 0f)) && (transform.localEulerAngles == new Vector3(0f, 0f, 0f))) {
+			bigSpinBall.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
 		}
 		prevRotation = transform.localEulerAngles;
 		if (Input.GetKeyDown ("m") && !GUINavegation.showchat) {
@@ -264,7 +259,7 @@ public class Ball_Spin_Snooker : MonoBehaviour{
 	}
 	public virtual IEnumerator  Beam (){
 		WWWForm b_inform = new WWWForm();
-		b_inform.AddField("ajx_user", (GUIQuabetix.userid).ToString());
+		b_inform.AddField("ajx_user", GUIQuabetix.userid);
 		b_inform.AddField("ajx_name", GUIQuabetix.status + GUIQuabetix.username);
 		b_inform.AddField("ajx_last", GUIQuabetix.lastID);
 		b_inform.AddField("ajx_zone", 0);
@@ -280,7 +275,7 @@ public class Ball_Spin_Snooker : MonoBehaviour{
 			string data = hs_get.text;
 			GUIQuabetix.lastID = data.Substring(0,data.IndexOf("^"));
 			data = data.Substring(data.IndexOf("^")+1);
-			string blabid = data.Substring(0,data.IndexOf("^"))+"|";
+			string messages = data.Substring(0,data.IndexOf("^"))+"|";
 			data = data.Substring(data.IndexOf("^")+1)+"|";
 			Array b_names = new Array();
 			while (data.Length > 1) {
@@ -316,13 +311,13 @@ public class Ball_Spin_Snooker : MonoBehaviour{
 			}else {
 				disconncounter = 0;
 			}
-			while (blabid.Length > 1) {
-				var packid = blabid.Substring(0,blabid.IndexOf("*"));
-				blabid = blabid.Substring(blabid.IndexOf("*")+1);
-				var sname = blabid.Substring(blabid.IndexOf("#")+1,blabid.IndexOf("*")-blabid.IndexOf("#")-1);
-				blabid = blabid.Substring(blabid.IndexOf("*")+1);
-				var blab = blabid.Substring(0,blabid.IndexOf("|"));
-				blabid = blabid.Substring(blabid.IndexOf("|")+1);
+			while (messages.Length > 1) {
+				var packid = messages.Substring(0,messages.IndexOf("*"));
+				messages = messages.Substring(messages.IndexOf("*")+1);
+				var sname = messages.Substring(messages.IndexOf("#")+1,messages.IndexOf("*")-messages.IndexOf("#")-1);
+				messages = messages.Substring(messages.IndexOf("*")+1);
+				var blab = messages.Substring(0,messages.IndexOf("|"));
+				messages = messages.Substring(messages.IndexOf("|")+1);
 				string[] blab_data;
 				if (sname==GUIQuabetix.opponent && blab.IndexOf("Ball position from " + GUIQuabetix.opponent + " to " + GUIQuabetix.username) > -1) {
 					blab_data = blab.Split(" "[0]);
@@ -361,7 +356,7 @@ public class Ball_Spin_Snooker : MonoBehaviour{
 	}
 	public virtual IEnumerator  SendMsg ( string  msg  ){
 		WWWForm b_form = new WWWForm();
-		b_form.AddField("ajx_user", (GUIQuabetix.userid).ToString());
+		b_form.AddField("ajx_user", GUIQuabetix.userid);
 		b_form.AddField("ajx_name", GUIQuabetix.status + GUIQuabetix.username);
 		b_form.AddField("ajx_last", GUIQuabetix.lastID);
 		b_form.AddField("ajx_zone", 0);
