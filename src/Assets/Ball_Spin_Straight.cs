@@ -309,8 +309,6 @@ public class Ball_Spin_Straight : MonoBehaviour
 			GetComponent<AudioSource>().Play();
 			playsound = false;
 		}
-		float y;
-		float x;
 		Vector3 angles;
 		if (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl) || Input.GetKey(KeyCode.LeftCommand) || Input.GetKey(KeyCode.RightCommand)) {
 			if (Input.GetKey("down")) {
@@ -318,9 +316,8 @@ public class Ball_Spin_Straight : MonoBehaviour
 				if (!(tempxAngles <= 180)) {
 					tempxAngles -= 360;
 				}
-				y = tempxAngles - 1;
 				angles = this.transform.localEulerAngles;
-				angles.x = y;
+				angles.x = tempxAngles - 1;
 				this.transform.localEulerAngles = angles;
 				if (!((tempxAngles - 1) >= -60)) {
 					angles = this.transform.localEulerAngles;
@@ -335,9 +332,8 @@ public class Ball_Spin_Straight : MonoBehaviour
 				if (!(tempxAngles <= 180)) {
 					tempxAngles -= 360;
 				}
-				x = tempxAngles + 1;
 				angles = this.transform.localEulerAngles;
-				angles.x = x;
+				angles.x = tempxAngles + 1;
 				this.transform.localEulerAngles = angles;
 				if (!((tempxAngles + 1) <= 60)) {
 					angles = this.transform.localEulerAngles;
@@ -352,9 +348,8 @@ public class Ball_Spin_Straight : MonoBehaviour
 				if (!(tempxAngles <= 180)) {
 					tempxAngles -= 360;
 				}
-				y = tempxAngles - 1;
 				angles = this.transform.localEulerAngles;
-				angles.y = y;
+				angles.y = tempxAngles - 1;
 				this.transform.localEulerAngles = angles;
 				if (!((tempxAngles - 1) >= -60)) {
 					angles = this.transform.localEulerAngles;
@@ -369,9 +364,8 @@ public class Ball_Spin_Straight : MonoBehaviour
 				if (!(tempxAngles <= 180)) {
 					tempxAngles -= 360;
 				}
-				x = tempxAngles + 1;
 				angles = this.transform.localEulerAngles;
-				angles.y = x;
+				angles.y = tempxAngles + 1;
 				this.transform.localEulerAngles = angles;
 				if (!((tempxAngles + 1) <= 60)) {
 					angles = this.transform.localEulerAngles;
