@@ -69,22 +69,17 @@ public class Ball_Spin_9Ball : MonoBehaviour
 
             if (new Vector2(x, y).magnitude > 60f)
             {
-                var nn = new Vector2(x, y).normalized * 60;
-                x = (int) nn.x;
-                y = (int) nn.y;
+                var clamped = new Vector2(x, y).normalized * 60;
+                x = (int) clamped.x;
+                y = (int) clamped.y;
             }
 
-            var x2 = x;
-            var a = -x2;
-            var vv = transform.localEulerAngles;
-            float ll;
-            vv.y = ll = a;
-            transform.localEulerAngles = vv;
-            int num = y;
-            var vv2 = transform.localEulerAngles;
-            float num2;
-            vv2.x = num2 = num;
-            transform.localEulerAngles = vv2;
+            var angles = transform.localEulerAngles;
+            angles.y = -x;
+            transform.localEulerAngles = angles;
+            angles = transform.localEulerAngles;
+            angles.x = y;
+            transform.localEulerAngles = angles;
         }
     }
 
@@ -111,32 +106,7 @@ public class Ball_Spin_9Ball : MonoBehaviour
 
     public virtual void Update()
     {
-        const bool alg = true;
         AllStopped();
-        float num;
-        Vector3 vv5;
-        int num2;
-        Vector3 vv6;
-        float num3;
-        Vector3 vv7;
-        int num4;
-        Vector3 vv8;
-        float num5;
-        Vector3 vv9;
-        int num6;
-        Vector3 vv10;
-        float num7;
-        Vector3 vv11;
-        int num8;
-        Vector3 vv12;
-        float num9;
-        Vector3 vv13;
-        int num10;
-        Vector3 vv14;
-        float num11;
-        Vector3 vv15;
-        int num12;
-        Vector3 vv16;
 
         if (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl) || (Input.GetKey(KeyCode.LeftCommand) || Input.GetKey(KeyCode.RightCommand)))
         {
@@ -148,18 +118,14 @@ public class Ball_Spin_9Ball : MonoBehaviour
                     tempxAngles -= 360f;
                 }
 
-                var num13 = tempxAngles - 1f;
-                var vv = transform.localEulerAngles;
-                float yy;
-                vv.x = yy = num13;
-                transform.localEulerAngles = vv;
+                var angles = transform.localEulerAngles;
+                angles.x = tempxAngles - 1f;
+                transform.localEulerAngles = angles;
                 if (!(tempxAngles - 1f >= -60))
                 {
-                    int num14 = -60;
-                    var vv2 = transform.localEulerAngles;
-                    float num15;
-                    vv2.x = num15 = num14;
-                    transform.localEulerAngles = vv2;
+                    angles = transform.localEulerAngles;
+                    angles.x = -60;
+                    transform.localEulerAngles = angles;
                 }
             }
         }
@@ -174,18 +140,14 @@ public class Ball_Spin_9Ball : MonoBehaviour
                     tempxAngles -= 360f;
                 }
 
-                num3 = tempxAngles + 1f;
-                vv7 = transform.localEulerAngles;
-                float zz;
-                vv7.x = zz = num3;
-                transform.localEulerAngles = vv7;
+                var angles = transform.localEulerAngles;
+                angles.x = tempxAngles + 1f;
+                transform.localEulerAngles = angles;
                 if (!(tempxAngles + 1f <= 60))
                 {
-                    num4 = 60;
-                    vv8 = transform.localEulerAngles;
-                    float aaa;
-                    vv8.x = aaa = num4;
-                    transform.localEulerAngles = vv8;
+                    angles = transform.localEulerAngles;
+                    angles.x = 60;
+                    transform.localEulerAngles = angles;
                 }
             }
         }
@@ -200,18 +162,14 @@ public class Ball_Spin_9Ball : MonoBehaviour
                     tempxAngles -= 360f;
                 }
 
-                num5 = tempxAngles - 1f;
-                vv9 = transform.localEulerAngles;
-                float bbb;
-                vv9.y = bbb = num5;
-                transform.localEulerAngles = vv9;
+                var angles = transform.localEulerAngles;
+                angles.y = tempxAngles - 1f;
+                transform.localEulerAngles = angles;
                 if (!(tempxAngles - 1f >= -60))
                 {
-                    num6 = -60;
-                    vv10 = transform.localEulerAngles;
-                    float ccc;
-                    vv10.y = ccc = num6;
-                    transform.localEulerAngles = vv10;
+                    angles = transform.localEulerAngles;
+                    angles.y = -60;
+                    transform.localEulerAngles = angles;
                 }
             }
         }
@@ -226,27 +184,23 @@ public class Ball_Spin_9Ball : MonoBehaviour
                     tempxAngles -= 360f;
                 }
 
-                num7 = tempxAngles + 1f;
-                vv11 = transform.localEulerAngles;
-                float ddd;
-                vv11.y = ddd = num7;
-                transform.localEulerAngles = vv11;
+                var angles = transform.localEulerAngles;
+                angles.y = tempxAngles + 1f;
+                transform.localEulerAngles = angles;
                 if (!(tempxAngles + 1f <= 60))
                 {
-                    num8 = 60;
-                    vv12 = transform.localEulerAngles;
-                    float eee;
-                    vv12.y = eee = num8;
-                    transform.localEulerAngles = vv12;
+                    angles = transform.localEulerAngles;
+                    angles.y = 60;
+                    transform.localEulerAngles = angles;
                 }
             }
         }
 
         if (Input.GetMouseButtonDown(0) && Input.touchCount == 1)
         {
-            num = touchDistance(Input.mousePosition, transform.position);
+            float distance = touchDistance(Input.mousePosition, transform.position);
 
-            if (num < 0.2f)
+            if (distance < 0.2f)
                 if (GUISettingss.selectionMode < 2 ||
                     (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer))
                 {
@@ -285,7 +239,7 @@ public class Ball_Spin_9Ball : MonoBehaviour
             Masse = !Masse;
         }
 
-        if (Masse == alg)
+        if (Masse)
         {
             BallColor.SetColor("_Color", new Color(0.7f, 0.7f, 0.1f, 1f));
         } else
@@ -298,26 +252,25 @@ public class Ball_Spin_9Ball : MonoBehaviour
     public virtual Vector3 touchPosition(Vector3 touchPos, Vector3 objectPos)
     {
         var ray = Camera.main.ScreenPointToRay(touchPos);
-        var a = Camera.main.gameObject.transform.position;
+        var cameraPosition = Camera.main.gameObject.transform.position;
 
-        var a2 = Camera.main.gameObject.transform.position;
-        var plane = new Plane(a/a2.magnitude, objectPos);
-        float num = 0f;
-        var vector = default(Vector3);
-        if (plane.Raycast(ray, out num))
+        var cameraOffset = Camera.main.gameObject.transform.position;
+        var plane = new Plane(cameraPosition/cameraOffset.magnitude, objectPos);
+        float enter = 0f;
+        var result = default(Vector3);
+        if (plane.Raycast(ray, out enter))
         {
-            vector = ray.GetPoint(num);
+            result = ray.GetPoint(enter);
         }
 
-        return vector;
+        return result;
     }
 
 
     public virtual float touchDistance(Vector3 touchPos, Vector3 objectPos)
     {
-        var cilknu = touchPosition(touchPos, objectPos);
-        float magnitude = (objectPos - cilknu).magnitude;
-        return magnitude;
+        var touchPoint = touchPosition(touchPos, objectPos);
+        return (objectPos - touchPoint).magnitude;
     }
 
 
@@ -333,7 +286,7 @@ public class Ball_Spin_9Ball : MonoBehaviour
 
     public virtual IEnumerator Beam()
     {
-        var sss = new UnityScript.Lang.Array();
+        var users = new UnityScript.Lang.Array();
         var form = new WWWForm();
         form.AddField("ajx_user", GUIQuabetix.userid);
         form.AddField("ajx_name", GUIQuabetix.status + GUIQuabetix.username);
@@ -348,30 +301,30 @@ public class Ball_Spin_9Ball : MonoBehaviour
             string text = www.text;
             GUIQuabetix.lastID = text.Substring(0,text.IndexOf("^"));
             text = text.Substring(text.IndexOf("^")+1);
-            string nicklist = text.Substring(0,text.IndexOf("^"))+"|";
+            string messages = text.Substring(0,text.IndexOf("^"))+"|";
             text = text.Substring(text.IndexOf("^") + 1) + "|";
             while (text.Length>1)
             {
-                if ((text.Substring(0,text.IndexOf("*"))).ToLower().IndexOf("quabetix") < 0) sss.Push(text.Substring(0, text.IndexOf("*")));
+                if ((text.Substring(0,text.IndexOf("*"))).ToLower().IndexOf("quabetix") < 0) users.Push(text.Substring(0, text.IndexOf("*")));
                 text = text.Substring(text.IndexOf("|")+1);
             }
 
-            bool oppnline = false;
-            if (sss.length > 0)
+            bool opponentOnline = false;
+            if (users.length > 0)
             {
-                string[] username = new string[sss.length];
-                string[] id = new string[sss.length];
+                string[] username = new string[users.length];
+                string[] id = new string[users.length];
                 int ii = 0;
-                while (ii < sss.length)
+                while (ii < users.length)
                 {
-                    string itt = (string)sss[ii];
-                    id[ii] = itt.Substring(0, itt.IndexOf("#"));
-                    username[ii] = itt.Substring(itt.IndexOf("#") + 1);
-                    if (GUIQuabetix.opponent == username[ii]) oppnline = true;
+                    string entry = (string)users[ii];
+                    id[ii] = entry.Substring(0, entry.IndexOf("#"));
+                    username[ii] = entry.Substring(entry.IndexOf("#") + 1);
+                    if (GUIQuabetix.opponent == username[ii]) opponentOnline = true;
                     ii++;
                 }
             }
-            if (!oppnline)
+            if (!opponentOnline)
             {
                 disconncounter++;
                 if (disconncounter > 3)
@@ -391,24 +344,24 @@ public class Ball_Spin_9Ball : MonoBehaviour
                 disconncounter = 0;
             }
 
-            while (nicklist.Length > 1)
+            while (messages.Length > 1)
             {
-                string username = nicklist.Substring(0, nicklist.IndexOf("*"));
-                nicklist = nicklist.Substring(nicklist.IndexOf("*") + 1);
-                string ids = nicklist.Substring(nicklist.IndexOf("#") + 1, nicklist.IndexOf("*") - nicklist.IndexOf("#")-1);
-                nicklist = nicklist.Substring(nicklist.IndexOf("*") + 1);
-                string content = nicklist.Substring(0, nicklist.IndexOf("|"));
-                nicklist = nicklist.Substring(nicklist.IndexOf("|") + 1);
+                string messageId = messages.Substring(0, messages.IndexOf("*"));
+                messages = messages.Substring(messages.IndexOf("*") + 1);
+                string sender = messages.Substring(messages.IndexOf("#") + 1, messages.IndexOf("*") - messages.IndexOf("#")-1);
+                messages = messages.Substring(messages.IndexOf("*") + 1);
+                string content = messages.Substring(0, messages.IndexOf("|"));
+                messages = messages.Substring(messages.IndexOf("|") + 1);
                 string[] contentarr = content.Split(" "[0]);
 
-                if (ids == GUIQuabetix.opponent&&content.IndexOf("Ball position from " + GUIQuabetix.opponent + " to " + GUIQuabetix.username)> -1)
+                if (sender == GUIQuabetix.opponent&&content.IndexOf("Ball position from " + GUIQuabetix.opponent + " to " + GUIQuabetix.username)> -1)
                 {
                     Balls[UnityBuiltins.parseInt(contentarr[7])].transform.position = new Vector3(UnityBuiltins.parseFloat(contentarr[9]), UnityBuiltins.parseFloat(contentarr[10]), UnityBuiltins.parseFloat(contentarr[11]));
                     Balls[UnityBuiltins.parseInt(contentarr[7])].transform.rotation = new Quaternion(UnityBuiltins.parseFloat(contentarr[13]), UnityBuiltins.parseFloat(contentarr[14]), UnityBuiltins.parseFloat(contentarr[15]), UnityBuiltins.parseFloat(contentarr[16]));
 
                 }
                 
-                if (ids == GUIQuabetix.opponent&&content.IndexOf("Stop Game from "+GUIQuabetix.opponent+" to "+GUIQuabetix.username) > -1)
+                if (sender == GUIQuabetix.opponent&&content.IndexOf("Stop Game from "+GUIQuabetix.opponent+" to "+GUIQuabetix.username) > -1)
                 {
                     GUINavegation.chatLog = GUINavegation.chatLog + "\n" + "Game terminated by "+ GUIQuabetix.opponent+"\nDisconnecting...";
                     GUINavegation.messagenabler = false;
@@ -421,7 +374,7 @@ public class Ball_Spin_9Ball : MonoBehaviour
                     GUISettingss.selectionMode = 0;
                 }
 
-                if (ids == GUIQuabetix.opponent && content.IndexOf("Send Message from " + GUIQuabetix.opponent + " to " + GUIQuabetix.username) > -1)
+                if (sender == GUIQuabetix.opponent && content.IndexOf("Send Message from " + GUIQuabetix.opponent + " to " + GUIQuabetix.username) > -1)
                 {
                     GUINavegation.chatLog = GUINavegation.chatLog + "\n" + (GUIQuabetix.opponent + "        ").Substring(0, 8) + ": " + content.Substring(content.IndexOf(":")+1);
                     GUINavegation.showchat = true;
