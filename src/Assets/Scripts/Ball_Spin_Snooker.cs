@@ -312,24 +312,24 @@ public class Ball_Spin_Snooker : MonoBehaviour{
 				disconncounter = 0;
 			}
 			while (messages.Length > 1) {
-				var packid = messages.Substring(0,messages.IndexOf("*"));
+				var messageId = messages.Substring(0,messages.IndexOf("*"));
 				messages = messages.Substring(messages.IndexOf("*")+1);
-				var sname = messages.Substring(messages.IndexOf("#")+1,messages.IndexOf("*")-messages.IndexOf("#")-1);
+				var sender = messages.Substring(messages.IndexOf("#")+1,messages.IndexOf("*")-messages.IndexOf("#")-1);
 				messages = messages.Substring(messages.IndexOf("*")+1);
-				var blab = messages.Substring(0,messages.IndexOf("|"));
+				var line = messages.Substring(0,messages.IndexOf("|"));
 				messages = messages.Substring(messages.IndexOf("|")+1);
-				string[] blab_data;
-				if (sname==GUIQuabetix.opponent && blab.IndexOf("Ball position from " + GUIQuabetix.opponent + " to " + GUIQuabetix.username) > -1) {
-					blab_data = blab.Split(" "[0]);
-					if (blab_data.Length > 16) {
-						int ballindex = UnityBuiltins.parseInt(blab_data[7]);
+				string[] words;
+				if (sender==GUIQuabetix.opponent && line.IndexOf("Ball position from " + GUIQuabetix.opponent + " to " + GUIQuabetix.username) > -1) {
+					words = line.Split(" "[0]);
+					if (words.Length > 16) {
+						int ballindex = UnityBuiltins.parseInt(words[7]);
 						if (ballindex >= 0 && ballindex < Balls.Length) {
-							Balls[ballindex].transform.position = new Vector3(UnityBuiltins.parseFloat(blab_data[9]),UnityBuiltins.parseFloat(blab_data[10]),UnityBuiltins.parseFloat(blab_data[11]));
-							Balls[ballindex].transform.rotation = new Quaternion(UnityBuiltins.parseFloat(blab_data[13]),UnityBuiltins.parseFloat(blab_data[14]),UnityBuiltins.parseFloat(blab_data[15]),UnityBuiltins.parseFloat(blab_data[16]));
+							Balls[ballindex].transform.position = new Vector3(UnityBuiltins.parseFloat(words[9]),UnityBuiltins.parseFloat(words[10]),UnityBuiltins.parseFloat(words[11]));
+							Balls[ballindex].transform.rotation = new Quaternion(UnityBuiltins.parseFloat(words[13]),UnityBuiltins.parseFloat(words[14]),UnityBuiltins.parseFloat(words[15]),UnityBuiltins.parseFloat(words[16]));
 						}
 					}
 				}
-				if (sname==GUIQuabetix.opponent && blab.IndexOf("Stop Game from " + GUIQuabetix.opponent + " to " + GUIQuabetix.username) > -1) {
+				if (sender==GUIQuabetix.opponent && line.IndexOf("Stop Game from " + GUIQuabetix.opponent + " to " + GUIQuabetix.username) > -1) {
 					GUINavegation.chatLog += "\nGame terminated by " + GUIQuabetix.opponent + " " + "\nDisconnecting...";
 					GUINavegation.messagenabler = false;
 					GUINavegation.showchat = true;
@@ -338,8 +338,8 @@ public class Ball_Spin_Snooker : MonoBehaviour{
 					GUINavegation.showchat = false;
 					GUISettingss.selectionMode = 0;
 				}
-				if (sname==GUIQuabetix.opponent && blab.IndexOf("Send Message from " + GUIQuabetix.opponent + " to " + (GUIQuabetix.username)) > -1) {
-					GUINavegation.chatLog += "\n"+(GUIQuabetix.opponent + "        ").Substring(0,8) + ": "+blab.Substring(blab.IndexOf(":")+1);
+				if (sender==GUIQuabetix.opponent && line.IndexOf("Send Message from " + GUIQuabetix.opponent + " to " + (GUIQuabetix.username)) > -1) {
+					GUINavegation.chatLog += "\n"+(GUIQuabetix.opponent + "        ").Substring(0,8) + ": "+line.Substring(line.IndexOf(":")+1);
 					GUINavegation.showchat = true;
 				}
 			}
