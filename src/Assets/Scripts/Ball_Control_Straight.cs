@@ -115,7 +115,7 @@ public class Ball_Control_Straight : MonoBehaviour
 		shootingline.transform.localScale = new Vector3((float)(num3 / 10.0), shootingline.transform.localScale.y,shootingline.transform.localScale.z);
 		shootinglineEnd.transform.localPosition = new Vector3((float)(0.0 - shootingline.transform.localScale.x), shootingline.transform.localPosition.y,shootingline.transform.localPosition.z);
 		MeshRenderer componentInChildren = (MeshRenderer)shootingline.GetComponent("MeshRenderer");
-		Color color = new Color((float)(num3 / 210.0), (float)(1.0 - num3 / 210.0), (float)0.10000000149011612, (float)0.30000001192092896);
+		Color color = new Color((float)(num3 / 210.0), (float)(1.0 - num3 / 210.0), 0.1f, 0.3f);
 		componentInChildren.material.color = color;
 		componentInChildren = (MeshRenderer)shootinglineEnd.GetComponent("MeshRenderer");
 		componentInChildren.material.color = color;
@@ -129,7 +129,7 @@ public class Ball_Control_Straight : MonoBehaviour
 			{
 				return;
 			}
-			GameTrajectories(transform.position, new Vector3(0f - deltax, (float)0, 0f - deltay).normalized, num3 * 0.5f);
+			GameTrajectories(transform.position, new Vector3(0f - deltax, 0f, 0f - deltay).normalized, num3 * 0.5f);
 		}
 	}
 
@@ -139,7 +139,7 @@ public class Ball_Control_Straight : MonoBehaviour
 		{
 			float num = 4.46013f;
 			Vector3 position = transform.position;
-			var rd = position.y = num;
+			position.y = num;
 			transform.position = position;
 		}
 	}
@@ -157,7 +157,7 @@ public class Ball_Control_Straight : MonoBehaviour
 			{
 				return;
 			}
-			if (((Renderer)stick.GetComponent<Renderer>()).enabled == flag && (GUISettingss.selectionMode <= 1 || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)))
+			if (stick.GetComponent<Renderer>().enabled == flag && (GUISettingss.selectionMode <= 1 || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)))
 			{
 				if (GUISettingss.selectionMode == 1 && GUISettingss.computer && GUINavegation.currentplayer == 2)
 				{
@@ -180,7 +180,7 @@ public class Ball_Control_Straight : MonoBehaviour
 		bool flag = true;
 		if (!PlayIntroSound.isMobile)
 		{
-			if (((Renderer)stick.GetComponent<Renderer>()).enabled == flag)
+			if (stick.GetComponent<Renderer>().enabled == flag)
 			{
 				if (GUISettingss.selectionMode == 1 && GUISettingss.computer && GUINavegation.currentplayer == 2)
 				{
@@ -193,8 +193,8 @@ public class Ball_Control_Straight : MonoBehaviour
 				GUINavegation.allowswap = false;
 				cuestick.GetComponent<AudioSource>().volume = GUISettingss.volumeFX * (new Vector2(deltax, deltay).magnitude / 50f);
 				cuestick.GetComponent<AudioSource>().Play();
-				((Renderer)this.shootingline.gameObject.GetComponent<Renderer>()).enabled = false;
-				((Renderer)this.shootinglineEnd.gameObject.GetComponent<Renderer>()).enabled = false;
+				this.shootingline.gameObject.GetComponent<Renderer>().enabled = false;
+				this.shootinglineEnd.gameObject.GetComponent<Renderer>().enabled = false;
 				pushstick = true;
 			}
 		}
@@ -202,8 +202,8 @@ public class Ball_Control_Straight : MonoBehaviour
 		{
 			if (CameraControl.whitegrabbed && mynumber == 0)
 			{
-				((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).velocity = new Vector3(0f, 0f, 0f);
-				((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).angularVelocity = new Vector3(0f, 0f, 0f);
+				transform.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 0f);
+				transform.GetComponent<Rigidbody>().angularVelocity = new Vector3(0f, 0f, 0f);
 				CameraControl.whitegrabbed = false;
 			}
 		}
@@ -214,7 +214,7 @@ public class Ball_Control_Straight : MonoBehaviour
 	public virtual string OnRecord()
 	{
 		string text = CollisionInfo();
-		return !(text != string.Empty) ? text : ((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(mynumber,"*" ), text));
+		return !(text != string.Empty) ? text : (RuntimeServices.op_Addition(RuntimeServices.op_Addition(mynumber,"*" ), text));
 	}
 	
 	public virtual IEnumerator SendMsg(string msg)
@@ -413,14 +413,14 @@ public class Ball_Control_Straight : MonoBehaviour
 				int n = 0;
 				while (n < steps)
 				{
-					float mangle = (float)((float)n * 2.0 * 3.1415927410125732 / (float)steps);
+					float mangle = (float)(n * 2.0 * 3.1415927410125732 / steps);
 					deltax = Mathf.Cos(mangle);
 					deltay = Mathf.Sin(mangle);
 					firstHit = 0;
 					allHits = 0;
 					cushionsHit = 0;
 					drawcalls = 0;
-					DrawTrajectories(transform.position, new Vector3(deltax, (float)0, deltay), 150f, 0);
+					DrawTrajectories(transform.position, new Vector3(deltax, 0f, deltay), 150f, 0);
 					if (firstHit == targetball)
 					{
 						cushions[n] = cushionsHit;
@@ -436,7 +436,7 @@ public class Ball_Control_Straight : MonoBehaviour
 				int lower = 200;
 				for (n = 0; n < steps; n++)
 				{
-					if (!(cushions[n] >= (float)lower))
+					if (!(cushions[n] >= lower))
 					{
 						lower = (int)cushions[n];
 					}
@@ -444,7 +444,7 @@ public class Ball_Control_Straight : MonoBehaviour
 				int[] lowers = new int[steps];
 				for (n = 0; n < steps; n++)
 				{
-					if (cushions[n] == (float)lower && !(cushions[n] >= 20f))
+					if (cushions[n] == lower && !(cushions[n] >= 20f))
 					{
 						if (n == 0)
 						{
@@ -470,7 +470,7 @@ public class Ball_Control_Straight : MonoBehaviour
 					{
 						if (lowers[n] == higher)
 						{
-							selpos = (int)(n - Mathf.Round((float)(higher / 2)));
+							selpos = (int)(n - Mathf.Round(higher / 2));
 						}
 					}
 					deltax = 0f - deltasxx[selpos];
@@ -493,8 +493,8 @@ public class Ball_Control_Straight : MonoBehaviour
 				{
 					deltax = firstDeltax;
 					deltay = firstDeltay;
-					grabpoint = new Vector3(deltax, (float)0, deltay);
-					Vector3 ortho = Vector3.Cross(grabpoint, new Vector3((float)0, (float)1, (float)0)).normalized;
+					grabpoint = new Vector3(deltax, 0f, deltay);
+					Vector3 ortho = Vector3.Cross(grabpoint, new Vector3(0f, 1f, 0f)).normalized;
 					grabpoint1 = (grabpoint + ortho).normalized * i;
 					grabpoint2 = (grabpoint - ortho).normalized * i;
 					float[] deltasx = new float[100];
@@ -509,7 +509,7 @@ public class Ball_Control_Straight : MonoBehaviour
 						hitCount = 0;
 						firstHit = 0;
 						drawcalls = 0;
-						DrawTrajectories(transform.position, new Vector3(0f - deltax, (float)0, 0f - deltay).normalized, new Vector2(deltax, deltay).magnitude * 0.4f, 0);
+						DrawTrajectories(transform.position, new Vector3(0f - deltax, 0f, 0f - deltay).normalized, new Vector2(deltax, deltay).magnitude * 0.4f, 0);
 						if (hitCount > 0)
 						{
 							deltasx[n] = deltax;
@@ -521,7 +521,7 @@ public class Ball_Control_Straight : MonoBehaviour
 						{
 							ballHits[n] = 0;
 						}
-						grabpoint = Vector3.Slerp(grabpoint1, grabpoint2, (float)n * 0.01f);
+						grabpoint = Vector3.Slerp(grabpoint1, grabpoint2, n * 0.01f);
 						n++;
 					}
 					higher = 0;
@@ -565,7 +565,7 @@ public class Ball_Control_Straight : MonoBehaviour
 						{
 							if (highers[n] == higher2)
 							{
-								selpos = (int)(n - Mathf.Round((float)(higher2 / 2)));
+								selpos = (int)(n - Mathf.Round(higher2 / 2));
 							}
 						}
 						deltax = deltasx[selpos];
@@ -582,7 +582,7 @@ public class Ball_Control_Straight : MonoBehaviour
 				allHits = 0;
 				hitCount = 0;
 				drawcalls = 0;
-				DrawTrajectories(transform.position, new Vector3(0f - deltax, (float)0, 0f - deltay).normalized, new Vector2(deltax, deltay).magnitude * 0.4f, 0);
+				DrawTrajectories(transform.position, new Vector3(0f - deltax, 0f, 0f - deltay).normalized, new Vector2(deltax, deltay).magnitude * 0.4f, 0);
 				if (allHits <= lowerbounce)
 				{
 					lowerbounce = allHits;
@@ -634,22 +634,22 @@ public class Ball_Control_Straight : MonoBehaviour
 		cuestick.transform.position = transform.position;
 		ballx = Screen.width * ballposition[mynumber].x;
 		bally = Screen.height * ballposition[mynumber].y;
-		((Renderer)shootingline.gameObject.GetComponent<Renderer>()).enabled = true;
-		((Renderer)shootinglineEnd.gameObject.GetComponent<Renderer>()).enabled = true;
+		shootingline.gameObject.GetComponent<Renderer>().enabled = true;
+		shootinglineEnd.gameObject.GetComponent<Renderer>().enabled = true;
 		GUINavegation.allowswap = true;
 		shootpointer = transform.position;
 		deltax = finaldeltax * 0.01f;
 		deltay = finaldeltay * 0.01f;
-		grabpoint1 = new Vector3(deltax, (float)0, deltay);
+		grabpoint1 = new Vector3(deltax, 0f, deltay);
 		grabpoint = grabpoint1;
-		grabpoint2 = new Vector3(finaldeltax, (float)0, finaldeltay);
+		grabpoint2 = new Vector3(finaldeltax, 0f, finaldeltay);
 		int n2 = 0;
 		while (n2 < 50)
 		{
 			deltax = grabpoint.x;
 			deltay = grabpoint.z;
 			CueStickControl();
-			grabpoint = Vector3.Slerp(grabpoint1, grabpoint2, (float)(n2 + 2) * 0.02f); // the last step applies the computed aim
+			grabpoint = Vector3.Slerp(grabpoint1, grabpoint2, (n2 + 2) * 0.02f); // the last step applies the computed aim
 			yield return null;
 			n2++;
 		}
@@ -661,8 +661,8 @@ public class Ball_Control_Straight : MonoBehaviour
 		GUINavegation.allowswap = false;
 		cuestick.GetComponent<AudioSource>().volume = GUISettingss.volumeFX * (new Vector2(deltax, deltay).magnitude / 50f);
 		cuestick.GetComponent<AudioSource>().Play();
-		((Renderer)this.shootingline.gameObject.GetComponent<Renderer>()).enabled = false;
-		((Renderer)this.shootinglineEnd.gameObject.GetComponent<Renderer>()).enabled = false;
+		this.shootingline.gameObject.GetComponent<Renderer>().enabled = false;
+		this.shootinglineEnd.gameObject.GetComponent<Renderer>().enabled = false;
 		pushstick = true;
 		computingshot = false;
 	}
@@ -675,7 +675,7 @@ public class Ball_Control_Straight : MonoBehaviour
 		{
 			return;
 		}
-		Vector3 vector = Vector3.Cross(dir1, new Vector3((float)0, (float)1, (float)0)).normalized * 0.5f;
+		Vector3 vector = Vector3.Cross(dir1, new Vector3(0f, 1f, 0f)).normalized * 0.5f;
 		RaycastHit hitInfo = default(RaycastHit);
 		RaycastHit hitInfo2 = default(RaycastHit);
 		RaycastHit hitInfo3 = default(RaycastHit);
@@ -697,29 +697,29 @@ public class Ball_Control_Straight : MonoBehaviour
 		if (flag && !flag2 && !flag3)
 		{
 			vector2 = hitInfo.transform.position;
-			text = ((Object)hitInfo.transform).name;
+			text = hitInfo.transform.name;
 		}
 		if (flag2 && !flag3)
 		{
 			vector2 = hitInfo2.transform.position;
-			text = ((Object)hitInfo2.transform).name;
+			text = hitInfo2.transform.name;
 		}
 		if (!flag2 && flag3)
 		{
 			vector2 = hitInfo3.transform.position;
-			text = ((Object)hitInfo3.transform).name;
+			text = hitInfo3.transform.name;
 		}
 		if (flag2 && flag3)
 		{
 			if (!(hitInfo2.distance >= hitInfo3.distance))
 			{
 				vector2 = hitInfo2.transform.position;
-				text = ((Object)hitInfo2.transform).name;
+				text = hitInfo2.transform.name;
 			}
 			else
 			{
 				vector2 = hitInfo3.transform.position;
-				text = ((Object)hitInfo3.transform).name;
+				text = hitInfo3.transform.name;
 			}
 		}
 		if (text.Contains("Ball") && text != "Ball 0")
@@ -746,16 +746,16 @@ public class Ball_Control_Straight : MonoBehaviour
 					float num6 = x * num4;
 					float num7 = x * num5;
 					Vector3 zero = default(Vector3);
-					zero = ((!(new Vector3(num4, (float)0, num6).magnitude >= new Vector3(num5 + 0.1f, (float)0, num7 + 0.1f).magnitude)) ? new Vector3(num4, (float)0, num6) : new Vector3(num5 + 0.1f, (float)0, num7 + 0.1f));
+					zero = ((!(new Vector3(num4, 0f, num6).magnitude >= new Vector3(num5 + 0.1f, 0f, num7 + 0.1f).magnitude)) ? new Vector3(num4, 0f, num6) : new Vector3(num5 + 0.1f, 0f, num7 + 0.1f));
 					Vector3 vector3 = ball1pos + zero;
 					Vector3 vector4 = vector2 - vector3;
 					float num8 = Mathf.Atan2(dir1.x, dir1.z);
 					float num9 = Mathf.Atan2(vector4.x, vector4.z);
 					float num10 = num8 - num9;
 					float num11 = force1 - zero.magnitude;
-					DrawTrajectories(vector2, vector4.normalized, Mathf.Abs((float)(num11 * Mathf.Cos(num10))), num);
-					Vector3 normalized = Vector3.Cross(vector4, new Vector3((float)0, (float)1, (float)0)).normalized;
-					DrawTrajectories(vector3, (normalized * (0f - Mathf.Sin(num10))).normalized, Mathf.Abs((float)(num11 * Mathf.Sin(num10))), ballNumber);
+					DrawTrajectories(vector2, vector4.normalized, Mathf.Abs(num11 * Mathf.Cos(num10)), num);
+					Vector3 normalized = Vector3.Cross(vector4, new Vector3(0f, 1f, 0f)).normalized;
+					DrawTrajectories(vector3, (normalized * (0f - Mathf.Sin(num10))).normalized, Mathf.Abs(num11 * Mathf.Sin(num10)), ballNumber);
 				}
 				return;
 			}
@@ -779,7 +779,7 @@ public class Ball_Control_Straight : MonoBehaviour
 			}
 			x = dir1.z / dir1.x;
 			vector2.z = ball1pos.z + (vector2.x - ball1pos.x) * x;
-			Vector3 vector5 = new Vector3(0f - dir1.x, (float)0, dir1.z);
+			Vector3 vector5 = new Vector3(0f - dir1.x, 0f, dir1.z);
 			float num12 = force1 - Vector3.Distance(vector2, ball1pos);
 			DrawTrajectories(vector2, vector5, num12, ballNumber);
 		}
@@ -802,7 +802,7 @@ public class Ball_Control_Straight : MonoBehaviour
 			}
 			x = dir1.x / dir1.z;
 			vector2.x = ball1pos.x + (vector2.z - ball1pos.z) * x;
-			Vector3 vector6 = new Vector3(dir1.x, (float)0, 0f - dir1.z);
+			Vector3 vector6 = new Vector3(dir1.x, 0f, 0f - dir1.z);
 			float num13 = force1 - Vector3.Distance(vector2, ball1pos);
 			DrawTrajectories(vector2, vector6, num13, ballNumber);
 		}
@@ -825,7 +825,7 @@ public class Ball_Control_Straight : MonoBehaviour
 		yield return null;
 		if (kitchenstart)
 		{
-			transform.position = new Vector3(-7.35f, 4.47f, (float)0);
+			transform.position = new Vector3(-7.35f, 4.47f, 0f);
 		}
 		else
 		{
@@ -854,9 +854,9 @@ public class Ball_Control_Straight : MonoBehaviour
 					}
 					RaycastHit xh = default(RaycastHit);
 					Vector3 direc = posarr[n] - worldposition[m];
-					if (Physics.Raycast(worldposition[m], direc, out xh, (float)200))
+					if (Physics.Raycast(worldposition[m], direc, out xh, 200f))
 					{
-						if (((Object)xh.transform).name.Contains("Detector"))
+						if (xh.transform.name.Contains("Detector"))
 						{
 							minPosBall = posarr[n];
 						}
@@ -889,9 +889,9 @@ public class Ball_Control_Straight : MonoBehaviour
 					{
 						RaycastHit xh = default(RaycastHit);
 						Vector3 direc = posarr[n] - worldposition[targetball];
-						if (Physics.Raycast(worldposition[targetball], direc, out xh, (float)200))
+						if (Physics.Raycast(worldposition[targetball], direc, out xh, 200f))
 						{
-							if (((Object)xh.transform).name.Contains("Detector"))
+							if (xh.transform.name.Contains("Detector"))
 							{
 								minpos = posarr[n];
 							}
@@ -909,54 +909,54 @@ public class Ball_Control_Straight : MonoBehaviour
 			{
 				float num = 5.9f;
 				Vector3 position = transform.position;
-				var rd = position.z = num;
+				position.z = num;
 				transform.position = position;
 			}
 			if (!(transform.position.z >= -5.98f))
 			{
 				float num2 = -5.98f;
 				Vector3 position2 = transform.position;
-				var rd2 = position2.z = num2;
+				position2.z = num2;
 				transform.position = position2;
 			}
 			if (!(transform.position.x <= 12.5f))
 			{
 				float num3 = 12.5f;
 				Vector3 position3 = transform.position;
-				var rd3 = position3.x = num3;
+				position3.x = num3;
 				transform.position = position3;
 			}
 			if (!(transform.position.x >= -12.5f))
 			{
 				float num4 = -12.5f;
 				Vector3 position4 = transform.position;
-				var rd4 = position4.x = num4;
+				position4.x = num4;
 				transform.position = position4;
 			}
-			if (!(transform.position.x >= -11f) && !((transform.position - new Vector3(-6f, 4.47f, (float)0)).magnitude <= 8f))
+			if (!(transform.position.x >= -11f) && !((transform.position - new Vector3(-6f, 4.47f, 0f)).magnitude <= 8f))
 			{
-				transform.position = (transform.position - new Vector3(-6f, 4.47f, (float)0)).normalized * 8f + new Vector3(-6f, 4.47f, (float)0);
+				transform.position = (transform.position - new Vector3(-6f, 4.47f, 0f)).normalized * 8f + new Vector3(-6f, 4.47f, 0f);
 			}
-			if (!(transform.position.x <= 11f) && !((transform.position - new Vector3(6f, 4.47f, (float)0)).magnitude <= 8f))
+			if (!(transform.position.x <= 11f) && !((transform.position - new Vector3(6f, 4.47f, 0f)).magnitude <= 8f))
 			{
-				transform.position = (transform.position - new Vector3(6f, 4.47f, (float)0)).normalized * 8f + new Vector3(6f, 4.47f, (float)0);
+				transform.position = (transform.position - new Vector3(6f, 4.47f, 0f)).normalized * 8f + new Vector3(6f, 4.47f, 0f);
 			}
 			Collider[] colls = Physics.OverlapSphere(transform.position, 0.5f);
 			bool incenter = false;
-			while (!incenter && (colls.Length > 1 || (colls.Length == 1 && ((Object)colls[0]).name != ((Object)transform).name)))
+			while (!incenter && (colls.Length > 1 || (colls.Length == 1 && colls[0].name != transform.name)))
 			{
 				if (!(transform.position.x <= 0.5f))
 				{
 					float num5 = transform.position.x - 0.01f;
 					Vector3 position5 = transform.position;
-					var rd5 = position5.x = num5;
+					position5.x = num5;
 					transform.position = position5;
 				}
 				if (!(transform.position.x >= -0.5f))
 				{
 					float num6 = transform.position.x + 0.01f;
 					Vector3 position6 = transform.position;
-					var rd6 = position6.x = num6;
+					position6.x = num6;
 					transform.position = position6;
 				}
 				if (!(transform.position.x > 0.5f))
@@ -967,14 +967,14 @@ public class Ball_Control_Straight : MonoBehaviour
 						{
 							float num7 = transform.position.z - 0.01f;
 							Vector3 position7 = transform.position;
-							var rd7 = position7.z = num7;
+							position7.z = num7;
 							transform.position = position7;
 						}
 						if (!(transform.position.z >= -0.5f))
 						{
 							float num8 = transform.position.z + 0.01f;
 							Vector3 position8 = transform.position;
-							var rd8 = position8.z = num8;
+							position8.z = num8;
 							transform.position = position8;
 						}
 						if (!(transform.position.z > 0.5f))
@@ -983,7 +983,7 @@ public class Ball_Control_Straight : MonoBehaviour
 							{
 								float num9 = transform.position.x - 2;
 								Vector3 position9 = transform.position;
-								var rd9 = position9.x = num9;
+								position9.x = num9;
 								transform.position = position9;
 								incenter = true;
 							}
@@ -994,8 +994,8 @@ public class Ball_Control_Straight : MonoBehaviour
 			}
 		}
 		worldposition[mynumber] = transform.position;
-		((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).velocity = new Vector3(0f, 0f, 0f);
-		((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).angularVelocity = new Vector3(0f, 0f, 0f);
+		transform.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 0f);
+		transform.GetComponent<Rigidbody>().angularVelocity = new Vector3(0f, 0f, 0f);
 		CameraControl.whitegrabbed = false;
 		relocating = false;
 	}
@@ -1015,15 +1015,15 @@ public class Ball_Control_Straight : MonoBehaviour
 				float num = 1000f;
 				for (int i = 0; i < array.Length; i++)
 				{
-					if (!(array[i].distance >= num) && !(((Object)array[i].transform).name == "Ball 0") && !(((Object)array[i].transform).name == "Losa"))
+					if (!(array[i].distance >= num) && !(array[i].transform.name == "Ball 0") && !(array[i].transform.name == "Losa"))
 					{
 						item = array[i].transform.position;
-						text = ((Object)array[i].transform).name;
+						text = array[i].transform.name;
 						xd = item - 2f * (item - array[i].point);
 						num = array[i].distance;
 					}
 				}
-				if ((double)num == 1000.0 || text.Contains("Detector"))
+				if (num == 1000f || text.Contains("Detector"))
 				{
 					traj.DrawTsRay(ball1pos, dir1 * force1, Color.green);
 				}
@@ -1036,7 +1036,7 @@ public class Ball_Control_Straight : MonoBehaviour
 					float num4 = num2 - num3;
 					float d = force1 - (xd - ball1pos).magnitude;
 					traj.DrawTsRay(item, vector * d * Mathf.Cos(num4), Color.white);
-					Vector3 normalized = Vector3.Cross(vector, new Vector3((float)0, (float)1, (float)0)).normalized;
+					Vector3 normalized = Vector3.Cross(vector, new Vector3(0f, 1f, 0f)).normalized;
 					traj.DrawTsRay(xd, normalized * d * (0f - Mathf.Sin(num4)), Color.white);
 					traj.DrawTsRay(ball1pos, xd - ball1pos, Color.red);
 				}
@@ -1058,7 +1058,7 @@ public class Ball_Control_Straight : MonoBehaviour
 					}
 					x = dir1.z / dir1.x;
 					item.z = ball1pos.z + (item.x - ball1pos.x) * x;
-					Vector3 vector2 = new Vector3(0f - dir1.x, (float)0, dir1.z);
+					Vector3 vector2 = new Vector3(0f - dir1.x, 0f, dir1.z);
 					float num5 = force1 - Vector3.Distance(item, ball1pos);
 					traj.DrawTsRay(ball1pos, item - ball1pos, Color.red);
 					GameTrajectories(item, vector2, num5);
@@ -1081,7 +1081,7 @@ public class Ball_Control_Straight : MonoBehaviour
 					}
 					x = dir1.x / dir1.z;
 					item.x = ball1pos.x + (item.z - ball1pos.z) * x;
-					Vector3 vector3 = new Vector3(dir1.x, (float)0, 0f - dir1.z);
+					Vector3 vector3 = new Vector3(dir1.x, 0f, 0f - dir1.z);
 					float num6 = force1 - Vector3.Distance(item, ball1pos);
 					traj.DrawTsRay(ball1pos, item - ball1pos, Color.red);
 					GameTrajectories(item, vector3, num6);
@@ -1109,7 +1109,7 @@ public class Ball_Control_Straight : MonoBehaviour
 			{
 				ballGrabbed = false;
 				CameraControl.cameraGrabbed = false;
-				((Collider)((Component)transform).GetComponent<Collider>()).isTrigger = false;
+				transform.GetComponent<Collider>().isTrigger = false;
 			}
 			if (!(transform.position.y >= -3f))
 			{
@@ -1121,14 +1121,14 @@ public class Ball_Control_Straight : MonoBehaviour
 				{
 					transform.position = new Vector3(0f, 3.5f, -7.45f);
 				}
-				((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).velocity = new Vector3(0f, 0f, 0f);
-				((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).angularVelocity = new Vector3(0f, 0f, 0f);
+				transform.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 0f);
+				transform.GetComponent<Rigidbody>().angularVelocity = new Vector3(0f, 0f, 0f);
 			}
-			ballmotion[mynumber] = (((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).velocity.magnitude + ((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).angularVelocity.magnitude) * 0.666f;
+			ballmotion[mynumber] = (transform.GetComponent<Rigidbody>().velocity.magnitude + transform.GetComponent<Rigidbody>().angularVelocity.magnitude) * 0.666f;
 			if (!(transform.position.y <= 4.3f) && !(ballmotion[mynumber] >= 1f))
 			{
-				((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).velocity = new Vector3(0f, 0f, 0f);
-				((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).angularVelocity = new Vector3(0f, 0f, 0f);
+				transform.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 0f);
+				transform.GetComponent<Rigidbody>().angularVelocity = new Vector3(0f, 0f, 0f);
 			}
 		}
 		if (GUINavegation.isplaybackonline)
@@ -1346,11 +1346,11 @@ public class Ball_Control_Straight : MonoBehaviour
 
 	public virtual void OnCollisionEnter(Collision collision)
 	{
-		if (((Object)collision.gameObject).name.IndexOf("Ball") > -1 && !GUINavegation.isreplaying && !GUINavegation.isplaybackonline)
+		if (collision.gameObject.name.IndexOf("Ball") > -1 && !GUINavegation.isreplaying && !GUINavegation.isplaybackonline)
 		{
 			if (!(collision.relativeVelocity.magnitude <= 1f))
 			{
-				collisioninfo = ((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(((Object)collision.gameObject).name , "#"), collision.relativeVelocity.magnitude));
+				collisioninfo = (RuntimeServices.op_Addition(RuntimeServices.op_Addition(collision.gameObject.name , "#"), collision.relativeVelocity.magnitude));
 			}
 			if (!pocketed[mynumber])
 			{
@@ -1367,16 +1367,16 @@ public class Ball_Control_Straight : MonoBehaviour
 			{
 				GUINavegation.hits++;
 			}
-			if (mynumber == 0 && GUINavegation.hits == 1 && UnityBuiltins.parseInt(((Object)collision.gameObject).name.Substring(5)) > 0)
+			if (mynumber == 0 && GUINavegation.hits == 1 && UnityBuiltins.parseInt(collision.gameObject.name.Substring(5)) > 0)
 			{
 				GUINavegation.validshot = true;
 			}
 		}
-		if (((Object)collision.gameObject).name.IndexOf("Banda") > -1)
+		if (collision.gameObject.name.IndexOf("Banda") > -1)
 		{
 			ballGrabbed = false;
 			CameraControl.cameraGrabbed = false;
-			((Collider)((Component)transform).GetComponent<Collider>()).isTrigger = false;
+			transform.GetComponent<Collider>().isTrigger = false;
 		}
 	}
 
@@ -1386,8 +1386,8 @@ public class Ball_Control_Straight : MonoBehaviour
 		{
 			if (CameraControl.whitegrabbed && mynumber == 0)
 			{
-				((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).velocity = new Vector3(0f, 0f, 0f);
-				((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).angularVelocity = new Vector3(0f, 0f, 0f);
+				transform.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 0f);
+				transform.GetComponent<Rigidbody>().angularVelocity = new Vector3(0f, 0f, 0f);
 				CameraControl.whitegrabbed = false;
 			}
 			else
@@ -1410,8 +1410,8 @@ public class Ball_Control_Straight : MonoBehaviour
 					cuestick.transform.position = transform.position;
 					ballx = Screen.width * ballposition[mynumber].x;
 					bally = Screen.height * ballposition[mynumber].y;
-					((Renderer)this.shootingline.gameObject.GetComponent<Renderer>()).enabled = true;
-					((Renderer)this.shootinglineEnd.gameObject.GetComponent<Renderer>()).enabled = true;
+					this.shootingline.gameObject.GetComponent<Renderer>().enabled = true;
+					this.shootinglineEnd.gameObject.GetComponent<Renderer>().enabled = true;
 					GUINavegation.allowswap = true;
 					shootpointer = transform.position;
 				}
@@ -1421,7 +1421,7 @@ public class Ball_Control_Straight : MonoBehaviour
 				StartCoroutine_Auto(SelectMe());
 				if (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)
 				{
-					StartCoroutine_Auto(SendMsg((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Ball selection from ", GUIQuabetix.username), " to "),GUIQuabetix.opponent), " Number "), mynumber)));
+					StartCoroutine_Auto(SendMsg(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Ball selection from ", GUIQuabetix.username), " to "),GUIQuabetix.opponent), " Number "), mynumber)));
 				}
 			}
 		}
@@ -1433,17 +1433,17 @@ public class Ball_Control_Straight : MonoBehaviour
 		{
 			ballGrabbed = true;
 			CameraControl.cameraGrabbed = true;
-			((Collider)((Component)transform).GetComponent<Collider>()).isTrigger = true;
+			transform.GetComponent<Collider>().isTrigger = true;
 		}
 	}
 
 	public virtual void rerack()
 	{
-		Vector3 vector = new Vector3(UnityEngine.Random.Range(-0.02f, 0.02f), (float)0, UnityEngine.Random.Range(-0.02f, 0.02f));
+		Vector3 vector = new Vector3(UnityEngine.Random.Range(-0.02f, 0.02f), 0f, UnityEngine.Random.Range(-0.02f, 0.02f));
 		transform.position = initpos + vector;
 		transform.rotation = UnityEngine.Random.rotation;
-		((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).velocity = new Vector3(0f, 0f, 0f);
-		((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).angularVelocity = new Vector3(0f, 0f, 0f);
+		transform.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 0f);
+		transform.GetComponent<Rigidbody>().angularVelocity = new Vector3(0f, 0f, 0f);
 	}
 
 	public virtual IEnumerator Respotwhite()
@@ -1454,20 +1454,20 @@ public class Ball_Control_Straight : MonoBehaviour
 		transform.position = initpos;
 		colls = Physics.OverlapSphere(transform.position, 0.5f);
 		bool xb = false;
-		while (!xb && (colls.Length > 1 || (colls.Length == 1 && ((Object)colls[0]).name != ((Object)transform).name)))
+		while (!xb && (colls.Length > 1 || (colls.Length == 1 && colls[0].name != transform.name)))
 		{
 			if (!(transform.position.x <= 0.5f))
 			{
 				float num5 = transform.position.x - 0.01f;
 				Vector3 position = transform.position;
-				var rd = position.x = num5;
+				position.x = num5;
 				transform.position = position;
 			}
 			if (!(transform.position.x >= -0.5f))
 			{
 				float num6 = transform.position.x + 0.01f;
 				Vector3 position2 = transform.position;
-				var rd2 = position2.x = num6;
+				position2.x = num6;
 				transform.position = position2;
 			}
 			if (!(transform.position.x > 0.5f))
@@ -1478,14 +1478,14 @@ public class Ball_Control_Straight : MonoBehaviour
 					{
 						float num7 = transform.position.z - 0.01f;
 						Vector3 position3 = transform.position;
-						var rd3 = position3.z = num7;
+						position3.z = num7;
 						transform.position = position3;
 					}
 					if (!(transform.position.z >= -0.5f))
 					{
 						float num8 = transform.position.z + 0.01f;
 						Vector3 position4 = transform.position;
-						var rd4 = position4.z = num8;
+						position4.z = num8;
 						transform.position = position4;
 					}
 					if (!(transform.position.z > 0.5f))
@@ -1494,7 +1494,7 @@ public class Ball_Control_Straight : MonoBehaviour
 						{
 							float num9 = transform.position.x - 2;
 							Vector3 position5 = transform.position;
-							var rd5 = position5.x = num9;
+							position5.x = num9;
 							transform.position = position5;
 							xb = true;
 						}
@@ -1503,21 +1503,21 @@ public class Ball_Control_Straight : MonoBehaviour
 			}
 			colls = Physics.OverlapSphere(transform.position, 0.5f);
 		}
-		((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).velocity = new Vector3(0f, 0f, 0f);
-		((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).angularVelocity = new Vector3(0f, 0f, 0f);
+		transform.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 0f);
+		transform.GetComponent<Rigidbody>().angularVelocity = new Vector3(0f, 0f, 0f);
 	}
 
 	public virtual IEnumerator SelectMe()
 	{
 		Ball_Spin_Straight.selectedball = mynumber;
 		Ball_Spin_Straight.playsound = true;
-		((Renderer)gameObject.GetComponent<Renderer>()).enabled = false;
+		gameObject.GetComponent<Renderer>().enabled = false;
 		yield return new WaitForSeconds(0.2f);
-		((Renderer)gameObject.GetComponent<Renderer>()).enabled = true;
+		gameObject.GetComponent<Renderer>().enabled = true;
 		yield return new WaitForSeconds(0.2f);
-		((Renderer)gameObject.GetComponent<Renderer>()).enabled = false;
+		gameObject.GetComponent<Renderer>().enabled = false;
 		yield return new WaitForSeconds(0.2f);
-		((Renderer)gameObject.GetComponent<Renderer>()).enabled = true;
+		gameObject.GetComponent<Renderer>().enabled = true;
 		Ball_Spin_Straight.showpockets = true;
 	}
 
@@ -1526,7 +1526,7 @@ public class Ball_Control_Straight : MonoBehaviour
 		spinScript = (Ball_Spin_Straight)spinball.GetComponent("Ball_Spin_Straight");
 		if (!GUISettingss.reflective)
 		{
-			((Renderer)GetComponent<Renderer>()).materials = nonreflective;
+			GetComponent<Renderer>().materials = nonreflective;
 		}
 		reracked = false;
 		targetball = 1;
@@ -1607,8 +1607,8 @@ public class Ball_Control_Straight : MonoBehaviour
 		{
 			transform.position = GUINavegation.savedposition[mynumber];
 			transform.rotation = GUINavegation.savedrotation[mynumber];
-			((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).velocity = new Vector3(0f, 0f, 0f);
-			((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).angularVelocity = new Vector3(0f, 0f, 0f);
+			transform.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 0f);
+			transform.GetComponent<Rigidbody>().angularVelocity = new Vector3(0f, 0f, 0f);
 			if (mynumber == 0)
 			{
 				initpos = transform.position;
@@ -1631,7 +1631,7 @@ public class Ball_Control_Straight : MonoBehaviour
 		{
 			float num2 = 4.46013f;
 			Vector3 position = transform.position;
-			var rd = position.y = num2;
+			position.y = num2;
 			transform.position = position;
 		}
 		if (pushstick && Ball_Spin_Straight.allstopped)
@@ -1705,7 +1705,7 @@ public class Ball_Control_Straight : MonoBehaviour
 				{
 					GUINavegation.gamestate = "STARTED";
 				}
-				spinball.transform.localEulerAngles = new Vector3((float)0, (float)0, (float)0);
+				spinball.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
 				Ball_Spin_Straight.Masse = false;
 				paused = false;
 				lastposition = transform.position;
@@ -1721,75 +1721,75 @@ public class Ball_Control_Straight : MonoBehaviour
 			p = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, ballPos.z));
 			float num4 = p.x;
 			Vector3 position2 = transform.position;
-			var rd2 = position2.x = num4;
+			position2.x = num4;
 			transform.position = position2;
 			float num5 = 4.46013f;
 			Vector3 position3 = transform.position;
-			var rd3 = position3.y = num5;
+			position3.y = num5;
 			transform.position = position3;
 			float num6 = p.z;
 			Vector3 position4 = transform.position;
-			var rd4 = position4.z = num6;
+			position4.z = num6;
 			transform.position = position4;
 			if (CameraControl.whitegrabbed && mynumber == 0 && kitchenstart && !(transform.position.x <= -7f))
 			{
 				float num7 = -7f;
 				Vector3 position5 = transform.position;
-				var rd5 = position5.x = num7;
+				position5.x = num7;
 				transform.position = position5;
 			}
 			if (!(transform.position.z <= 6f))
 			{
 				float num8 = 6f;
 				Vector3 position6 = transform.position;
-				var rd6 = position6.z = num8;
+				position6.z = num8;
 				transform.position = position6;
 			}
 			if (!(transform.position.z >= -5.98f))
 			{
 				float num9 = -5.98f;
 				Vector3 position7 = transform.position;
-				var rd7 = position7.z = num9;
+				position7.z = num9;
 				transform.position = position7;
 			}
 			if (!(transform.position.x <= 12.5f))
 			{
 				float num10 = 12.5f;
 				Vector3 position8 = transform.position;
-				var rd8 = position8.x = num10;
+				position8.x = num10;
 				transform.position = position8;
 			}
 			if (!(transform.position.x >= -12.5f))
 			{
 				float num11 = -12.5f;
 				Vector3 position9 = transform.position;
-				var rd9 = position9.x = num11;
+				position9.x = num11;
 				transform.position = position9;
 			}
-			if (!(transform.position.x >= -11f) && !((transform.position - new Vector3(-6f, 4.47f, (float)0)).magnitude <= 8f))
+			if (!(transform.position.x >= -11f) && !((transform.position - new Vector3(-6f, 4.47f, 0f)).magnitude <= 8f))
 			{
-				transform.position = (transform.position - new Vector3(-6f, 4.47f, (float)0)).normalized * 8f + new Vector3(-6f, 4.47f, (float)0);
+				transform.position = (transform.position - new Vector3(-6f, 4.47f, 0f)).normalized * 8f + new Vector3(-6f, 4.47f, 0f);
 			}
-			if (!(transform.position.x <= 11f) && !((transform.position - new Vector3(6f, 4.47f, (float)0)).magnitude <= 8f))
+			if (!(transform.position.x <= 11f) && !((transform.position - new Vector3(6f, 4.47f, 0f)).magnitude <= 8f))
 			{
-				transform.position = (transform.position - new Vector3(6f, 4.47f, (float)0)).normalized * 8f + new Vector3(6f, 4.47f, (float)0);
+				transform.position = (transform.position - new Vector3(6f, 4.47f, 0f)).normalized * 8f + new Vector3(6f, 4.47f, 0f);
 			}
 			colls = Physics.OverlapSphere(transform.position, 0.5f);
 			incenter = false;
-			while (!incenter && (colls.Length > 1 || (colls.Length == 1 && ((Object)colls[0]).name != ((Object)transform).name)))
+			while (!incenter && (colls.Length > 1 || (colls.Length == 1 && colls[0].name != transform.name)))
 			{
 				if (!(transform.position.x <= 0.5f))
 				{
 					float num12 = transform.position.x - 0.01f;
 					Vector3 position10 = transform.position;
-					var rd10 = position10.x = num12;
+					position10.x = num12;
 					transform.position = position10;
 				}
 				if (!(transform.position.x >= -0.5f))
 				{
 					float num13 = transform.position.x + 0.01f;
 					Vector3 position11 = transform.position;
-					var rd11 = position11.x = num13;
+					position11.x = num13;
 					transform.position = position11;
 				}
 				if (!(transform.position.x > 0.5f))
@@ -1800,14 +1800,14 @@ public class Ball_Control_Straight : MonoBehaviour
 						{
 							float num14 = transform.position.z - 0.01f;
 							Vector3 position12 = transform.position;
-							var rd12 = position12.z = num14;
+							position12.z = num14;
 							transform.position = position12;
 						}
 						if (!(transform.position.z >= -0.5f))
 						{
 							float num15 = transform.position.z + 0.01f;
 							Vector3 position13 = transform.position;
-							var rd13 = position13.z = num15;
+							position13.z = num15;
 							transform.position = position13;
 						}
 						if (!(transform.position.z > 0.5f))
@@ -1816,7 +1816,7 @@ public class Ball_Control_Straight : MonoBehaviour
 							{
 								float num16 = transform.position.x - 2;
 								Vector3 position14 = transform.position;
-								var rd14 = position14.x = num16;
+								position14.x = num16;
 								transform.position = position14;
 								incenter = true;
 							}
@@ -1830,7 +1830,7 @@ public class Ball_Control_Straight : MonoBehaviour
 		{
 			ballGrabbed = false;
 			CameraControl.cameraGrabbed = false;
-			((Collider)((Component)transform).GetComponent<Collider>()).isTrigger = false;
+			transform.GetComponent<Collider>().isTrigger = false;
 		}
 		if (shootingline.gameObject.GetComponent<Renderer>().enabled == true)
 		{
@@ -1840,7 +1840,7 @@ public class Ball_Control_Straight : MonoBehaviour
 		if (Input.GetKeyDown("n") && !GUINavegation.showchat)
 		{
 			temprotation = transform.rotation;
-			transform.rotation = Quaternion.Euler((float)340, (float)90, (float)90);
+			transform.rotation = Quaternion.Euler(340f, 90f, 90f);
 		}
 		if (Input.GetKeyDown("k"))
 		{
@@ -1900,14 +1900,14 @@ public class Ball_Control_Straight : MonoBehaviour
 		}
 		if (Input.GetKeyDown("space") && !(transform.position.y <= 4.3f) && GUISettingss.selectionMode == 0)
 		{
-			((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).velocity = new Vector3(0f, 0f, 0f);
-			((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).angularVelocity = new Vector3(0f, 0f, 0f);
+			transform.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 0f);
+			transform.GetComponent<Rigidbody>().angularVelocity = new Vector3(0f, 0f, 0f);
 		}
 		if (Input.GetKeyDown("escape") && mynumber == 0 && stick.GetComponent<Renderer>().enabled == true)
 		{
 			Stick_Control.hidemenow = true;
-			((Renderer)this.shootingline.gameObject.GetComponent<Renderer>()).enabled = false;
-			((Renderer)this.shootinglineEnd.gameObject.GetComponent<Renderer>()).enabled = false;
+			this.shootingline.gameObject.GetComponent<Renderer>().enabled = false;
+			this.shootinglineEnd.gameObject.GetComponent<Renderer>().enabled = false;
 			if (GUINavegation.directcamera)
 			{
 				GUINavegation.swapcam = true;
@@ -1918,12 +1918,12 @@ public class Ball_Control_Straight : MonoBehaviour
 		{
 			transform.position = lastposition;
 			transform.rotation = lastrotation;
-			((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).velocity = new Vector3(0f, 0f, 0f);
-			((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).angularVelocity = new Vector3(0f, 0f, 0f);
+			transform.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 0f);
+			transform.GetComponent<Rigidbody>().angularVelocity = new Vector3(0f, 0f, 0f);
 		}
 		if (initrackcounter < 15 && mynumber > 0 && GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin && GUISettingss.myturn == GUINavegation.currentplayer)
 		{
-			StartCoroutine_Auto(SendMsg((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Ball position from ",GUIQuabetix.username), " to "), GUIQuabetix.opponent), " Number "), mynumber), " Position: "), transform.position.x), " "), transform.position.y), " "), transform.position.z), " Rotation: "), transform.rotation.x), " "), transform.rotation.y), " "), transform.rotation.z), " "), transform.rotation.w)));
+			StartCoroutine_Auto(SendMsg(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Ball position from ",GUIQuabetix.username), " to "), GUIQuabetix.opponent), " Number "), mynumber), " Position: "), transform.position.x), " "), transform.position.y), " "), transform.position.z), " Rotation: "), transform.rotation.x), " "), transform.rotation.y), " "), transform.rotation.z), " "), transform.rotation.w)));
 			initrackcounter++;
 		}
 		if (GUISettingss.selectionMode == 1 && GUISettingss.computer && GUINavegation.currentplayer == 2 && !computershot && mynumber == 0 && CameraControl.whitegrabbed && !GUINavegation.messagenabler && !relocating)
@@ -1952,8 +1952,8 @@ public class Ball_Control_Straight : MonoBehaviour
 			{
 				if (CameraControl.whitegrabbed && mynumber == 0)
 				{
-					((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).velocity = new Vector3(0f, 0f, 0f);
-					((Rigidbody)((Component)transform).GetComponent<Rigidbody>()).angularVelocity = new Vector3(0f, 0f, 0f);
+					transform.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 0f);
+					transform.GetComponent<Rigidbody>().angularVelocity = new Vector3(0f, 0f, 0f);
 					CameraControl.whitegrabbed = false;
 					CameraControl.cameraRotable = true;
 					CameraControl.cameraZoom = true;
@@ -1966,8 +1966,8 @@ public class Ball_Control_Straight : MonoBehaviour
 					}
 					cuestick.GetComponent<AudioSource>().volume = GUISettingss.volumeFX * (new Vector2(deltax, deltay).magnitude / 50f);
 					cuestick.GetComponent<AudioSource>().Play();
-					((Renderer)this.shootingline.gameObject.GetComponent<Renderer>()).enabled = false;
-					((Renderer)this.shootinglineEnd.gameObject.GetComponent<Renderer>()).enabled = false;
+					this.shootingline.gameObject.GetComponent<Renderer>().enabled = false;
+					this.shootinglineEnd.gameObject.GetComponent<Renderer>().enabled = false;
 					pushstick = true;
 					CameraControl.cameraRotable = true;
 					CameraControl.cameraZoom = true;
@@ -1989,8 +1989,8 @@ public class Ball_Control_Straight : MonoBehaviour
 					CameraControl.cameraRotable = false;
 					Stick_Control.showme = true;
 					cuestick.transform.position = transform.position;
-					((Renderer)this.shootingline.gameObject.GetComponent<Renderer>()).enabled = true;
-					((Renderer)this.shootinglineEnd.gameObject.GetComponent<Renderer>()).enabled = true;
+					this.shootingline.gameObject.GetComponent<Renderer>().enabled = true;
+					this.shootinglineEnd.gameObject.GetComponent<Renderer>().enabled = true;
 					GUINavegation.allowswap = true;
 					shootpointer = transform.position;
 				}
@@ -2015,7 +2015,7 @@ public class Ball_Control_Straight : MonoBehaviour
 						StartCoroutine_Auto(SelectMe());
 						if (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)
 						{
-							StartCoroutine_Auto(SendMsg((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Ball selection from ", GUIQuabetix.username), " to "), GUIQuabetix.opponent), " Number "), mynumber)));
+							StartCoroutine_Auto(SendMsg(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Ball selection from ", GUIQuabetix.username), " to "), GUIQuabetix.opponent), " Number "), mynumber)));
 						}
 					}
 				}
@@ -2037,8 +2037,8 @@ public class Ball_Control_Straight : MonoBehaviour
 	public virtual Vector3 touchPosition(Vector3 touchPos, Vector3 objectPos)
 	{
 		Ray ray = Camera.main.ScreenPointToRay(touchPos);
-		Vector3 position = ((Component)Camera.main).gameObject.transform.position;
-		Vector3 position2 = ((Component)Camera.main).gameObject.transform.position;
+		Vector3 position = Camera.main.gameObject.transform.position;
+		Vector3 position2 = Camera.main.gameObject.transform.position;
 		Plane plane = new Plane(position / position2.magnitude, objectPos);
 		float enter = 0f;
 		Vector3 result = default(Vector3);
