@@ -137,8 +137,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 		{
 			float d = 4.46013f;
 			Vector3 temp = transform.position;
-			float temp_y;
-			temp.y = temp_y = d;
+			temp.y = d;
 			transform.position = temp;
 		}
 	}
@@ -702,16 +701,14 @@ public class Ball_Control_9Ball : MonoBehaviour
 			{
 				float temp1 = transform.position.x - 0.01f;
 				Vector3 temp2 = transform.position;
-				float temp2_x;
-				temp2.x = temp2_x = temp1;
+				temp2.x = temp1;
 				transform.position = temp2;
 			}
 			if ( transform.position.x < -0.5f )
 			{
 				float temp3 = transform.position.x + 0.01f;
 				Vector3 temp4 = transform.position;
-				float temp4_x;
-				temp4.x = temp4_x = temp3;
+				temp4.x = temp3;
 				transform.position = temp4;
 			}
 			if ( ! (transform.position.x > 0.5f) )
@@ -722,16 +719,14 @@ public class Ball_Control_9Ball : MonoBehaviour
 					{
 						float temp5 = transform.position.z - 0.01f;
 						Vector3 temp6 = transform.position;
-						float temp6_z;
-						temp6.z = temp6_z = temp5;
+						temp6.z = temp5;
 						transform.position = temp6;
 					}
 					if ( transform.position.z < -0.5f )
 					{
 						float temp7 = transform.position.z + 0.01f;
 						Vector3 temp8 = transform.position;
-						float temp8_z;
-						temp8.z = temp8_z = temp7;
+						temp8.z = temp7;
 						transform.position = temp8;
 					}
 					if ( ! (transform.position.z > 0.5f) )
@@ -740,8 +735,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 						{
 							float temp9 = transform.position.x - 2;
 							Vector3 temp10 = transform.position;
-							float temp10_x;
-							temp10.x = temp10_x = temp9;
+							temp10.x = temp9;
 							transform.position = temp10;
 							flag = true;
 						}
@@ -876,8 +870,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 		{
 			float d = 4.46013f;
 			Vector3 temp = transform.position;
-			float temp_y;
-			temp.y = temp_y = d;
+			temp.y = d;
 			transform.position = temp;
 		}
 		if ( (mynumber == 0 ) && pushstick && Ball_Spin_9Ball.allstopped )
@@ -887,15 +880,13 @@ public class Ball_Control_9Ball : MonoBehaviour
 			stickvel += stickvel_add;
 			float tempstick_x = stick.transform.localPosition.x - stickvel;
 			Vector3 tempstick = stick.transform.localPosition;
-			float tempstick_x2;
-			tempstick.x = tempstick_x2 = tempstick_x;
+			tempstick.x = tempstick_x;
 			stick.transform.localPosition = tempstick;
 			if ( stick.transform.localPosition.x < 0 )
 			{
 				int j = 0;
 				Vector3 tempstick2 = stick.transform.localPosition;
-				float tempstick2_x;
-				tempstick2.x = tempstick2_x = j;
+				tempstick2.x = j;
 				stick.transform.localPosition = tempstick2;
 				pushstick = false;
 				stickvel = 0;
@@ -908,8 +899,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 						tempanglez -= 360;
 					}
 					Vector3 tempang = transform.GetComponent<Rigidbody>().angularVelocity;
-					float tempang_y;
-					tempang.y = tempang_y = tempanglez * angvelmult;
+					tempang.y = tempanglez * angvelmult;
 					transform.GetComponent<Rigidbody>().angularVelocity = tempang;
 					if ( tempanglez != 0 )
 					{
@@ -927,12 +917,10 @@ public class Ball_Control_9Ball : MonoBehaviour
 					tempanglex = -tempanglexy * Mathf.Cos(Mathf.Atan2(deltax, deltay));
 					tempangley = tempanglexy * Mathf.Sin(Mathf.Atan2(deltax, deltay));
 					Vector3 tempang2 = transform.GetComponent<Rigidbody>().angularVelocity;
-					float tempang2_x;
-					tempang2.x = tempang2_x = tempanglex * angvelmult;
+					tempang2.x = tempanglex * angvelmult;
 					transform.GetComponent<Rigidbody>().angularVelocity = tempang2;
 					Vector3 tempang3 = transform.GetComponent<Rigidbody>().angularVelocity;
-					float tempang3_z;
-					tempang3.z = tempang3_z = tempangley * angvelmult;
+					tempang3.z = tempangley * angvelmult;
 					transform.GetComponent<Rigidbody>().angularVelocity = tempang3;
 					velmult = ( 100 - ( new Vector2(tempanglexy, tempanglez) ).magnitude ) / 270;
 				}
@@ -955,22 +943,18 @@ public class Ball_Control_9Ball : MonoBehaviour
 					);
 					tempangley = ( ( tempanglexy * Mathf.Sin(Mathf.Atan2(deltax, deltay)) ) - ( tempanglez * Mathf.Sin(Mathf.Atan2(deltay, deltax)) ) );
 					Vector3 tempang4 = transform.GetComponent<Rigidbody>().angularVelocity;
-					float tempang4_x;
-					tempang4.x = tempang4_x = tempanglex * angvelmult;
+					tempang4.x = tempanglex * angvelmult;
 					transform.GetComponent<Rigidbody>().angularVelocity = tempang4;
 					Vector3 tempang5 = transform.GetComponent<Rigidbody>().angularVelocity;
-					float tempang5_z;
-					tempang5.z = tempang5_z = tempangley * angvelmult;
+					tempang5.z = tempangley * angvelmult;
 					transform.GetComponent<Rigidbody>().angularVelocity = tempang5;
 					velmult = ( 100 - ( new Vector2(tempanglexy, tempanglez) ).magnitude ) / 1000;
 				}
 				Vector3 tempvel = transform.GetComponent<Rigidbody>().velocity;
-				float tempvel_x;
-				tempvel.x = tempvel_x = -deltax * velmult;
+				tempvel.x = -deltax * velmult;
 				transform.GetComponent<Rigidbody>().velocity = tempvel;
 				Vector3 tempvel2 = transform.GetComponent<Rigidbody>().velocity;
-				float tempvel2_z;
-				tempvel2.z = tempvel2_z = -deltay * velmult;
+				tempvel2.z = -deltay * velmult;
 				transform.GetComponent<Rigidbody>().velocity = tempvel2;
 				Stick_Control.hideme = true;
 				GUINavegation.validshot = false;
@@ -998,18 +982,15 @@ public class Ball_Control_9Ball : MonoBehaviour
 			p = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, ballPos.z));
 			float temp_x = p.x;
 			Vector3 temp = transform.position;
-			float temp_x2;
-			temp.x = temp_x2 = temp_x;
+			temp.x = temp_x;
 			transform.position = temp;
 			float temp_y = 4.46013f;
 			Vector3 temp2 = transform.position;
-			float temp2_y;
-			temp2.y = temp2_y = temp_y;
+			temp2.y = temp_y;
 			transform.position = temp2;
 			float temp_z = p.z;
 			Vector3 temp3 = transform.position;
-			float temp3_z;
-			temp3.z = temp3_z = temp_z;
+			temp3.z = temp_z;
 			transform.position = temp3;
 			if ( CameraControl.whitegrabbed && kitchenstart && ( mynumber == 0 ) )
 			{
@@ -1017,8 +998,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 				{
 					float temp_x3 = -7f;
 					Vector3 temp2_2 = transform.position;
-					float temp2_x;
-					temp2_2.x = temp2_x = temp_x3;
+					temp2_2.x = temp_x3;
 					transform.position = temp2_2;
 				}
 			}
@@ -1026,32 +1006,28 @@ public class Ball_Control_9Ball : MonoBehaviour
 			{
 				float temp_z2 = 6f;
 				Vector3 temp3_2 = transform.position;
-				float temp3_z2;
-				temp3_2.z = temp3_z2 = temp_z2;
+				temp3_2.z = temp_z2;
 				transform.position = temp3_2;
 			}
 			if ( transform.position.z < -5.98f )
 			{
 				float temp_z3 = -5.98f;
 				Vector3 temp3_3 = transform.position;
-				float temp3_z3;
-				temp3_3.z = temp3_z3 = temp_z3;
+				temp3_3.z = temp_z3;
 				transform.position = temp3_3;
 			}
 			if ( transform.position.x > 12.5f )
 			{
 				float temp_x4 = 12.5f;
 				Vector3 temp2_4 = transform.position;
-				float temp2_x2;
-				temp2_4.x = temp2_x2 = temp_x4;
+				temp2_4.x = temp_x4;
 				transform.position = temp2_4;
 			}
 			if ( transform.position.x < -12.5f )
 			{
 				float temp_x5 = -12.5f;
 				Vector3 temp2_5 = transform.position;
-				float temp2_x3;
-				temp2_5.x = temp2_x3 = temp_x5;
+				temp2_5.x = temp_x5;
 				transform.position = temp2_5;
 			}
 			if ( ! ( transform.position.x > -11 ) )
@@ -1076,16 +1052,14 @@ public class Ball_Control_9Ball : MonoBehaviour
 				{
 					float temp_x6 = transform.position.x - 0.01f;
 					Vector3 temp2_6 = transform.position;
-					float temp2_x4;
-					temp2_6.x = temp2_x4 = temp_x6;
+					temp2_6.x = temp_x6;
 					transform.position = temp2_6;
 				}
 				if ( transform.position.x < -0.5f )
 				{
 					float temp_x7 = transform.position.x + 0.01f;
 					Vector3 temp2_7 = transform.position;
-					float temp2_x5;
-					temp2_7.x = temp2_x5 = temp_x7;
+					temp2_7.x = temp_x7;
 					transform.position = temp2_7;
 				}
 				if ( ! ( transform.position.x > 0.5f ) )
@@ -1096,16 +1070,14 @@ public class Ball_Control_9Ball : MonoBehaviour
 						{
 							float temp_z4 = transform.position.z - 0.01f;
 							Vector3 temp3_4 = transform.position;
-							float temp3_z4;
-							temp3_4.z = temp3_z4 = temp_z4;
+							temp3_4.z = temp_z4;
 							transform.position = temp3_4;
 						}
 						if ( transform.position.z < -0.5f )
 						{
 							float temp_z5 = transform.position.z + 0.01f;
 							Vector3 temp3_5 = transform.position;
-							float temp3_z5;
-							temp3_5.z = temp3_z5 = temp_z5;
+							temp3_5.z = temp_z5;
 							transform.position = temp3_5;
 						}
 						if ( ! ( transform.position.z > 0.5f ) )
@@ -1114,8 +1086,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 							{
 								float temp_x8 = transform.position.x - 2;
 								Vector3 temp2_8 = transform.position;
-								float temp2_x6;
-								temp2_8.x = temp2_x6 = temp_x8;
+								temp2_8.x = temp_x8;
 								transform.position = temp2_8;
 								flag = true;
 							}
@@ -1552,8 +1523,8 @@ public class Ball_Control_9Ball : MonoBehaviour
 				deltay = firstDeltay;
 				Vector3 grabpoint = new Vector3(deltax, 0, deltay);
 				Vector3 ortho = Vector3.Cross(grabpoint, new Vector3(0, 1, 0)).normalized;
-				Vector3 grabpoint1 = ( ( grabpoint + ortho ).normalized * ((float) i) );
-				Vector3 grabpoint2 = ( ( grabpoint - ortho ).normalized * ((float) i) );
+				Vector3 grabpoint1 = ( ( grabpoint + ortho ).normalized * i );
+				Vector3 grabpoint2 = ( ( grabpoint - ortho ).normalized * i );
 				float[] deltasx = new float[100];
 				float[] deltasy = new float[100];
 				int[] ballHits = new int[100];
@@ -1888,32 +1859,28 @@ public class Ball_Control_9Ball : MonoBehaviour
 			{
 				float temp_z = 5.9f;
 				Vector3 temp3_2 = transform.position;
-				float temp3_z;
-				temp3_2.z = temp3_z = temp_z;
+				temp3_2.z = temp_z;
 				transform.position = temp3_2;
 			}
 			if ( ! ( transform.position.z >= -5.98f ) )
 			{
 				float temp_z2 = -5.98f;
 				Vector3 temp3_4 = transform.position;
-				float temp3_z2;
-				temp3_4.z = temp3_z2 = temp_z2;
+				temp3_4.z = temp_z2;
 				transform.position = temp3_4;
 			}
 			if ( ! ( transform.position.x <= 12.5f ) )
 			{
 				float temp_x = 12.5f;
 				Vector3 temp2_6 = transform.position;
-				float temp2_x;
-				temp2_6.x = temp2_x = temp_x;
+				temp2_6.x = temp_x;
 				transform.position = temp2_6;
 			}
 			if ( ! ( transform.position.x >= -12.5f ) )
 			{
 				float temp_x2 = -12.5f;
 				Vector3 temp2_8 = transform.position;
-				float temp2_x2;
-				temp2_8.x = temp2_x2 = temp_x2;
+				temp2_8.x = temp_x2;
 				transform.position = temp2_8;
 			}
 			if ( ! ( transform.position.x >= -11 ) )
@@ -1938,16 +1905,14 @@ public class Ball_Control_9Ball : MonoBehaviour
 				{
 					float temp_x3 = transform.position.x - 0.01f;
 					Vector3 temp2_10 = transform.position;
-					float temp2_x3;
-					temp2_10.x = temp2_x3 = temp_x3;
+					temp2_10.x = temp_x3;
 					transform.position = temp2_10;
 				}
 				if ( transform.position.x < -0.5f )
 				{
 					float temp_x4 = transform.position.x + 0.01f;
 					Vector3 temp2_12 = transform.position;
-					float temp2_x4;
-					temp2_12.x = temp2_x4 = temp_x4;
+					temp2_12.x = temp_x4;
 					transform.position = temp2_12;
 				}
 				if ( ! ( transform.position.x > 0.5f ) )
@@ -1958,16 +1923,14 @@ public class Ball_Control_9Ball : MonoBehaviour
 						{
 							float temp_z3 = transform.position.z - 0.01f;
 							Vector3 temp3_6 = transform.position;
-							float temp3_z3;
-							temp3_6.z = temp3_z3 = temp_z3;
+							temp3_6.z = temp_z3;
 							transform.position = temp3_6;
 						}
 						if ( transform.position.z < -0.5f )
 						{
 							float temp_z4 = transform.position.z + 0.01f;
 							Vector3 temp3_8 = transform.position;
-							float temp3_z4;
-							temp3_8.z = temp3_z4 = temp_z4;
+							temp3_8.z = temp_z4;
 							transform.position = temp3_8;
 						}
 						if ( ! ( transform.position.z > 0.5f ) )
@@ -1976,8 +1939,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 							{
 								float temp_x5 = transform.position.x - 2;
 								Vector3 temp2_14 = transform.position;
-								float temp2_x5;
-								temp2_14.x = temp2_x5 = temp_x5;
+								temp2_14.x = temp_x5;
 								transform.position = temp2_14;
 								flag = true;
 							}
