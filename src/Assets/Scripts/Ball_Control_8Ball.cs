@@ -184,10 +184,10 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
         if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin && GUISettingss.myturn == GUINavegation.currentplayer)
             ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteColor", UnityEngine.RPCMode.Others, new object[]
                                                                                                                   {
-                                                                                                                      (object) colrr.r,
-                                                                                                                      (object) colrr.g,
-                                                                                                                      (object) colrr.b,
-                                                                                                                      (object) colrr.a
+                                                                                                                      colrr.r,
+                                                                                                                      colrr.g,
+                                                                                                                      colrr.b,
+                                                                                                                      colrr.a
                                                                                                                   });
         if (GUISettingss.selectionMode <= 1 && GUISettingss.trajectories && GUINavegation.currentplayer == 1)
         {
@@ -206,10 +206,9 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
         }
         else
         {
-            UnityEngine.Vector3 temp_transform;
             float temp_field;
             temp_field = 4.46013f;
-            transform.position = temp_transform =
+            transform.position =
                                  new UnityEngine.Vector3(transform.position.x, temp_field, transform.position.z);
         }
     }
@@ -489,7 +488,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
             if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin)
                 ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemotePocketed", UnityEngine.RPCMode.Others, new object[]
                                                                                                                         {
-                                                                                                                            (object) mynumber
+                                                                                                                            mynumber
                                                                                                                         });
             solidsin = true;
             i = 1;
@@ -540,12 +539,12 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                     ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemotePhrase", UnityEngine.RPCMode.Others, new object[0]);
                     ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteScore", UnityEngine.RPCMode.Others, new object[]
                                                                                                                            {
-                                                                                                                               (object) GUINavegation.turns1,
-                                                                                                                               (object) GUINavegation.turns2,
-                                                                                                                               (object) GUINavegation.score1,
-                                                                                                                               (object) GUINavegation.score2,
-                                                                                                                               (object) GUINavegation.rounds1,
-                                                                                                                               (object) GUINavegation.rounds2
+                                                                                                                               GUINavegation.turns1,
+                                                                                                                               GUINavegation.turns2,
+                                                                                                                               GUINavegation.score1,
+                                                                                                                               GUINavegation.score2,
+                                                                                                                               GUINavegation.rounds1,
+                                                                                                                               GUINavegation.rounds2
                                                                                                                            });
                 }
             }
@@ -602,16 +601,16 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                     {
                         ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteScore", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                {
-                                                                                                                                   (object) GUINavegation.turns1,
-                                                                                                                                   (object) GUINavegation.turns2,
-                                                                                                                                   (object) GUINavegation.score1,
-                                                                                                                                   (object) GUINavegation.score2,
-                                                                                                                                   (object) GUINavegation.rounds1,
-                                                                                                                                   (object) GUINavegation.rounds2
+                                                                                                                                   GUINavegation.turns1,
+                                                                                                                                   GUINavegation.turns2,
+                                                                                                                                   GUINavegation.score1,
+                                                                                                                                   GUINavegation.score2,
+                                                                                                                                   GUINavegation.rounds1,
+                                                                                                                                   GUINavegation.rounds2
                                                                                                                                });
                         ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("ChangeRemotePlayer", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                       {
-                                                                                                                                          (object) "Fault. Relocate the ball. "
+                                                                                                                                          "Fault. Relocate the ball. "
                                                                                                                                       });
                     }
                 }
@@ -623,16 +622,16 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                     {
                         ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteScore", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                {
-                                                                                                                                   (object) GUINavegation.turns1,
-                                                                                                                                   (object) GUINavegation.turns2,
-                                                                                                                                   (object) GUINavegation.score1,
-                                                                                                                                   (object) GUINavegation.score2,
-                                                                                                                                   (object) GUINavegation.rounds1,
-                                                                                                                                   (object) GUINavegation.rounds2
+                                                                                                                                   GUINavegation.turns1,
+                                                                                                                                   GUINavegation.turns2,
+                                                                                                                                   GUINavegation.score1,
+                                                                                                                                   GUINavegation.score2,
+                                                                                                                                   GUINavegation.rounds1,
+                                                                                                                                   GUINavegation.rounds2
                                                                                                                                });
                         ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("ChangeRemotePlayer", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                       {
-                                                                                                                                          (object) string.Empty
+                                                                                                                                          string.Empty
                                                                                                                                       });
                     }
                 }
@@ -653,16 +652,16 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                         {
                             ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteScore", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                    {
-                                                                                                                                       (object) GUINavegation.turns1,
-                                                                                                                                       (object) GUINavegation.turns2,
-                                                                                                                                       (object) GUINavegation.score1,
-                                                                                                                                       (object) GUINavegation.score2,
-                                                                                                                                       (object) GUINavegation.rounds1,
-                                                                                                                                       (object) GUINavegation.rounds2
+                                                                                                                                       GUINavegation.turns1,
+                                                                                                                                       GUINavegation.turns2,
+                                                                                                                                       GUINavegation.score1,
+                                                                                                                                       GUINavegation.score2,
+                                                                                                                                       GUINavegation.rounds1,
+                                                                                                                                       GUINavegation.rounds2
                                                                                                                                    });
                             ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("ChangeRemotePlayer", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                           {
-                                                                                                                                              (object) "Fault. Relocate the ball. "
+                                                                                                                                              "Fault. Relocate the ball. "
                                                                                                                                           });
                         }
                     }
@@ -689,16 +688,16 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                         {
                             ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteScore", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                    {
-                                                                                                                                       (object) GUINavegation.turns1,
-                                                                                                                                       (object) GUINavegation.turns2,
-                                                                                                                                       (object) GUINavegation.score1,
-                                                                                                                                       (object) GUINavegation.score2,
-                                                                                                                                       (object) GUINavegation.rounds1,
-                                                                                                                                       (object) GUINavegation.rounds2
+                                                                                                                                       GUINavegation.turns1,
+                                                                                                                                       GUINavegation.turns2,
+                                                                                                                                       GUINavegation.score1,
+                                                                                                                                       GUINavegation.score2,
+                                                                                                                                       GUINavegation.rounds1,
+                                                                                                                                       GUINavegation.rounds2
                                                                                                                                    });
                             ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteFinishGame", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                         {
-                                                                                                                                            (object) GUINavegation.winner
+                                                                                                                                            GUINavegation.winner
                                                                                                                                         });
                         }
                     }
@@ -733,7 +732,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                         if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin)
                             ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteAssignGroup", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                          {
-                                                                                                                                             (object) "Solid"
+                                                                                                                                             "Solid"
                                                                                                                                          });
                     }
 
@@ -744,7 +743,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                         if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin)
                             ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteAssignGroup", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                          {
-                                                                                                                                             (object) "Stripe"
+                                                                                                                                             "Stripe"
                                                                                                                                          });
                     }
                 }
@@ -773,7 +772,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                     if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin)
                         ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteFinishGame", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                      {
-                                                                                                                                         (object) GUINavegation.winner
+                                                                                                                                         GUINavegation.winner
                                                                                                                                      });
                 }
 
@@ -791,7 +790,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                     if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin)
                         ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteFinishGame", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                      {
-                                                                                                                                         (object) GUINavegation.winner
+                                                                                                                                         GUINavegation.winner
                                                                                                                                      });
                 }
 
@@ -820,7 +819,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                     if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin)
                         ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteFinishGame", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                      {
-                                                                                                                                         (object) GUINavegation.winner
+                                                                                                                                         GUINavegation.winner
                                                                                                                                      });
                 }
             }
@@ -851,7 +850,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                 if (GUISettingss.selectionMode == 2)
                     ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("PlayHit", UnityEngine.RPCMode.Others, new object[]
                                                                                                                       {
-                                                                                                                          (object) temp_local0
+                                                                                                                          temp_local0
                                                                                                                       });
             }
 
@@ -1575,7 +1574,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
         if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin)
             ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteFinishGame", UnityEngine.RPCMode.Others, new object[]
                                                                                                                         {
-                                                                                                                            (object) GUINavegation.winner
+                                                                                                                            GUINavegation.winner
                                                                                                                         });
     }
 
