@@ -92,25 +92,21 @@ public class Ball_Control_9Ball : MonoBehaviour
 		float cangle = Mathf.Atan2(deltax, deltay) * Mathf.Rad2Deg;
 		float tangle = cangle - 90;
 		Vector3 ttrans = cuestick.transform.eulerAngles;
-		float ttrans_y;
-		ttrans.y = ttrans_y = tangle;
+		ttrans.y = tangle;
 		cuestick.transform.eulerAngles = ttrans;
 		currentcueangle = cuestick.transform.eulerAngles.y;
 		float force1 = new Vector2(deltax, deltay).magnitude;
 		float localscale_x = force1 / 50;
 		Vector3 treal = stick.transform.localPosition;
-		float treal_x;
-		treal.x = treal_x = localscale_x;
+		treal.x = localscale_x;
 		stick.transform.localPosition = treal;
 		float tscale = force1 / 10;
 		Vector3 j = shootingline.transform.localScale;
-		float j_x;
-		j.x = j_x = tscale;
+		j.x = tscale;
 		shootingline.transform.localScale = j;
 		float templine2_x = -shootingline.transform.localScale.x;
 		Vector3 ttranso = shootinglineEnd.transform.localPosition;
-		float ttranso_x;
-		ttranso.x = ttranso_x = templine2_x;
+		ttranso.x = templine2_x;
 		shootinglineEnd.transform.localPosition = ttranso;
 		MeshRenderer myrend = (MeshRenderer) shootingline.GetComponent("MeshRenderer");
 		Color cfinal = new Color(force1 / 210, 1 - (force1 / 210), 0.1f, 0.3f);
@@ -161,12 +157,9 @@ public class Ball_Control_9Ball : MonoBehaviour
 					}
 					Vector3 _screenpos = Camera.main.WorldToViewportPoint(shootpointer);
 					Vector3 _worldpos = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, _screenpos.z));
-					float shootpointer_x;
-					shootpointer.x = shootpointer_x = _worldpos.x;
-					float shootpointer_y;
-					shootpointer.y = shootpointer_y = 4.46013f;
-					float shootpointer_z;
-					shootpointer.z = shootpointer_z = _worldpos.z;
+					shootpointer.x = _worldpos.x;
+					shootpointer.y = 4.46013f;
+					shootpointer.z = _worldpos.z;
 					deltax = ( shootpointer.x - transform.position.x ) * 20;
 					deltay = ( shootpointer.z - transform.position.z ) * 20;
 					CueStickControl();
@@ -635,16 +628,14 @@ public class Ball_Control_9Ball : MonoBehaviour
 			{
 				float _x = Ball9.transform.position.x - 0.01f;
 				Vector3 _pos = Ball9.transform.position;
-				float _pos_x;
-				_pos.x = _pos_x = _x;
+				_pos.x = _x;
 				Ball9.transform.position = _pos;
 			}
 			if ( Ball9.transform.position.x < -0.5f )
 			{
 				float _x2 = Ball9.transform.position.x + 0.01f;
 				Vector3 _pos2 = Ball9.transform.position;
-				float _pos2_x;
-				_pos2.x = _pos2_x = _x2;
+				_pos2.x = _x2;
 				Ball9.transform.position = _pos2;
 			}
 			if ( ! ( Ball9.transform.position.x > 0.5f ) )
@@ -655,16 +646,14 @@ public class Ball_Control_9Ball : MonoBehaviour
 					{
 						float _z = Ball9.transform.position.z - 0.01f;
 						Vector3 _pos3 = Ball9.transform.position;
-						float _pos3_z;
-						_pos3.z = _pos3_z = _z;
+						_pos3.z = _z;
 						Ball9.transform.position = _pos3;
 					}
 					if ( Ball9.transform.position.z < -0.5f )
 					{
 						float _z2 = Ball9.transform.position.z + 0.01f;
 						Vector3 _pos4 = Ball9.transform.position;
-						float _pos4_z;
-						_pos4.z = _pos4_z = _z2;
+						_pos4.z = _z2;
 						Ball9.transform.position = _pos4;
 					}
 					if ( ! ( Ball9.transform.position.z > 0.5f ) )
@@ -673,8 +662,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 						{
 							float _x3 = Ball9.transform.position.x - 2;
 							Vector3 _pos5 = Ball9.transform.position;
-							float _pos5_x;
-							_pos5.x = _pos5_x = _x3;
+							_pos5.x = _x3;
 							Ball9.transform.position = _pos5;
 							flag = true;
 						}
@@ -791,33 +779,27 @@ public class Ball_Control_9Ball : MonoBehaviour
 		worldposition = new Vector3[10];
 		float templine2 = GUISettingss.shootline;
 		Vector3 tscale = shootingline.transform.localScale;
-		float tscale_x;
-		tscale.x = tscale_x = templine2;
+		tscale.x = templine2;
 		shootingline.transform.localScale = tscale;
 		templine2 = GUISettingss.shootline;
 		tscale = shootingline.transform.localScale;
-		float tscale_y;
-		tscale.y = tscale_y = templine2;
+		tscale.y = templine2;
 		shootingline.transform.localScale = tscale;
 		templine2 = GUISettingss.shootline;
 		tscale = shootingline.transform.localScale;
-		float tscale_z;
-		tscale.z = tscale_z = templine2;
+		tscale.z = templine2;
 		shootingline.transform.localScale = tscale;
 		templine2 = GUISettingss.shootline;
 		tscale = shootinglineEnd.transform.localScale;
-		float tscale_x2;
-		tscale.x = tscale_x2 = templine2;
+		tscale.x = templine2;
 		shootinglineEnd.transform.localScale = tscale;
 		templine2 = GUISettingss.shootline;
 		tscale = shootinglineEnd.transform.localScale;
-		float tscale_y2;
-		tscale.y = tscale_y2 = templine2;
+		tscale.y = templine2;
 		shootinglineEnd.transform.localScale = tscale;
 		templine2 = GUISettingss.shootline;
 		tscale = shootinglineEnd.transform.localScale;
-		float tscale_z2;
-		tscale.z = tscale_z2 = templine2;
+		tscale.z = templine2;
 		shootinglineEnd.transform.localScale = tscale;
 		if ( GUINavegation.gamestate == "RESTART" )
 		{
@@ -1119,33 +1101,27 @@ public class Ball_Control_9Ball : MonoBehaviour
 			{
 				float templine2 = 0.5f;
 				Vector3 tscale = shootingline.transform.localScale;
-				float tscale_x;
-				tscale.x = tscale_x = templine2;
+				tscale.x = templine2;
 				shootingline.transform.localScale = tscale;
 				templine2 = 0.5f;
 				tscale = shootingline.transform.localScale;
-				float tscale_y;
-				tscale.y = tscale_y = templine2;
+				tscale.y = templine2;
 				shootingline.transform.localScale = tscale;
 				templine2 = 0.5f;
 				tscale = shootingline.transform.localScale;
-				float tscale_z;
-				tscale.z = tscale_z = templine2;
+				tscale.z = templine2;
 				shootingline.transform.localScale = tscale;
 				templine2 = 0.5f;
 				tscale = shootinglineEnd.transform.localScale;
-				float tscale_x2;
-				tscale.x = tscale_x2 = templine2;
+				tscale.x = templine2;
 				shootinglineEnd.transform.localScale = tscale;
 				templine2 = 0.5f;
 				tscale = shootinglineEnd.transform.localScale;
-				float tscale_y2;
-				tscale.y = tscale_y2 = templine2;
+				tscale.y = templine2;
 				shootinglineEnd.transform.localScale = tscale;
 				templine2 = 0.5f;
 				tscale = shootinglineEnd.transform.localScale;
-				float tscale_z2;
-				tscale.z = tscale_z2 = templine2;
+				tscale.z = templine2;
 				shootinglineEnd.transform.localScale = tscale;
 				templine = 0.5f;
 			}
@@ -1153,33 +1129,27 @@ public class Ball_Control_9Ball : MonoBehaviour
 			{
 				float templine2 = 1f;
 				Vector3 tscale = shootingline.transform.localScale;
-				float tscale_x;
-				tscale.x = tscale_x = templine2;
+				tscale.x = templine2;
 				shootingline.transform.localScale = tscale;
 				templine2 = 1f;
 				tscale = shootingline.transform.localScale;
-				float tscale_y;
-				tscale.y = tscale_y = templine2;
+				tscale.y = templine2;
 				shootingline.transform.localScale = tscale;
 				templine2 = 1f;
 				tscale = shootingline.transform.localScale;
-				float tscale_z;
-				tscale.z = tscale_z = templine2;
+				tscale.z = templine2;
 				shootingline.transform.localScale = tscale;
 				templine2 = 1f;
 				tscale = shootinglineEnd.transform.localScale;
-				float tscale_x2;
-				tscale.x = tscale_x2 = templine2;
+				tscale.x = templine2;
 				shootinglineEnd.transform.localScale = tscale;
 				templine2 = 1f;
 				tscale = shootinglineEnd.transform.localScale;
-				float tscale_y2;
-				tscale.y = tscale_y2 = templine2;
+				tscale.y = templine2;
 				shootinglineEnd.transform.localScale = tscale;
 				templine2 = 1f;
 				tscale = shootinglineEnd.transform.localScale;
-				float tscale_z2;
-				tscale.z = tscale_z2 = templine2;
+				tscale.z = templine2;
 				shootinglineEnd.transform.localScale = tscale;
 				templine = 1f;
 			}
@@ -1187,33 +1157,27 @@ public class Ball_Control_9Ball : MonoBehaviour
 			{
 				float templine2 = 0.1f;
 				Vector3 tscale = shootingline.transform.localScale;
-				float tscale_x;
-				tscale.x = tscale_x = templine2;
+				tscale.x = templine2;
 				shootingline.transform.localScale = tscale;
 				templine2 = 0.1f;
 				tscale = shootingline.transform.localScale;
-				float tscale_y;
-				tscale.y = tscale_y = templine2;
+				tscale.y = templine2;
 				shootingline.transform.localScale = tscale;
 				templine2 = 0.1f;
 				tscale = shootingline.transform.localScale;
-				float tscale_z;
-				tscale.z = tscale_z = templine2;
+				tscale.z = templine2;
 				shootingline.transform.localScale = tscale;
 				templine2 = 0.1f;
 				tscale = shootinglineEnd.transform.localScale;
-				float tscale_x2;
-				tscale.x = tscale_x2 = templine2;
+				tscale.x = templine2;
 				shootinglineEnd.transform.localScale = tscale;
 				templine2 = 0.1f;
 				tscale = shootinglineEnd.transform.localScale;
-				float tscale_y2;
-				tscale.y = tscale_y2 = templine2;
+				tscale.y = templine2;
 				shootinglineEnd.transform.localScale = tscale;
 				templine2 = 0.1f;
 				tscale = shootinglineEnd.transform.localScale;
-				float tscale_z2;
-				tscale.z = tscale_z2 = templine2;
+				tscale.z = templine2;
 				shootinglineEnd.transform.localScale = tscale;
 				templine = 0.1f;
 			}
@@ -1329,12 +1293,9 @@ public class Ball_Control_9Ball : MonoBehaviour
 			{
 				ballPos = Camera.main.WorldToViewportPoint(shootpointer);
 				p = Camera.main.ScreenToWorldPoint(new Vector3(Input.GetTouch(0).position.x, Input.GetTouch(0).position.y, ballPos.z));
-				float shootpointer_x;
-				shootpointer.x = shootpointer_x = p.x;
-				float shootpointer_y;
-				shootpointer.y = shootpointer_y = 4.46013f;
-				float shootpointer_z;
-				shootpointer.z = shootpointer_z = p.z;
+				shootpointer.x = p.x;
+				shootpointer.y = 4.46013f;
+				shootpointer.z = p.z;
 				deltax = ( shootpointer.x - transform.position.x ) * 20;
 				deltay = ( shootpointer.z - transform.position.z ) * 20;
 				CueStickControl();
