@@ -635,9 +635,9 @@ public class Ball_Control_3Balls : MonoBehaviour
 		if (pushstick && Ball_Spin_3Balls.allstopped && !spinScript.bigSpinBall.active)
 		{
 			stickvel = stickvel + 0.2f;
-			float magnitude = stick.transform.localPosition.x - stickvel;
+			float stickx = stick.transform.localPosition.x - stickvel;
 			Vector3 vector31 = stick.transform.localPosition;
-			vector31.x = magnitude;
+			vector31.x = stickx;
 			stick.transform.localPosition = vector31;
 			if (stick.transform.localPosition.x < 0f)
 			{
@@ -1159,9 +1159,9 @@ public class Ball_Control_3Balls : MonoBehaviour
 		RaycastHit raycastHit1 = default(RaycastHit);
 		RaycastHit raycastHit2 = default(RaycastHit);
 		float single;
-		bool flag = false;
-		bool flag1 = false;
-		bool flag2 = false;
+		bool doesHit = false;
+		bool doesHitC = false;
+		bool doesHitT = false;
 		Vector3 vector31;
 		string str;
 		float single1;
@@ -1181,30 +1181,30 @@ public class Ball_Control_3Balls : MonoBehaviour
 		Vector3 vector3 = Vector3.Cross(dir1, new Vector3(0f, 1f, 0f)).normalized * 0.5f;
 		if (force1 > 0f)
 		{
-			flag = Physics.Raycast(ball1pos, dir1, out raycastHit, force1 + 0.5f);
-			flag1 = Physics.Raycast((ball1pos) + vector3, dir1, out raycastHit1, force1);
-			flag2 = Physics.Raycast((ball1pos) - vector3, dir1, out raycastHit2, force1);
+			doesHit = Physics.Raycast(ball1pos, dir1, out raycastHit, force1 + 0.5f);
+			doesHitC = Physics.Raycast((ball1pos) + vector3, dir1, out raycastHit1, force1);
+			doesHitT = Physics.Raycast((ball1pos) - vector3, dir1, out raycastHit2, force1);
 		}
-		if (flag || flag1 || flag2)
+		if (doesHit || doesHitC || doesHitT)
 		{
 			vector31 = new Vector3();
 			str = string.Empty;
-			if (flag && !flag1 && !flag2)
+			if (doesHit && !doesHitC && !doesHitT)
 			{
 				vector31 = raycastHit.transform.position;
 				str = raycastHit.transform.name;
 			}
-			if (flag1 && !flag2)
+			if (doesHitC && !doesHitT)
 			{
 				vector31 = raycastHit1.transform.position;
 				str = raycastHit1.transform.name;
 			}
-			if (!flag1 && flag2)
+			if (!doesHitC && doesHitT)
 			{
 				vector31 = raycastHit2.transform.position;
 				str = raycastHit2.transform.name;
 			}
-			if (flag1 && flag2)
+			if (doesHitC && doesHitT)
 			{
 				if (raycastHit1.distance < raycastHit2.distance)
 				{

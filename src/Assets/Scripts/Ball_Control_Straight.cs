@@ -679,37 +679,37 @@ public class Ball_Control_Straight : MonoBehaviour
 		RaycastHit hitInfo = default(RaycastHit);
 		RaycastHit hitInfo2 = default(RaycastHit);
 		RaycastHit hitInfo3 = default(RaycastHit);
-		bool flag = default(bool);
-		bool flag2 = default(bool);
-		bool flag3 = default(bool);
+		bool doesHit = default(bool);
+		bool doesHitC = default(bool);
+		bool doesHitT = default(bool);
 		if (!(force1 <= 0f))
 		{
-			flag = Physics.Raycast(ball1pos, dir1, out hitInfo, force1 + 0.5f);
-			flag2 = Physics.Raycast(ball1pos + vector, dir1, out hitInfo2, force1);
-			flag3 = Physics.Raycast(ball1pos - vector, dir1, out hitInfo3, force1);
+			doesHit = Physics.Raycast(ball1pos, dir1, out hitInfo, force1 + 0.5f);
+			doesHitC = Physics.Raycast(ball1pos + vector, dir1, out hitInfo2, force1);
+			doesHitT = Physics.Raycast(ball1pos - vector, dir1, out hitInfo3, force1);
 		}
-		if (!flag && !flag2 && !flag3)
+		if (!doesHit && !doesHitC && !doesHitT)
 		{
 			return;
 		}
 		Vector3 vector2 = default(Vector3);
 		string text = string.Empty;
-		if (flag && !flag2 && !flag3)
+		if (doesHit && !doesHitC && !doesHitT)
 		{
 			vector2 = hitInfo.transform.position;
 			text = hitInfo.transform.name;
 		}
-		if (flag2 && !flag3)
+		if (doesHitC && !doesHitT)
 		{
 			vector2 = hitInfo2.transform.position;
 			text = hitInfo2.transform.name;
 		}
-		if (!flag2 && flag3)
+		if (!doesHitC && doesHitT)
 		{
 			vector2 = hitInfo3.transform.position;
 			text = hitInfo3.transform.name;
 		}
-		if (flag2 && flag3)
+		if (doesHitC && doesHitT)
 		{
 			if (!(hitInfo2.distance >= hitInfo3.distance))
 			{
@@ -745,14 +745,14 @@ public class Ball_Control_Straight : MonoBehaviour
 				{
 					float num6 = x * num4;
 					float num7 = x * num5;
-					Vector3 zero = default(Vector3);
-					zero = ((!(new Vector3(num4, 0f, num6).magnitude >= new Vector3(num5 + 0.1f, 0f, num7 + 0.1f).magnitude)) ? new Vector3(num4, 0f, num6) : new Vector3(num5 + 0.1f, 0f, num7 + 0.1f));
-					Vector3 vector3 = ball1pos + zero;
+					Vector3 dir = default(Vector3);
+					dir = ((!(new Vector3(num4, 0f, num6).magnitude >= new Vector3(num5 + 0.1f, 0f, num7 + 0.1f).magnitude)) ? new Vector3(num4, 0f, num6) : new Vector3(num5 + 0.1f, 0f, num7 + 0.1f));
+					Vector3 vector3 = ball1pos + dir;
 					Vector3 vector4 = vector2 - vector3;
 					float num8 = Mathf.Atan2(dir1.x, dir1.z);
 					float num9 = Mathf.Atan2(vector4.x, vector4.z);
 					float num10 = num8 - num9;
-					float num11 = force1 - zero.magnitude;
+					float num11 = force1 - dir.magnitude;
 					DrawTrajectories(vector2, vector4.normalized, Mathf.Abs(num11 * Mathf.Cos(num10)), num);
 					Vector3 normalized = Vector3.Cross(vector4, new Vector3(0f, 1f, 0f)).normalized;
 					DrawTrajectories(vector3, (normalized * (0f - Mathf.Sin(num10))).normalized, Mathf.Abs(num11 * Mathf.Sin(num10)), ballNumber);
