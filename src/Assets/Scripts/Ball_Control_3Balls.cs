@@ -142,14 +142,13 @@ public class Ball_Control_3Balls : MonoBehaviour
 
 	public virtual void OnMouseDrag()
 	{
-		bool flag = true;
 		if (!PlayIntroSound.isMobile)
 		{
 			if (GUINavegation.directcamera)
 			{
 				return;
 			}
-			if (stick.GetComponent<Renderer>().enabled == flag && (GUISettingss.selectionMode <= 1 || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)))
+			if (stick.GetComponent<Renderer>().enabled == true && (GUISettingss.selectionMode <= 1 || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)))
 			{
 				if (GUISettingss.selectionMode == 1 && GUISettingss.computer && GUINavegation.currentplayer == 2)
 				{
@@ -169,10 +168,9 @@ public class Ball_Control_3Balls : MonoBehaviour
 
 	public virtual void OnMouseUp()
 	{
-		bool flag = true;
 		if (!PlayIntroSound.isMobile)
 		{
-			if (stick.GetComponent<Renderer>().enabled == flag)
+			if (stick.GetComponent<Renderer>().enabled == true)
 			{
 				if (GUISettingss.selectionMode == 1 && GUISettingss.computer && GUINavegation.currentplayer == 2)
 				{
@@ -610,7 +608,6 @@ public class Ball_Control_3Balls : MonoBehaviour
 
 	public virtual void Update()
 	{
-		bool flag = true;
 		if (mynumber == 0)
 		{
 			if (CameraControl.whitegrabbed != tmpWG || CameraControl.cameraRotable != tmpCR || CameraControl.cameraZoom != tmpCZ || CameraControl.cameraGrabbed != tmpCG)
@@ -829,7 +826,7 @@ public class Ball_Control_3Balls : MonoBehaviour
 			CameraControl.cameraGrabbed = false;
 			transform.GetComponent<Collider>().isTrigger = false;
 		}
-		if (shootingline.gameObject.GetComponent<Renderer>().enabled == flag)
+		if (shootingline.gameObject.GetComponent<Renderer>().enabled == true)
 		{
 			lastposition = transform.position;
 			lastrotation = transform.rotation;
@@ -838,7 +835,7 @@ public class Ball_Control_3Balls : MonoBehaviour
 		{
 			rerack();
 		}
-		if ((Input.GetKeyDown("l") && mynumber == 0 && !GUINavegation.showchat) || (Input.touchCount == 2 && Input.GetTouch(1).tapCount == 2 && mynumber == 0 && stick.GetComponent<Renderer>().enabled == flag))
+		if ((Input.GetKeyDown("l") && mynumber == 0 && !GUINavegation.showchat) || (Input.touchCount == 2 && Input.GetTouch(1).tapCount == 2 && mynumber == 0 && stick.GetComponent<Renderer>().enabled == true))
 		{
 			if (GUISettingss.shootline == 0.1f)
 			{

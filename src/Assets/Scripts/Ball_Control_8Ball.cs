@@ -215,16 +215,14 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
 
     public virtual void OnMouseDrag()
     {
-        bool temp_bool;
         UnityEngine.Vector3 temp_local0;
         UnityEngine.Vector3 temp_local1;
-        temp_bool = true;
         if (!PlayIntroSound.isMobile)
         {
             if (GUINavegation.directcamera)
                 return;
 
-            if (stick.GetComponent<UnityEngine.Renderer>().enabled != temp_bool)
+            if (stick.GetComponent<UnityEngine.Renderer>().enabled != true)
                 return;
 
             if (GUISettingss.selectionMode <= 1 ||
@@ -252,11 +250,9 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
 
     public virtual void OnMouseUp()
     {
-        bool temp_bool;
-        temp_bool = true;
         if (!PlayIntroSound.isMobile)
         {
-            if (stick.GetComponent<UnityEngine.Renderer>().enabled != temp_bool)
+            if (stick.GetComponent<UnityEngine.Renderer>().enabled != true)
                 return;
 
             if (GUISettingss.selectionMode == 1 && GUISettingss.computer && GUINavegation.currentplayer == 2)
@@ -1033,8 +1029,6 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
         UnityEngine.Collider[] colsphere;
         bool miss;
         UnityEngine.Vector3 temp_vector;
-        bool temp_bool_0;
-        temp_bool_0 = true;
         GetComponent<UnityEngine.Rigidbody>().maxAngularVelocity = 1000;
         if (transform.position.y <= 4.460135f)
         {
@@ -1282,7 +1276,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
             GetComponent<UnityEngine.Collider>().isTrigger = false;
         }
 
-        if (shootingline.gameObject.GetComponent<UnityEngine.Renderer>().enabled == temp_bool_0)
+        if (shootingline.gameObject.GetComponent<UnityEngine.Renderer>().enabled == true)
         {
             lastposition = transform.position;
             lastrotation = transform.rotation;
@@ -1291,7 +1285,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
         if (UnityEngine.Input.GetKeyDown("k"))
             rerack();
 
-        if (UnityEngine.Input.GetKeyDown("l") && mynumber == 0 && !GUINavegation.showchat || UnityEngine.Input.touchCount == 2 && (UnityEngine.Input.GetTouch(1).tapCount == 2 && mynumber == 0 && stick.GetComponent<UnityEngine.Renderer>().enabled == temp_bool_0))
+        if (UnityEngine.Input.GetKeyDown("l") && mynumber == 0 && !GUINavegation.showchat || UnityEngine.Input.touchCount == 2 && (UnityEngine.Input.GetTouch(1).tapCount == 2 && mynumber == 0 && stick.GetComponent<UnityEngine.Renderer>().enabled == true))
         {
             if (GUISettingss.shootline == 0.1f)
             {

@@ -140,14 +140,13 @@ public class Ball_Control_9Ball : MonoBehaviour
 	
 	public virtual void OnMouseDrag()
 	{
-		bool flag = true;
 		if ( ! PlayIntroSound.isMobile )
 		{
 			if ( GUINavegation.directcamera )
 			{
 				return;
 			}
-			if ( stick.GetComponent<Renderer>().enabled == flag )
+			if ( stick.GetComponent<Renderer>().enabled == true )
 			{
 				if ( ( GUISettingss.selectionMode <= 1 ) || ( ( GUISettingss.selectionMode == 2 ) && GUISettingss.myturn == GUINavegation.currentplayer ) )
 				{
@@ -170,10 +169,9 @@ public class Ball_Control_9Ball : MonoBehaviour
 	
 	public virtual void OnMouseUp()
 	{
-		bool flag = true;
 		if ( ! PlayIntroSound.isMobile )
 		{
-			if ( stick.GetComponent<Renderer>().enabled == flag )
+			if ( stick.GetComponent<Renderer>().enabled == true )
 			{
 				if ( ( GUISettingss.selectionMode == 1 ) && GUISettingss.computer && ( GUINavegation.currentplayer == 2 ) )
 				{
@@ -315,7 +313,6 @@ public class Ball_Control_9Ball : MonoBehaviour
 	
 	public virtual void LateUpdate()
 	{
-		const bool flag = true;
 		if ( ! GUINavegation.isreplaying && ! GUINavegation.isplaybackonline )
 		{
 			if ( GUINavegation.savepositions )
@@ -375,7 +372,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 							Ball_Spin_9Ball.lowestball = i;
 						}
 					}
-					if ( GUINavegation.validshot == flag && ( mynumber > 0 ) )
+					if ( GUINavegation.validshot == true && ( mynumber > 0 ) )
 					{
 						if ( GUINavegation.currentplayer == 1 )
 						{
@@ -398,7 +395,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 					}
 					if ( mynumber > 0 )
 					{
-						GUINavegation.ballpocketed = flag;
+						GUINavegation.ballpocketed = true;
 					}
 				}
 				if ( ( mynumber == 0 ) && ( GUINavegation.shotstarted ) && ( Ball_Spin_9Ball.allstopped ) && ( ! prevmotion ) )
@@ -411,12 +408,12 @@ public class Ball_Control_9Ball : MonoBehaviour
 					}
 					if ( GUINavegation.shotcount > 5 )
 					{
-						GUINavegation.checklicense = flag;
+						GUINavegation.checklicense = true;
 					}
 					if ( pocketed[0] )
 					{
 						kitchenstart = false;
-						CameraControl.whitegrabbed = flag;
+						CameraControl.whitegrabbed = true;
 						if ( GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin )
 						{
 							CameraControl.whitegrabbed = false;
@@ -438,7 +435,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 						if ( ( ! GUINavegation.validshot ) && ( ! pocketed[0] ) )
 						{
 							kitchenstart = false;
-							CameraControl.whitegrabbed = flag;
+							CameraControl.whitegrabbed = true;
 							if ( ( GUISettingss.selectionMode == 2 ) && ( GUIQuabetix.loggedin ) )
 							{
 								CameraControl.whitegrabbed = false;
@@ -511,7 +508,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 							{
 								SpeakString("Player2 is the winner");
 							}
-							GUINavegation.finished = flag;
+							GUINavegation.finished = true;
 							if ( GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin )
 							{
 								GetComponent<NetworkView>().RPC("RemoteFinishGame", RPCMode.Others, GUINavegation.winner);

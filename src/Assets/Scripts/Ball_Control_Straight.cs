@@ -150,14 +150,13 @@ public class Ball_Control_Straight : MonoBehaviour
 
 	public virtual void OnMouseDrag()
 	{
-		bool flag = true;
 		if (!PlayIntroSound.isMobile)
 		{
 			if (GUINavegation.directcamera)
 			{
 				return;
 			}
-			if (stick.GetComponent<Renderer>().enabled == flag && (GUISettingss.selectionMode <= 1 || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)))
+			if (stick.GetComponent<Renderer>().enabled == true && (GUISettingss.selectionMode <= 1 || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)))
 			{
 				if (GUISettingss.selectionMode == 1 && GUISettingss.computer && GUINavegation.currentplayer == 2)
 				{
@@ -177,10 +176,9 @@ public class Ball_Control_Straight : MonoBehaviour
 
 	public virtual void OnMouseUp()
 	{
-		bool flag = true;
 		if (!PlayIntroSound.isMobile)
 		{
-			if (stick.GetComponent<Renderer>().enabled == flag)
+			if (stick.GetComponent<Renderer>().enabled == true)
 			{
 				if (GUISettingss.selectionMode == 1 && GUISettingss.computer && GUINavegation.currentplayer == 2)
 				{
@@ -1096,7 +1094,6 @@ public class Ball_Control_Straight : MonoBehaviour
 
 	public virtual void LateUpdate()
 	{
-		bool flag = true;
 		if (!GUINavegation.isreplaying && !GUINavegation.isplaybackonline)
 		{
 			if (GUINavegation.savepositions)
@@ -1144,7 +1141,7 @@ public class Ball_Control_Straight : MonoBehaviour
 				{
 					GetComponent<NetworkView>().RPC("RemotePocketed", RPCMode.Others, mynumber);
 				}
-				if (GUINavegation.validshot == flag && mynumber > 0)
+				if (GUINavegation.validshot == true && mynumber > 0)
 				{
 					if (GUINavegation.currentplayer == 1)
 					{
