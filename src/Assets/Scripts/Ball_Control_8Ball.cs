@@ -1662,7 +1662,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                     n = 0;
                     while (n < steps)
                     {
-                        mangle = n * 2 * 3.1415927f / steps;
+                        mangle = n * 2 * UnityEngine.Mathf.PI / steps;
                         deltax = UnityEngine.Mathf.Cos(mangle);
                         deltay = UnityEngine.Mathf.Sin(mangle);
                         firstHit = 0;

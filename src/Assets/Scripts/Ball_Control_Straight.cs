@@ -411,7 +411,7 @@ public class Ball_Control_Straight : MonoBehaviour
 				int n = 0;
 				while (n < steps)
 				{
-					float mangle = (float)(n * 2.0 * 3.1415927410125732 / steps);
+					float mangle = (float)(n * 2.0 * Mathf.PI / steps);
 					deltax = Mathf.Cos(mangle);
 					deltay = Mathf.Sin(mangle);
 					firstHit = 0;
