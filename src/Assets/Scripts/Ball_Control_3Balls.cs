@@ -87,13 +87,13 @@ public class Ball_Control_3Balls : MonoBehaviour
 		CameraControl.cameraZoom = false;
 		if (!(new Vector2(deltax, deltay).magnitude <= 210f))
 		{
-			float single = new Vector2(deltax, deltay).magnitude / 210f;
-			deltax /= single;
-			deltay /= single;
+			float realmag = new Vector2(deltax, deltay).magnitude / 210f;
+			deltax /= realmag;
+			deltay /= realmag;
 		}
-		float single1 = (Mathf.Atan2(deltax, deltay)) * 57.29578f;
+		float cangle = (Mathf.Atan2(deltax, deltay)) * 57.29578f;
 		Vector3 vector3 = cuestick.transform.eulerAngles;
-		vector3.y = single1 - 90f;
+		vector3.y = cangle - 90f;
 		cuestick.transform.eulerAngles = vector3;
 		currentcueangle = cuestick.transform.eulerAngles.y;
 		float magnitude = (new Vector2(deltax, deltay)).magnitude;

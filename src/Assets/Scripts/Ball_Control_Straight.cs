@@ -103,19 +103,19 @@ public class Ball_Control_Straight : MonoBehaviour
 	{
 		if (!(new Vector2(deltax, deltay).magnitude <= 210f))
 		{
-			float num = new Vector2(deltax, deltay).magnitude / 210f;
-			deltax /= num;
-			deltay /= num;
+			float realmag = new Vector2(deltax, deltay).magnitude / 210f;
+			deltax /= realmag;
+			deltay /= realmag;
 		}
-		float num2 = Mathf.Atan2(deltax, deltay) * 57.29578f;
-		cuestick.transform.eulerAngles = new Vector3(cuestick.transform.eulerAngles.x,num2 - 90f,cuestick.transform.eulerAngles.z);
+		float cangle = Mathf.Atan2(deltax, deltay) * 57.29578f;
+		cuestick.transform.eulerAngles = new Vector3(cuestick.transform.eulerAngles.x,cangle - 90f,cuestick.transform.eulerAngles.z);
 		currentcueangle = cuestick.transform.eulerAngles.y;
-		float num3 = new Vector2(deltax, deltay).magnitude;
-		stick.transform.localPosition = new Vector3((float)(num3 / 50.0), stick.transform.localPosition.y,stick.transform.localPosition.z);
-		shootingline.transform.localScale = new Vector3((float)(num3 / 10.0), shootingline.transform.localScale.y,shootingline.transform.localScale.z);
+		float magnitude = new Vector2(deltax, deltay).magnitude;
+		stick.transform.localPosition = new Vector3((float)(magnitude / 50.0), stick.transform.localPosition.y,stick.transform.localPosition.z);
+		shootingline.transform.localScale = new Vector3((float)(magnitude / 10.0), shootingline.transform.localScale.y,shootingline.transform.localScale.z);
 		shootinglineEnd.transform.localPosition = new Vector3((float)(0.0 - shootingline.transform.localScale.x), shootingline.transform.localPosition.y,shootingline.transform.localPosition.z);
 		MeshRenderer componentInChildren = (MeshRenderer)shootingline.GetComponent("MeshRenderer");
-		Color color = new Color((float)(num3 / 210.0), (float)(1.0 - num3 / 210.0), 0.1f, 0.3f);
+		Color color = new Color((float)(magnitude / 210.0), (float)(1.0 - magnitude / 210.0), 0.1f, 0.3f);
 		componentInChildren.material.color = color;
 		componentInChildren = (MeshRenderer)shootinglineEnd.GetComponent("MeshRenderer");
 		componentInChildren.material.color = color;
@@ -129,7 +129,7 @@ public class Ball_Control_Straight : MonoBehaviour
 			{
 				return;
 			}
-			GameTrajectories(transform.position, new Vector3(0f - deltax, 0f, 0f - deltay).normalized, num3 * 0.5f);
+			GameTrajectories(transform.position, new Vector3(0f - deltax, 0f, 0f - deltay).normalized, magnitude * 0.5f);
 		}
 	}
 
