@@ -87,13 +87,13 @@ public class Ball_Control_3Balls : MonoBehaviour
 		CameraControl.cameraZoom = false;
 		if (!(new Vector2(deltax, deltay).magnitude <= 210f))
 		{
-			float single = new Vector2(deltax, deltay).magnitude / 210f;
-			deltax /= single;
-			deltay /= single;
+			float realmag = new Vector2(deltax, deltay).magnitude / 210f;
+			deltax /= realmag;
+			deltay /= realmag;
 		}
-		float single1 = (Mathf.Atan2(deltax, deltay)) * 57.29578f;
+		float cangle = (Mathf.Atan2(deltax, deltay)) * 57.29578f;
 		Vector3 vector3 = cuestick.transform.eulerAngles;
-		vector3.y = single1 - 90f;
+		vector3.y = cangle - 90f;
 		cuestick.transform.eulerAngles = vector3;
 		currentcueangle = cuestick.transform.eulerAngles.y;
 		float magnitude = (new Vector2(deltax, deltay)).magnitude;
@@ -142,14 +142,13 @@ public class Ball_Control_3Balls : MonoBehaviour
 
 	public virtual void OnMouseDrag()
 	{
-		bool flag = true;
 		if (!PlayIntroSound.isMobile)
 		{
 			if (GUINavegation.directcamera)
 			{
 				return;
 			}
-			if (stick.GetComponent<Renderer>().enabled == flag && (GUISettingss.selectionMode <= 1 || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)))
+			if (stick.GetComponent<Renderer>().enabled == true && (GUISettingss.selectionMode <= 1 || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)))
 			{
 				if (GUISettingss.selectionMode == 1 && GUISettingss.computer && GUINavegation.currentplayer == 2)
 				{
@@ -169,10 +168,9 @@ public class Ball_Control_3Balls : MonoBehaviour
 
 	public virtual void OnMouseUp()
 	{
-		bool flag = true;
 		if (!PlayIntroSound.isMobile)
 		{
-			if (stick.GetComponent<Renderer>().enabled == flag)
+			if (stick.GetComponent<Renderer>().enabled == true)
 			{
 				if (GUISettingss.selectionMode == 1 && GUISettingss.computer && GUINavegation.currentplayer == 2)
 				{
@@ -610,7 +608,6 @@ public class Ball_Control_3Balls : MonoBehaviour
 
 	public virtual void Update()
 	{
-		bool flag = true;
 		if (mynumber == 0)
 		{
 			if (CameraControl.whitegrabbed != tmpWG || CameraControl.cameraRotable != tmpCR || CameraControl.cameraZoom != tmpCZ || CameraControl.cameraGrabbed != tmpCG)
@@ -635,9 +632,9 @@ public class Ball_Control_3Balls : MonoBehaviour
 		if (pushstick && Ball_Spin_3Balls.allstopped && !spinScript.bigSpinBall.active)
 		{
 			stickvel = stickvel + 0.2f;
-			float magnitude = stick.transform.localPosition.x - stickvel;
+			float stickx = stick.transform.localPosition.x - stickvel;
 			Vector3 vector31 = stick.transform.localPosition;
-			vector31.x = magnitude;
+			vector31.x = stickx;
 			stick.transform.localPosition = vector31;
 			if (stick.transform.localPosition.x < 0f)
 			{
@@ -829,7 +826,7 @@ public class Ball_Control_3Balls : MonoBehaviour
 			CameraControl.cameraGrabbed = false;
 			transform.GetComponent<Collider>().isTrigger = false;
 		}
-		if (shootingline.gameObject.GetComponent<Renderer>().enabled == flag)
+		if (shootingline.gameObject.GetComponent<Renderer>().enabled == true)
 		{
 			lastposition = transform.position;
 			lastrotation = transform.rotation;
@@ -838,7 +835,7 @@ public class Ball_Control_3Balls : MonoBehaviour
 		{
 			rerack();
 		}
-		if ((Input.GetKeyDown("l") && mynumber == 0 && !GUINavegation.showchat) || (Input.touchCount == 2 && Input.GetTouch(1).tapCount == 2 && mynumber == 0 && stick.GetComponent<Renderer>().enabled == flag))
+		if ((Input.GetKeyDown("l") && mynumber == 0 && !GUINavegation.showchat) || (Input.touchCount == 2 && Input.GetTouch(1).tapCount == 2 && mynumber == 0 && stick.GetComponent<Renderer>().enabled == true))
 		{
 			if (GUISettingss.shootline == 0.1f)
 			{
@@ -1159,9 +1156,9 @@ public class Ball_Control_3Balls : MonoBehaviour
 		RaycastHit raycastHit1 = default(RaycastHit);
 		RaycastHit raycastHit2 = default(RaycastHit);
 		float single;
-		bool flag = false;
-		bool flag1 = false;
-		bool flag2 = false;
+		bool doesHit = false;
+		bool doesHitC = false;
+		bool doesHitT = false;
 		Vector3 vector31;
 		string str;
 		float single1;
@@ -1181,30 +1178,30 @@ public class Ball_Control_3Balls : MonoBehaviour
 		Vector3 vector3 = Vector3.Cross(dir1, new Vector3(0f, 1f, 0f)).normalized * 0.5f;
 		if (force1 > 0f)
 		{
-			flag = Physics.Raycast(ball1pos, dir1, out raycastHit, force1 + 0.5f);
-			flag1 = Physics.Raycast((ball1pos) + vector3, dir1, out raycastHit1, force1);
-			flag2 = Physics.Raycast((ball1pos) - vector3, dir1, out raycastHit2, force1);
+			doesHit = Physics.Raycast(ball1pos, dir1, out raycastHit, force1 + 0.5f);
+			doesHitC = Physics.Raycast((ball1pos) + vector3, dir1, out raycastHit1, force1);
+			doesHitT = Physics.Raycast((ball1pos) - vector3, dir1, out raycastHit2, force1);
 		}
-		if (flag || flag1 || flag2)
+		if (doesHit || doesHitC || doesHitT)
 		{
 			vector31 = new Vector3();
 			str = string.Empty;
-			if (flag && !flag1 && !flag2)
+			if (doesHit && !doesHitC && !doesHitT)
 			{
 				vector31 = raycastHit.transform.position;
 				str = raycastHit.transform.name;
 			}
-			if (flag1 && !flag2)
+			if (doesHitC && !doesHitT)
 			{
 				vector31 = raycastHit1.transform.position;
 				str = raycastHit1.transform.name;
 			}
-			if (!flag1 && flag2)
+			if (!doesHitC && doesHitT)
 			{
 				vector31 = raycastHit2.transform.position;
 				str = raycastHit2.transform.name;
 			}
-			if (flag1 && flag2)
+			if (doesHitC && doesHitT)
 			{
 				if (raycastHit1.distance < raycastHit2.distance)
 				{

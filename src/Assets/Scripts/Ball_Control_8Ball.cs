@@ -184,10 +184,10 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
         if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin && GUISettingss.myturn == GUINavegation.currentplayer)
             ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteColor", UnityEngine.RPCMode.Others, new object[]
                                                                                                                   {
-                                                                                                                      (object) colrr.r,
-                                                                                                                      (object) colrr.g,
-                                                                                                                      (object) colrr.b,
-                                                                                                                      (object) colrr.a
+                                                                                                                      colrr.r,
+                                                                                                                      colrr.g,
+                                                                                                                      colrr.b,
+                                                                                                                      colrr.a
                                                                                                                   });
         if (GUISettingss.selectionMode <= 1 && GUISettingss.trajectories && GUINavegation.currentplayer == 1)
         {
@@ -206,26 +206,23 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
         }
         else
         {
-            UnityEngine.Vector3 temp_transform;
             float temp_field;
             temp_field = 4.46013f;
-            transform.position = temp_transform =
+            transform.position =
                                  new UnityEngine.Vector3(transform.position.x, temp_field, transform.position.z);
         }
     }
 
     public virtual void OnMouseDrag()
     {
-        bool temp_bool;
         UnityEngine.Vector3 temp_local0;
         UnityEngine.Vector3 temp_local1;
-        temp_bool = true;
         if (!PlayIntroSound.isMobile)
         {
             if (GUINavegation.directcamera)
                 return;
 
-            if (stick.GetComponent<UnityEngine.Renderer>().enabled != temp_bool)
+            if (stick.GetComponent<UnityEngine.Renderer>().enabled != true)
                 return;
 
             if (GUISettingss.selectionMode <= 1 ||
@@ -253,11 +250,9 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
 
     public virtual void OnMouseUp()
     {
-        bool temp_bool;
-        temp_bool = true;
         if (!PlayIntroSound.isMobile)
         {
-            if (stick.GetComponent<UnityEngine.Renderer>().enabled != temp_bool)
+            if (stick.GetComponent<UnityEngine.Renderer>().enabled != true)
                 return;
 
             if (GUISettingss.selectionMode == 1 && GUISettingss.computer && GUINavegation.currentplayer == 2)
@@ -489,7 +484,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
             if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin)
                 ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemotePocketed", UnityEngine.RPCMode.Others, new object[]
                                                                                                                         {
-                                                                                                                            (object) mynumber
+                                                                                                                            mynumber
                                                                                                                         });
             solidsin = true;
             i = 1;
@@ -540,12 +535,12 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                     ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemotePhrase", UnityEngine.RPCMode.Others, new object[0]);
                     ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteScore", UnityEngine.RPCMode.Others, new object[]
                                                                                                                            {
-                                                                                                                               (object) GUINavegation.turns1,
-                                                                                                                               (object) GUINavegation.turns2,
-                                                                                                                               (object) GUINavegation.score1,
-                                                                                                                               (object) GUINavegation.score2,
-                                                                                                                               (object) GUINavegation.rounds1,
-                                                                                                                               (object) GUINavegation.rounds2
+                                                                                                                               GUINavegation.turns1,
+                                                                                                                               GUINavegation.turns2,
+                                                                                                                               GUINavegation.score1,
+                                                                                                                               GUINavegation.score2,
+                                                                                                                               GUINavegation.rounds1,
+                                                                                                                               GUINavegation.rounds2
                                                                                                                            });
                 }
             }
@@ -602,16 +597,16 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                     {
                         ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteScore", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                {
-                                                                                                                                   (object) GUINavegation.turns1,
-                                                                                                                                   (object) GUINavegation.turns2,
-                                                                                                                                   (object) GUINavegation.score1,
-                                                                                                                                   (object) GUINavegation.score2,
-                                                                                                                                   (object) GUINavegation.rounds1,
-                                                                                                                                   (object) GUINavegation.rounds2
+                                                                                                                                   GUINavegation.turns1,
+                                                                                                                                   GUINavegation.turns2,
+                                                                                                                                   GUINavegation.score1,
+                                                                                                                                   GUINavegation.score2,
+                                                                                                                                   GUINavegation.rounds1,
+                                                                                                                                   GUINavegation.rounds2
                                                                                                                                });
                         ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("ChangeRemotePlayer", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                       {
-                                                                                                                                          (object) "Fault. Relocate the ball. "
+                                                                                                                                          "Fault. Relocate the ball. "
                                                                                                                                       });
                     }
                 }
@@ -623,16 +618,16 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                     {
                         ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteScore", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                {
-                                                                                                                                   (object) GUINavegation.turns1,
-                                                                                                                                   (object) GUINavegation.turns2,
-                                                                                                                                   (object) GUINavegation.score1,
-                                                                                                                                   (object) GUINavegation.score2,
-                                                                                                                                   (object) GUINavegation.rounds1,
-                                                                                                                                   (object) GUINavegation.rounds2
+                                                                                                                                   GUINavegation.turns1,
+                                                                                                                                   GUINavegation.turns2,
+                                                                                                                                   GUINavegation.score1,
+                                                                                                                                   GUINavegation.score2,
+                                                                                                                                   GUINavegation.rounds1,
+                                                                                                                                   GUINavegation.rounds2
                                                                                                                                });
                         ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("ChangeRemotePlayer", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                       {
-                                                                                                                                          (object) string.Empty
+                                                                                                                                          string.Empty
                                                                                                                                       });
                     }
                 }
@@ -653,16 +648,16 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                         {
                             ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteScore", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                    {
-                                                                                                                                       (object) GUINavegation.turns1,
-                                                                                                                                       (object) GUINavegation.turns2,
-                                                                                                                                       (object) GUINavegation.score1,
-                                                                                                                                       (object) GUINavegation.score2,
-                                                                                                                                       (object) GUINavegation.rounds1,
-                                                                                                                                       (object) GUINavegation.rounds2
+                                                                                                                                       GUINavegation.turns1,
+                                                                                                                                       GUINavegation.turns2,
+                                                                                                                                       GUINavegation.score1,
+                                                                                                                                       GUINavegation.score2,
+                                                                                                                                       GUINavegation.rounds1,
+                                                                                                                                       GUINavegation.rounds2
                                                                                                                                    });
                             ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("ChangeRemotePlayer", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                           {
-                                                                                                                                              (object) "Fault. Relocate the ball. "
+                                                                                                                                              "Fault. Relocate the ball. "
                                                                                                                                           });
                         }
                     }
@@ -689,16 +684,16 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                         {
                             ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteScore", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                    {
-                                                                                                                                       (object) GUINavegation.turns1,
-                                                                                                                                       (object) GUINavegation.turns2,
-                                                                                                                                       (object) GUINavegation.score1,
-                                                                                                                                       (object) GUINavegation.score2,
-                                                                                                                                       (object) GUINavegation.rounds1,
-                                                                                                                                       (object) GUINavegation.rounds2
+                                                                                                                                       GUINavegation.turns1,
+                                                                                                                                       GUINavegation.turns2,
+                                                                                                                                       GUINavegation.score1,
+                                                                                                                                       GUINavegation.score2,
+                                                                                                                                       GUINavegation.rounds1,
+                                                                                                                                       GUINavegation.rounds2
                                                                                                                                    });
                             ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteFinishGame", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                         {
-                                                                                                                                            (object) GUINavegation.winner
+                                                                                                                                            GUINavegation.winner
                                                                                                                                         });
                         }
                     }
@@ -733,7 +728,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                         if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin)
                             ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteAssignGroup", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                          {
-                                                                                                                                             (object) "Solid"
+                                                                                                                                             "Solid"
                                                                                                                                          });
                     }
 
@@ -744,7 +739,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                         if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin)
                             ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteAssignGroup", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                          {
-                                                                                                                                             (object) "Stripe"
+                                                                                                                                             "Stripe"
                                                                                                                                          });
                     }
                 }
@@ -773,7 +768,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                     if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin)
                         ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteFinishGame", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                      {
-                                                                                                                                         (object) GUINavegation.winner
+                                                                                                                                         GUINavegation.winner
                                                                                                                                      });
                 }
 
@@ -791,7 +786,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                     if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin)
                         ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteFinishGame", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                      {
-                                                                                                                                         (object) GUINavegation.winner
+                                                                                                                                         GUINavegation.winner
                                                                                                                                      });
                 }
 
@@ -820,7 +815,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                     if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin)
                         ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteFinishGame", UnityEngine.RPCMode.Others, new object[]
                                                                                                                                      {
-                                                                                                                                         (object) GUINavegation.winner
+                                                                                                                                         GUINavegation.winner
                                                                                                                                      });
                 }
             }
@@ -851,7 +846,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                 if (GUISettingss.selectionMode == 2)
                     ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("PlayHit", UnityEngine.RPCMode.Others, new object[]
                                                                                                                       {
-                                                                                                                          (object) temp_local0
+                                                                                                                          temp_local0
                                                                                                                       });
             }
 
@@ -1034,8 +1029,6 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
         UnityEngine.Collider[] colsphere;
         bool miss;
         UnityEngine.Vector3 temp_vector;
-        bool temp_bool_0;
-        temp_bool_0 = true;
         GetComponent<UnityEngine.Rigidbody>().maxAngularVelocity = 1000;
         if (transform.position.y <= 4.460135f)
         {
@@ -1283,7 +1276,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
             GetComponent<UnityEngine.Collider>().isTrigger = false;
         }
 
-        if (shootingline.gameObject.GetComponent<UnityEngine.Renderer>().enabled == temp_bool_0)
+        if (shootingline.gameObject.GetComponent<UnityEngine.Renderer>().enabled == true)
         {
             lastposition = transform.position;
             lastrotation = transform.rotation;
@@ -1292,7 +1285,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
         if (UnityEngine.Input.GetKeyDown("k"))
             rerack();
 
-        if (UnityEngine.Input.GetKeyDown("l") && mynumber == 0 && !GUINavegation.showchat || UnityEngine.Input.touchCount == 2 && (UnityEngine.Input.GetTouch(1).tapCount == 2 && mynumber == 0 && stick.GetComponent<UnityEngine.Renderer>().enabled == temp_bool_0))
+        if (UnityEngine.Input.GetKeyDown("l") && mynumber == 0 && !GUINavegation.showchat || UnityEngine.Input.touchCount == 2 && (UnityEngine.Input.GetTouch(1).tapCount == 2 && mynumber == 0 && stick.GetComponent<UnityEngine.Renderer>().enabled == true))
         {
             if (GUISettingss.shootline == 0.1f)
             {
@@ -1575,7 +1568,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
         if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin)
             ((UnityEngine.NetworkView) GetComponent("NetworkView")).RPC("RemoteFinishGame", UnityEngine.RPCMode.Others, new object[]
                                                                                                                         {
-                                                                                                                            (object) GUINavegation.winner
+                                                                                                                            GUINavegation.winner
                                                                                                                         });
     }
 
@@ -1669,7 +1662,7 @@ public class Ball_Control_8Ball : UnityEngine.MonoBehaviour
                     n = 0;
                     while (n < steps)
                     {
-                        mangle = n * 2 * 3.1415927f / steps;
+                        mangle = n * 2 * UnityEngine.Mathf.PI / steps;
                         deltax = UnityEngine.Mathf.Cos(mangle);
                         deltay = UnityEngine.Mathf.Sin(mangle);
                         firstHit = 0;

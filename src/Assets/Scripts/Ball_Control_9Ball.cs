@@ -92,25 +92,21 @@ public class Ball_Control_9Ball : MonoBehaviour
 		float cangle = Mathf.Atan2(deltax, deltay) * Mathf.Rad2Deg;
 		float tangle = cangle - 90;
 		Vector3 ttrans = cuestick.transform.eulerAngles;
-		float ttrans_y;
-		ttrans.y = ttrans_y = tangle;
+		ttrans.y = tangle;
 		cuestick.transform.eulerAngles = ttrans;
 		currentcueangle = cuestick.transform.eulerAngles.y;
 		float force1 = new Vector2(deltax, deltay).magnitude;
 		float localscale_x = force1 / 50;
 		Vector3 treal = stick.transform.localPosition;
-		float treal_x;
-		treal.x = treal_x = localscale_x;
+		treal.x = localscale_x;
 		stick.transform.localPosition = treal;
 		float tscale = force1 / 10;
 		Vector3 j = shootingline.transform.localScale;
-		float j_x;
-		j.x = j_x = tscale;
+		j.x = tscale;
 		shootingline.transform.localScale = j;
 		float templine2_x = -shootingline.transform.localScale.x;
 		Vector3 ttranso = shootinglineEnd.transform.localPosition;
-		float ttranso_x;
-		ttranso.x = ttranso_x = templine2_x;
+		ttranso.x = templine2_x;
 		shootinglineEnd.transform.localPosition = ttranso;
 		MeshRenderer myrend = (MeshRenderer) shootingline.GetComponent("MeshRenderer");
 		Color cfinal = new Color(force1 / 210, 1 - (force1 / 210), 0.1f, 0.3f);
@@ -137,22 +133,20 @@ public class Ball_Control_9Ball : MonoBehaviour
 		{
 			float d = 4.46013f;
 			Vector3 temp = transform.position;
-			float temp_y;
-			temp.y = temp_y = d;
+			temp.y = d;
 			transform.position = temp;
 		}
 	}
 	
 	public virtual void OnMouseDrag()
 	{
-		bool flag = true;
 		if ( ! PlayIntroSound.isMobile )
 		{
 			if ( GUINavegation.directcamera )
 			{
 				return;
 			}
-			if ( stick.GetComponent<Renderer>().enabled == flag )
+			if ( stick.GetComponent<Renderer>().enabled == true )
 			{
 				if ( ( GUISettingss.selectionMode <= 1 ) || ( ( GUISettingss.selectionMode == 2 ) && GUISettingss.myturn == GUINavegation.currentplayer ) )
 				{
@@ -162,12 +156,9 @@ public class Ball_Control_9Ball : MonoBehaviour
 					}
 					Vector3 _screenpos = Camera.main.WorldToViewportPoint(shootpointer);
 					Vector3 _worldpos = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, _screenpos.z));
-					float shootpointer_x;
-					shootpointer.x = shootpointer_x = _worldpos.x;
-					float shootpointer_y;
-					shootpointer.y = shootpointer_y = 4.46013f;
-					float shootpointer_z;
-					shootpointer.z = shootpointer_z = _worldpos.z;
+					shootpointer.x = _worldpos.x;
+					shootpointer.y = 4.46013f;
+					shootpointer.z = _worldpos.z;
 					deltax = ( shootpointer.x - transform.position.x ) * 20;
 					deltay = ( shootpointer.z - transform.position.z ) * 20;
 					CueStickControl();
@@ -178,10 +169,9 @@ public class Ball_Control_9Ball : MonoBehaviour
 	
 	public virtual void OnMouseUp()
 	{
-		bool flag = true;
 		if ( ! PlayIntroSound.isMobile )
 		{
-			if ( stick.GetComponent<Renderer>().enabled == flag )
+			if ( stick.GetComponent<Renderer>().enabled == true )
 			{
 				if ( ( GUISettingss.selectionMode == 1 ) && GUISettingss.computer && ( GUINavegation.currentplayer == 2 ) )
 				{
@@ -323,7 +313,6 @@ public class Ball_Control_9Ball : MonoBehaviour
 	
 	public virtual void LateUpdate()
 	{
-		const bool flag = true;
 		if ( ! GUINavegation.isreplaying && ! GUINavegation.isplaybackonline )
 		{
 			if ( GUINavegation.savepositions )
@@ -383,7 +372,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 							Ball_Spin_9Ball.lowestball = i;
 						}
 					}
-					if ( GUINavegation.validshot == flag && ( mynumber > 0 ) )
+					if ( GUINavegation.validshot == true && ( mynumber > 0 ) )
 					{
 						if ( GUINavegation.currentplayer == 1 )
 						{
@@ -406,7 +395,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 					}
 					if ( mynumber > 0 )
 					{
-						GUINavegation.ballpocketed = flag;
+						GUINavegation.ballpocketed = true;
 					}
 				}
 				if ( ( mynumber == 0 ) && ( GUINavegation.shotstarted ) && ( Ball_Spin_9Ball.allstopped ) && ( ! prevmotion ) )
@@ -419,12 +408,12 @@ public class Ball_Control_9Ball : MonoBehaviour
 					}
 					if ( GUINavegation.shotcount > 5 )
 					{
-						GUINavegation.checklicense = flag;
+						GUINavegation.checklicense = true;
 					}
 					if ( pocketed[0] )
 					{
 						kitchenstart = false;
-						CameraControl.whitegrabbed = flag;
+						CameraControl.whitegrabbed = true;
 						if ( GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin )
 						{
 							CameraControl.whitegrabbed = false;
@@ -446,7 +435,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 						if ( ( ! GUINavegation.validshot ) && ( ! pocketed[0] ) )
 						{
 							kitchenstart = false;
-							CameraControl.whitegrabbed = flag;
+							CameraControl.whitegrabbed = true;
 							if ( ( GUISettingss.selectionMode == 2 ) && ( GUIQuabetix.loggedin ) )
 							{
 								CameraControl.whitegrabbed = false;
@@ -519,7 +508,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 							{
 								SpeakString("Player2 is the winner");
 							}
-							GUINavegation.finished = flag;
+							GUINavegation.finished = true;
 							if ( GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin )
 							{
 								GetComponent<NetworkView>().RPC("RemoteFinishGame", RPCMode.Others, GUINavegation.winner);
@@ -636,16 +625,14 @@ public class Ball_Control_9Ball : MonoBehaviour
 			{
 				float _x = Ball9.transform.position.x - 0.01f;
 				Vector3 _pos = Ball9.transform.position;
-				float _pos_x;
-				_pos.x = _pos_x = _x;
+				_pos.x = _x;
 				Ball9.transform.position = _pos;
 			}
 			if ( Ball9.transform.position.x < -0.5f )
 			{
 				float _x2 = Ball9.transform.position.x + 0.01f;
 				Vector3 _pos2 = Ball9.transform.position;
-				float _pos2_x;
-				_pos2.x = _pos2_x = _x2;
+				_pos2.x = _x2;
 				Ball9.transform.position = _pos2;
 			}
 			if ( ! ( Ball9.transform.position.x > 0.5f ) )
@@ -656,16 +643,14 @@ public class Ball_Control_9Ball : MonoBehaviour
 					{
 						float _z = Ball9.transform.position.z - 0.01f;
 						Vector3 _pos3 = Ball9.transform.position;
-						float _pos3_z;
-						_pos3.z = _pos3_z = _z;
+						_pos3.z = _z;
 						Ball9.transform.position = _pos3;
 					}
 					if ( Ball9.transform.position.z < -0.5f )
 					{
 						float _z2 = Ball9.transform.position.z + 0.01f;
 						Vector3 _pos4 = Ball9.transform.position;
-						float _pos4_z;
-						_pos4.z = _pos4_z = _z2;
+						_pos4.z = _z2;
 						Ball9.transform.position = _pos4;
 					}
 					if ( ! ( Ball9.transform.position.z > 0.5f ) )
@@ -674,8 +659,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 						{
 							float _x3 = Ball9.transform.position.x - 2;
 							Vector3 _pos5 = Ball9.transform.position;
-							float _pos5_x;
-							_pos5.x = _pos5_x = _x3;
+							_pos5.x = _x3;
 							Ball9.transform.position = _pos5;
 							flag = true;
 						}
@@ -702,16 +686,14 @@ public class Ball_Control_9Ball : MonoBehaviour
 			{
 				float temp1 = transform.position.x - 0.01f;
 				Vector3 temp2 = transform.position;
-				float temp2_x;
-				temp2.x = temp2_x = temp1;
+				temp2.x = temp1;
 				transform.position = temp2;
 			}
 			if ( transform.position.x < -0.5f )
 			{
 				float temp3 = transform.position.x + 0.01f;
 				Vector3 temp4 = transform.position;
-				float temp4_x;
-				temp4.x = temp4_x = temp3;
+				temp4.x = temp3;
 				transform.position = temp4;
 			}
 			if ( ! (transform.position.x > 0.5f) )
@@ -722,16 +704,14 @@ public class Ball_Control_9Ball : MonoBehaviour
 					{
 						float temp5 = transform.position.z - 0.01f;
 						Vector3 temp6 = transform.position;
-						float temp6_z;
-						temp6.z = temp6_z = temp5;
+						temp6.z = temp5;
 						transform.position = temp6;
 					}
 					if ( transform.position.z < -0.5f )
 					{
 						float temp7 = transform.position.z + 0.01f;
 						Vector3 temp8 = transform.position;
-						float temp8_z;
-						temp8.z = temp8_z = temp7;
+						temp8.z = temp7;
 						transform.position = temp8;
 					}
 					if ( ! (transform.position.z > 0.5f) )
@@ -740,8 +720,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 						{
 							float temp9 = transform.position.x - 2;
 							Vector3 temp10 = transform.position;
-							float temp10_x;
-							temp10.x = temp10_x = temp9;
+							temp10.x = temp9;
 							transform.position = temp10;
 							flag = true;
 						}
@@ -797,33 +776,27 @@ public class Ball_Control_9Ball : MonoBehaviour
 		worldposition = new Vector3[10];
 		float templine2 = GUISettingss.shootline;
 		Vector3 tscale = shootingline.transform.localScale;
-		float tscale_x;
-		tscale.x = tscale_x = templine2;
+		tscale.x = templine2;
 		shootingline.transform.localScale = tscale;
 		templine2 = GUISettingss.shootline;
 		tscale = shootingline.transform.localScale;
-		float tscale_y;
-		tscale.y = tscale_y = templine2;
+		tscale.y = templine2;
 		shootingline.transform.localScale = tscale;
 		templine2 = GUISettingss.shootline;
 		tscale = shootingline.transform.localScale;
-		float tscale_z;
-		tscale.z = tscale_z = templine2;
+		tscale.z = templine2;
 		shootingline.transform.localScale = tscale;
 		templine2 = GUISettingss.shootline;
 		tscale = shootinglineEnd.transform.localScale;
-		float tscale_x2;
-		tscale.x = tscale_x2 = templine2;
+		tscale.x = templine2;
 		shootinglineEnd.transform.localScale = tscale;
 		templine2 = GUISettingss.shootline;
 		tscale = shootinglineEnd.transform.localScale;
-		float tscale_y2;
-		tscale.y = tscale_y2 = templine2;
+		tscale.y = templine2;
 		shootinglineEnd.transform.localScale = tscale;
 		templine2 = GUISettingss.shootline;
 		tscale = shootinglineEnd.transform.localScale;
-		float tscale_z2;
-		tscale.z = tscale_z2 = templine2;
+		tscale.z = templine2;
 		shootinglineEnd.transform.localScale = tscale;
 		if ( GUINavegation.gamestate == "RESTART" )
 		{
@@ -876,8 +849,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 		{
 			float d = 4.46013f;
 			Vector3 temp = transform.position;
-			float temp_y;
-			temp.y = temp_y = d;
+			temp.y = d;
 			transform.position = temp;
 		}
 		if ( (mynumber == 0 ) && pushstick && Ball_Spin_9Ball.allstopped )
@@ -887,15 +859,13 @@ public class Ball_Control_9Ball : MonoBehaviour
 			stickvel += stickvel_add;
 			float tempstick_x = stick.transform.localPosition.x - stickvel;
 			Vector3 tempstick = stick.transform.localPosition;
-			float tempstick_x2;
-			tempstick.x = tempstick_x2 = tempstick_x;
+			tempstick.x = tempstick_x;
 			stick.transform.localPosition = tempstick;
 			if ( stick.transform.localPosition.x < 0 )
 			{
 				int j = 0;
 				Vector3 tempstick2 = stick.transform.localPosition;
-				float tempstick2_x;
-				tempstick2.x = tempstick2_x = j;
+				tempstick2.x = j;
 				stick.transform.localPosition = tempstick2;
 				pushstick = false;
 				stickvel = 0;
@@ -908,8 +878,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 						tempanglez -= 360;
 					}
 					Vector3 tempang = transform.GetComponent<Rigidbody>().angularVelocity;
-					float tempang_y;
-					tempang.y = tempang_y = tempanglez * angvelmult;
+					tempang.y = tempanglez * angvelmult;
 					transform.GetComponent<Rigidbody>().angularVelocity = tempang;
 					if ( tempanglez != 0 )
 					{
@@ -927,12 +896,10 @@ public class Ball_Control_9Ball : MonoBehaviour
 					tempanglex = -tempanglexy * Mathf.Cos(Mathf.Atan2(deltax, deltay));
 					tempangley = tempanglexy * Mathf.Sin(Mathf.Atan2(deltax, deltay));
 					Vector3 tempang2 = transform.GetComponent<Rigidbody>().angularVelocity;
-					float tempang2_x;
-					tempang2.x = tempang2_x = tempanglex * angvelmult;
+					tempang2.x = tempanglex * angvelmult;
 					transform.GetComponent<Rigidbody>().angularVelocity = tempang2;
 					Vector3 tempang3 = transform.GetComponent<Rigidbody>().angularVelocity;
-					float tempang3_z;
-					tempang3.z = tempang3_z = tempangley * angvelmult;
+					tempang3.z = tempangley * angvelmult;
 					transform.GetComponent<Rigidbody>().angularVelocity = tempang3;
 					velmult = ( 100 - ( new Vector2(tempanglexy, tempanglez) ).magnitude ) / 270;
 				}
@@ -955,22 +922,18 @@ public class Ball_Control_9Ball : MonoBehaviour
 					);
 					tempangley = ( ( tempanglexy * Mathf.Sin(Mathf.Atan2(deltax, deltay)) ) - ( tempanglez * Mathf.Sin(Mathf.Atan2(deltay, deltax)) ) );
 					Vector3 tempang4 = transform.GetComponent<Rigidbody>().angularVelocity;
-					float tempang4_x;
-					tempang4.x = tempang4_x = tempanglex * angvelmult;
+					tempang4.x = tempanglex * angvelmult;
 					transform.GetComponent<Rigidbody>().angularVelocity = tempang4;
 					Vector3 tempang5 = transform.GetComponent<Rigidbody>().angularVelocity;
-					float tempang5_z;
-					tempang5.z = tempang5_z = tempangley * angvelmult;
+					tempang5.z = tempangley * angvelmult;
 					transform.GetComponent<Rigidbody>().angularVelocity = tempang5;
 					velmult = ( 100 - ( new Vector2(tempanglexy, tempanglez) ).magnitude ) / 1000;
 				}
 				Vector3 tempvel = transform.GetComponent<Rigidbody>().velocity;
-				float tempvel_x;
-				tempvel.x = tempvel_x = -deltax * velmult;
+				tempvel.x = -deltax * velmult;
 				transform.GetComponent<Rigidbody>().velocity = tempvel;
 				Vector3 tempvel2 = transform.GetComponent<Rigidbody>().velocity;
-				float tempvel2_z;
-				tempvel2.z = tempvel2_z = -deltay * velmult;
+				tempvel2.z = -deltay * velmult;
 				transform.GetComponent<Rigidbody>().velocity = tempvel2;
 				Stick_Control.hideme = true;
 				GUINavegation.validshot = false;
@@ -998,18 +961,15 @@ public class Ball_Control_9Ball : MonoBehaviour
 			p = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, ballPos.z));
 			float temp_x = p.x;
 			Vector3 temp = transform.position;
-			float temp_x2;
-			temp.x = temp_x2 = temp_x;
+			temp.x = temp_x;
 			transform.position = temp;
 			float temp_y = 4.46013f;
 			Vector3 temp2 = transform.position;
-			float temp2_y;
-			temp2.y = temp2_y = temp_y;
+			temp2.y = temp_y;
 			transform.position = temp2;
 			float temp_z = p.z;
 			Vector3 temp3 = transform.position;
-			float temp3_z;
-			temp3.z = temp3_z = temp_z;
+			temp3.z = temp_z;
 			transform.position = temp3;
 			if ( CameraControl.whitegrabbed && kitchenstart && ( mynumber == 0 ) )
 			{
@@ -1017,8 +977,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 				{
 					float temp_x3 = -7f;
 					Vector3 temp2_2 = transform.position;
-					float temp2_x;
-					temp2_2.x = temp2_x = temp_x3;
+					temp2_2.x = temp_x3;
 					transform.position = temp2_2;
 				}
 			}
@@ -1026,32 +985,28 @@ public class Ball_Control_9Ball : MonoBehaviour
 			{
 				float temp_z2 = 6f;
 				Vector3 temp3_2 = transform.position;
-				float temp3_z2;
-				temp3_2.z = temp3_z2 = temp_z2;
+				temp3_2.z = temp_z2;
 				transform.position = temp3_2;
 			}
 			if ( transform.position.z < -5.98f )
 			{
 				float temp_z3 = -5.98f;
 				Vector3 temp3_3 = transform.position;
-				float temp3_z3;
-				temp3_3.z = temp3_z3 = temp_z3;
+				temp3_3.z = temp_z3;
 				transform.position = temp3_3;
 			}
 			if ( transform.position.x > 12.5f )
 			{
 				float temp_x4 = 12.5f;
 				Vector3 temp2_4 = transform.position;
-				float temp2_x2;
-				temp2_4.x = temp2_x2 = temp_x4;
+				temp2_4.x = temp_x4;
 				transform.position = temp2_4;
 			}
 			if ( transform.position.x < -12.5f )
 			{
 				float temp_x5 = -12.5f;
 				Vector3 temp2_5 = transform.position;
-				float temp2_x3;
-				temp2_5.x = temp2_x3 = temp_x5;
+				temp2_5.x = temp_x5;
 				transform.position = temp2_5;
 			}
 			if ( ! ( transform.position.x > -11 ) )
@@ -1076,16 +1031,14 @@ public class Ball_Control_9Ball : MonoBehaviour
 				{
 					float temp_x6 = transform.position.x - 0.01f;
 					Vector3 temp2_6 = transform.position;
-					float temp2_x4;
-					temp2_6.x = temp2_x4 = temp_x6;
+					temp2_6.x = temp_x6;
 					transform.position = temp2_6;
 				}
 				if ( transform.position.x < -0.5f )
 				{
 					float temp_x7 = transform.position.x + 0.01f;
 					Vector3 temp2_7 = transform.position;
-					float temp2_x5;
-					temp2_7.x = temp2_x5 = temp_x7;
+					temp2_7.x = temp_x7;
 					transform.position = temp2_7;
 				}
 				if ( ! ( transform.position.x > 0.5f ) )
@@ -1096,16 +1049,14 @@ public class Ball_Control_9Ball : MonoBehaviour
 						{
 							float temp_z4 = transform.position.z - 0.01f;
 							Vector3 temp3_4 = transform.position;
-							float temp3_z4;
-							temp3_4.z = temp3_z4 = temp_z4;
+							temp3_4.z = temp_z4;
 							transform.position = temp3_4;
 						}
 						if ( transform.position.z < -0.5f )
 						{
 							float temp_z5 = transform.position.z + 0.01f;
 							Vector3 temp3_5 = transform.position;
-							float temp3_z5;
-							temp3_5.z = temp3_z5 = temp_z5;
+							temp3_5.z = temp_z5;
 							transform.position = temp3_5;
 						}
 						if ( ! ( transform.position.z > 0.5f ) )
@@ -1114,8 +1065,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 							{
 								float temp_x8 = transform.position.x - 2;
 								Vector3 temp2_8 = transform.position;
-								float temp2_x6;
-								temp2_8.x = temp2_x6 = temp_x8;
+								temp2_8.x = temp_x8;
 								transform.position = temp2_8;
 								flag = true;
 							}
@@ -1148,33 +1098,27 @@ public class Ball_Control_9Ball : MonoBehaviour
 			{
 				float templine2 = 0.5f;
 				Vector3 tscale = shootingline.transform.localScale;
-				float tscale_x;
-				tscale.x = tscale_x = templine2;
+				tscale.x = templine2;
 				shootingline.transform.localScale = tscale;
 				templine2 = 0.5f;
 				tscale = shootingline.transform.localScale;
-				float tscale_y;
-				tscale.y = tscale_y = templine2;
+				tscale.y = templine2;
 				shootingline.transform.localScale = tscale;
 				templine2 = 0.5f;
 				tscale = shootingline.transform.localScale;
-				float tscale_z;
-				tscale.z = tscale_z = templine2;
+				tscale.z = templine2;
 				shootingline.transform.localScale = tscale;
 				templine2 = 0.5f;
 				tscale = shootinglineEnd.transform.localScale;
-				float tscale_x2;
-				tscale.x = tscale_x2 = templine2;
+				tscale.x = templine2;
 				shootinglineEnd.transform.localScale = tscale;
 				templine2 = 0.5f;
 				tscale = shootinglineEnd.transform.localScale;
-				float tscale_y2;
-				tscale.y = tscale_y2 = templine2;
+				tscale.y = templine2;
 				shootinglineEnd.transform.localScale = tscale;
 				templine2 = 0.5f;
 				tscale = shootinglineEnd.transform.localScale;
-				float tscale_z2;
-				tscale.z = tscale_z2 = templine2;
+				tscale.z = templine2;
 				shootinglineEnd.transform.localScale = tscale;
 				templine = 0.5f;
 			}
@@ -1182,33 +1126,27 @@ public class Ball_Control_9Ball : MonoBehaviour
 			{
 				float templine2 = 1f;
 				Vector3 tscale = shootingline.transform.localScale;
-				float tscale_x;
-				tscale.x = tscale_x = templine2;
+				tscale.x = templine2;
 				shootingline.transform.localScale = tscale;
 				templine2 = 1f;
 				tscale = shootingline.transform.localScale;
-				float tscale_y;
-				tscale.y = tscale_y = templine2;
+				tscale.y = templine2;
 				shootingline.transform.localScale = tscale;
 				templine2 = 1f;
 				tscale = shootingline.transform.localScale;
-				float tscale_z;
-				tscale.z = tscale_z = templine2;
+				tscale.z = templine2;
 				shootingline.transform.localScale = tscale;
 				templine2 = 1f;
 				tscale = shootinglineEnd.transform.localScale;
-				float tscale_x2;
-				tscale.x = tscale_x2 = templine2;
+				tscale.x = templine2;
 				shootinglineEnd.transform.localScale = tscale;
 				templine2 = 1f;
 				tscale = shootinglineEnd.transform.localScale;
-				float tscale_y2;
-				tscale.y = tscale_y2 = templine2;
+				tscale.y = templine2;
 				shootinglineEnd.transform.localScale = tscale;
 				templine2 = 1f;
 				tscale = shootinglineEnd.transform.localScale;
-				float tscale_z2;
-				tscale.z = tscale_z2 = templine2;
+				tscale.z = templine2;
 				shootinglineEnd.transform.localScale = tscale;
 				templine = 1f;
 			}
@@ -1216,33 +1154,27 @@ public class Ball_Control_9Ball : MonoBehaviour
 			{
 				float templine2 = 0.1f;
 				Vector3 tscale = shootingline.transform.localScale;
-				float tscale_x;
-				tscale.x = tscale_x = templine2;
+				tscale.x = templine2;
 				shootingline.transform.localScale = tscale;
 				templine2 = 0.1f;
 				tscale = shootingline.transform.localScale;
-				float tscale_y;
-				tscale.y = tscale_y = templine2;
+				tscale.y = templine2;
 				shootingline.transform.localScale = tscale;
 				templine2 = 0.1f;
 				tscale = shootingline.transform.localScale;
-				float tscale_z;
-				tscale.z = tscale_z = templine2;
+				tscale.z = templine2;
 				shootingline.transform.localScale = tscale;
 				templine2 = 0.1f;
 				tscale = shootinglineEnd.transform.localScale;
-				float tscale_x2;
-				tscale.x = tscale_x2 = templine2;
+				tscale.x = templine2;
 				shootinglineEnd.transform.localScale = tscale;
 				templine2 = 0.1f;
 				tscale = shootinglineEnd.transform.localScale;
-				float tscale_y2;
-				tscale.y = tscale_y2 = templine2;
+				tscale.y = templine2;
 				shootinglineEnd.transform.localScale = tscale;
 				templine2 = 0.1f;
 				tscale = shootinglineEnd.transform.localScale;
-				float tscale_z2;
-				tscale.z = tscale_z2 = templine2;
+				tscale.z = templine2;
 				shootinglineEnd.transform.localScale = tscale;
 				templine = 0.1f;
 			}
@@ -1358,12 +1290,9 @@ public class Ball_Control_9Ball : MonoBehaviour
 			{
 				ballPos = Camera.main.WorldToViewportPoint(shootpointer);
 				p = Camera.main.ScreenToWorldPoint(new Vector3(Input.GetTouch(0).position.x, Input.GetTouch(0).position.y, ballPos.z));
-				float shootpointer_x;
-				shootpointer.x = shootpointer_x = p.x;
-				float shootpointer_y;
-				shootpointer.y = shootpointer_y = 4.46013f;
-				float shootpointer_z;
-				shootpointer.z = shootpointer_z = p.z;
+				shootpointer.x = p.x;
+				shootpointer.y = 4.46013f;
+				shootpointer.z = p.z;
 				deltax = ( shootpointer.x - transform.position.x ) * 20;
 				deltay = ( shootpointer.z - transform.position.z ) * 20;
 				CueStickControl();
@@ -1552,8 +1481,8 @@ public class Ball_Control_9Ball : MonoBehaviour
 				deltay = firstDeltay;
 				Vector3 grabpoint = new Vector3(deltax, 0, deltay);
 				Vector3 ortho = Vector3.Cross(grabpoint, new Vector3(0, 1, 0)).normalized;
-				Vector3 grabpoint1 = ( ( grabpoint + ortho ).normalized * ((float) i) );
-				Vector3 grabpoint2 = ( ( grabpoint - ortho ).normalized * ((float) i) );
+				Vector3 grabpoint1 = ( ( grabpoint + ortho ).normalized * i );
+				Vector3 grabpoint2 = ( ( grabpoint - ortho ).normalized * i );
 				float[] deltasx = new float[100];
 				float[] deltasy = new float[100];
 				int[] ballHits = new int[100];
@@ -1888,32 +1817,28 @@ public class Ball_Control_9Ball : MonoBehaviour
 			{
 				float temp_z = 5.9f;
 				Vector3 temp3_2 = transform.position;
-				float temp3_z;
-				temp3_2.z = temp3_z = temp_z;
+				temp3_2.z = temp_z;
 				transform.position = temp3_2;
 			}
 			if ( ! ( transform.position.z >= -5.98f ) )
 			{
 				float temp_z2 = -5.98f;
 				Vector3 temp3_4 = transform.position;
-				float temp3_z2;
-				temp3_4.z = temp3_z2 = temp_z2;
+				temp3_4.z = temp_z2;
 				transform.position = temp3_4;
 			}
 			if ( ! ( transform.position.x <= 12.5f ) )
 			{
 				float temp_x = 12.5f;
 				Vector3 temp2_6 = transform.position;
-				float temp2_x;
-				temp2_6.x = temp2_x = temp_x;
+				temp2_6.x = temp_x;
 				transform.position = temp2_6;
 			}
 			if ( ! ( transform.position.x >= -12.5f ) )
 			{
 				float temp_x2 = -12.5f;
 				Vector3 temp2_8 = transform.position;
-				float temp2_x2;
-				temp2_8.x = temp2_x2 = temp_x2;
+				temp2_8.x = temp_x2;
 				transform.position = temp2_8;
 			}
 			if ( ! ( transform.position.x >= -11 ) )
@@ -1938,16 +1863,14 @@ public class Ball_Control_9Ball : MonoBehaviour
 				{
 					float temp_x3 = transform.position.x - 0.01f;
 					Vector3 temp2_10 = transform.position;
-					float temp2_x3;
-					temp2_10.x = temp2_x3 = temp_x3;
+					temp2_10.x = temp_x3;
 					transform.position = temp2_10;
 				}
 				if ( transform.position.x < -0.5f )
 				{
 					float temp_x4 = transform.position.x + 0.01f;
 					Vector3 temp2_12 = transform.position;
-					float temp2_x4;
-					temp2_12.x = temp2_x4 = temp_x4;
+					temp2_12.x = temp_x4;
 					transform.position = temp2_12;
 				}
 				if ( ! ( transform.position.x > 0.5f ) )
@@ -1958,16 +1881,14 @@ public class Ball_Control_9Ball : MonoBehaviour
 						{
 							float temp_z3 = transform.position.z - 0.01f;
 							Vector3 temp3_6 = transform.position;
-							float temp3_z3;
-							temp3_6.z = temp3_z3 = temp_z3;
+							temp3_6.z = temp_z3;
 							transform.position = temp3_6;
 						}
 						if ( transform.position.z < -0.5f )
 						{
 							float temp_z4 = transform.position.z + 0.01f;
 							Vector3 temp3_8 = transform.position;
-							float temp3_z4;
-							temp3_8.z = temp3_z4 = temp_z4;
+							temp3_8.z = temp_z4;
 							transform.position = temp3_8;
 						}
 						if ( ! ( transform.position.z > 0.5f ) )
@@ -1976,8 +1897,7 @@ public class Ball_Control_9Ball : MonoBehaviour
 							{
 								float temp_x5 = transform.position.x - 2;
 								Vector3 temp2_14 = transform.position;
-								float temp2_x5;
-								temp2_14.x = temp2_x5 = temp_x5;
+								temp2_14.x = temp_x5;
 								transform.position = temp2_14;
 								flag = true;
 							}
