@@ -97,17 +97,14 @@ public class Ball_Control_3Balls : MonoBehaviour
 		cuestick.transform.eulerAngles = vector3;
 		currentcueangle = cuestick.transform.eulerAngles.y;
 		float magnitude = (new Vector2(deltax, deltay)).magnitude;
-		float single2 = magnitude / 50f;
 		Vector3 vector31 = stick.transform.localPosition;
-		vector31.x = single2;
+		vector31.x = magnitude / 50f;
 		stick.transform.localPosition = vector31;
-		float single3 = magnitude / 10f;
 		Vector3 vector32 = shootingline.transform.localScale;
-		vector32.x = single3;
+		vector32.x = magnitude / 10f;
 		shootingline.transform.localScale = vector32;
-		float single4 = -shootingline.transform.localScale.x;
 		Vector3 vector33 = shootinglineEnd.transform.localPosition;
-		vector33.x = single4;
+		vector33.x = -shootingline.transform.localScale.x;
 		shootinglineEnd.transform.localPosition = vector33;
 		MeshRenderer component = (MeshRenderer)shootingline.GetComponent("MeshRenderer");
 		Color color = new Color(magnitude / 210f, 1f - magnitude / 210f, 0.1f, 0.3f);
@@ -130,12 +127,10 @@ public class Ball_Control_3Balls : MonoBehaviour
 
 	public virtual void FixedUpdate()
 	{
-		float single;
 		if (transform.position.y > 4.460135f)
 		{
-			single = 4.46013f;
 			Vector3 vector3 = transform.position;
-			vector3.y = single;
+			vector3.y = 4.46013f;
 			transform.position = vector3;
 		}
 	}
@@ -550,29 +545,23 @@ public class Ball_Control_3Balls : MonoBehaviour
 		GameObject gameObject = GameObject.Find("Trajectories");
 		traj = (TrajectoriesControl)gameObject.GetComponent("TrajectoriesControl");
 		Ball_Control_3Balls.worldposition = new Vector3[3];
-		float num = GUISettingss.shootline;
 		Vector3 vector3 = shootingline.transform.localScale;
-		vector3.x = num;
+		vector3.x = GUISettingss.shootline;
 		shootingline.transform.localScale = vector3;
-		num = GUISettingss.shootline;
 		vector3 = shootingline.transform.localScale;
-		vector3.y = num;
+		vector3.y = GUISettingss.shootline;
 		shootingline.transform.localScale = vector3;
-		num = GUISettingss.shootline;
 		vector3 = shootingline.transform.localScale;
-		vector3.z = num;
+		vector3.z = GUISettingss.shootline;
 		shootingline.transform.localScale = vector3;
-		num = GUISettingss.shootline;
 		vector3 = shootinglineEnd.transform.localScale;
-		vector3.x = num;
+		vector3.x = GUISettingss.shootline;
 		shootinglineEnd.transform.localScale = vector3;
-		num = GUISettingss.shootline;
 		vector3 = shootinglineEnd.transform.localScale;
-		vector3.y = num;
+		vector3.y = GUISettingss.shootline;
 		shootinglineEnd.transform.localScale = vector3;
-		num = GUISettingss.shootline;
 		vector3 = shootinglineEnd.transform.localScale;
-		vector3.z = num;
+		vector3.z = GUISettingss.shootline;
 		shootinglineEnd.transform.localScale = vector3;
 		if (GUINavegation.gamestate == "RESTART")
 		{
@@ -624,23 +613,20 @@ public class Ball_Control_3Balls : MonoBehaviour
 		}
 		else
 		{
-			float single = 4.46013f;
 			Vector3 vector3 = transform.position;
-			vector3.y = single;
+			vector3.y = 4.46013f;
 			transform.position = vector3;
 		}
 		if (pushstick && Ball_Spin_3Balls.allstopped && !spinScript.bigSpinBall.active)
 		{
 			stickvel = stickvel + 0.2f;
-			float stickx = stick.transform.localPosition.x - stickvel;
 			Vector3 vector31 = stick.transform.localPosition;
-			vector31.x = stickx;
+			vector31.x = stick.transform.localPosition.x - stickvel;
 			stick.transform.localPosition = vector31;
 			if (stick.transform.localPosition.x < 0f)
 			{
-				int num = 0;
 				Vector3 vector32 = stick.transform.localPosition;
-				vector32.x = num;
+				vector32.x = 0f;
 				stick.transform.localPosition = vector32;
 				pushstick = false;
 				stickvel = 0f;
@@ -652,9 +638,8 @@ public class Ball_Control_3Balls : MonoBehaviour
 					{
 						tempanglez -= 360f;
 					}
-					float single1 = tempanglez * angvelmult;
 					Vector3 vector33 = transform.GetComponent<Rigidbody>().angularVelocity;
-					vector33.y = single1;
+					vector33.y = tempanglez * angvelmult;
 					transform.GetComponent<Rigidbody>().angularVelocity = vector33;
 					if (tempanglez != 0f)
 					{
@@ -671,13 +656,11 @@ public class Ball_Control_3Balls : MonoBehaviour
 					}
 					tempanglex = -tempanglexy * Mathf.Cos(Mathf.Atan2(deltax, deltay));
 					tempangley = tempanglexy * Mathf.Sin(Mathf.Atan2(deltax, deltay));
-					float single2 = tempanglex * angvelmult;
 					Vector3 vector35 = transform.GetComponent<Rigidbody>().angularVelocity;
-					vector35.x = single2;
+					vector35.x = tempanglex * angvelmult;
 					transform.GetComponent<Rigidbody>().angularVelocity = vector35;
-					single2 = tempangley * angvelmult;
 					vector35 = transform.GetComponent<Rigidbody>().angularVelocity;
-					vector35.z = single2;
+					vector35.z = tempangley * angvelmult;
 					transform.GetComponent<Rigidbody>().angularVelocity = vector35;
 					velmult = (100f - (new Vector2(tempanglexy, tempanglez)).magnitude) / 270f;
 				}
@@ -695,23 +678,19 @@ public class Ball_Control_3Balls : MonoBehaviour
 					}
 					tempanglex = -tempanglexy * Mathf.Cos(Mathf.Atan2(deltax, deltay)) - tempanglez * Mathf.Cos(Mathf.Atan2(deltay, deltax));
 					tempangley = tempanglexy * Mathf.Sin(Mathf.Atan2(deltax, deltay)) - tempanglez * Mathf.Sin(Mathf.Atan2(deltay, deltax));
-					float single3 = tempanglex * angvelmult;
 					Vector3 vector36 = transform.GetComponent<Rigidbody>().angularVelocity;
-					vector36.x = single3;
+					vector36.x = tempanglex * angvelmult;
 					transform.GetComponent<Rigidbody>().angularVelocity = vector36;
-					single3 = tempangley * angvelmult;
 					vector36 = transform.GetComponent<Rigidbody>().angularVelocity;
-					vector36.z = single3;
+					vector36.z = tempangley * angvelmult;
 					transform.GetComponent<Rigidbody>().angularVelocity = vector36;
 					velmult = (100f - (new Vector2(tempanglexy, tempanglez)).magnitude) / 1000f;
 				}
-				float single4 = -1f * deltax * velmult;
 				Vector3 vector37 = transform.GetComponent<Rigidbody>().velocity;
-				vector37.x = single4;
+				vector37.x = -1f * deltax * velmult;
 				transform.GetComponent<Rigidbody>().velocity = vector37;
-				single4 = -1f * deltay * velmult;
 				vector37 = transform.GetComponent<Rigidbody>().velocity;
-				vector37.z = single4;
+				vector37.z = -1f * deltay * velmult;
 				transform.GetComponent<Rigidbody>().velocity = vector37;
 				Stick_Control.hideme = true;
 				GUINavegation.validshot = false;
@@ -736,44 +715,37 @@ public class Ball_Control_3Balls : MonoBehaviour
 		{
 			Vector3 vector38 = Camera.main.WorldToViewportPoint(transform.position);
 			p = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, vector38.z));
-			float single5 = p.x;
 			Vector3 vector39 = transform.position;
-			vector39.x = single5;
+			vector39.x = p.x;
 			transform.position = vector39;
-			single5 = 4.46013f;
 			vector39 = transform.position;
-			vector39.y = single5;
+			vector39.y = 4.46013f;
 			transform.position = vector39;
-			single5 = p.z;
 			vector39 = transform.position;
-			vector39.z = single5;
+			vector39.z = p.z;
 			transform.position = vector39;
 			if (transform.position.z > 6f)
 			{
-				single5 = 6f;
 				vector39 = transform.position;
-				vector39.z = single5;
+				vector39.z = 6f;
 				transform.position = vector39;
 			}
 			if (transform.position.z < -5.98f)
 			{
-				single5 = -5.98f;
 				vector39 = transform.position;
-				vector39.z = single5;
+				vector39.z = -5.98f;
 				transform.position = vector39;
 			}
 			if (transform.position.x > 12.5f)
 			{
-				single5 = 12.5f;
 				vector39 = transform.position;
-				vector39.x = single5;
+				vector39.x = 12.5f;
 				transform.position = vector39;
 			}
 			if (transform.position.x < -12.5f)
 			{
-				single5 = -12.5f;
 				vector39 = transform.position;
-				vector39.x = single5;
+				vector39.x = -12.5f;
 				transform.position = vector39;
 			}
 			Collider[] colliderArray = Physics.OverlapSphere(transform.position, 0.5f);
@@ -781,39 +753,34 @@ public class Ball_Control_3Balls : MonoBehaviour
 			{
 				if (transform.position.x > 0.5f)
 				{
-					float single6 = transform.position.x - 0.01f;
 					vector39 = transform.position;
-					vector39.x = single6;
+					vector39.x = transform.position.x - 0.01f;
 					transform.position = vector39;
 				}
 				if (transform.position.x < -0.5f)
 				{
-					float single7 = transform.position.x + 0.01f;
 					vector39 = transform.position;
-					vector39.x = single7;
+					vector39.x = transform.position.x + 0.01f;
 					transform.position = vector39;
 				}
 				if (transform.position.x <= 0.5f && transform.position.x >= -0.5f)
 				{
 					if (transform.position.z > 0.5f)
 					{
-						float single8 = transform.position.z - 0.01f;
 						vector39 = transform.position;
-						vector39.z = single8;
+						vector39.z = transform.position.z - 0.01f;
 						transform.position = vector39;
 					}
 					if (transform.position.z < -0.5f)
 					{
-						float single9 = transform.position.z + 0.01f;
 						vector39 = transform.position;
-						vector39.z = single9;
+						vector39.z = transform.position.z + 0.01f;
 						transform.position = vector39;
 					}
 					if (transform.position.z <= 0.5f && transform.position.z >= -0.5f)
 					{
-						float single10 = transform.position.x - 2f;
 						vector39 = transform.position;
-						vector39.x = single10;
+						vector39.x = transform.position.x - 2f;
 						transform.position = vector39;
 						flag1 = true;
 					}
@@ -839,85 +806,67 @@ public class Ball_Control_3Balls : MonoBehaviour
 		{
 			if (GUISettingss.shootline == 0.1f)
 			{
-				float single11 = 0.5f;
 				Vector3 vector310 = shootingline.transform.localScale;
-				vector310.x = single11;
+				vector310.x = 0.5f;
 				shootingline.transform.localScale = vector310;
-				single11 = 0.5f;
 				vector310 = shootingline.transform.localScale;
-				vector310.y = single11;
+				vector310.y = 0.5f;
 				shootingline.transform.localScale = vector310;
-				single11 = 0.5f;
 				vector310 = shootingline.transform.localScale;
-				vector310.z = single11;
+				vector310.z = 0.5f;
 				shootingline.transform.localScale = vector310;
-				single11 = 0.5f;
 				vector310 = shootinglineEnd.transform.localScale;
-				vector310.x = single11;
+				vector310.x = 0.5f;
 				shootinglineEnd.transform.localScale = vector310;
-				single11 = 0.5f;
 				vector310 = shootinglineEnd.transform.localScale;
-				vector310.y = single11;
+				vector310.y = 0.5f;
 				shootinglineEnd.transform.localScale = vector310;
-				single11 = 0.5f;
 				vector310 = shootinglineEnd.transform.localScale;
-				vector310.z = single11;
+				vector310.z = 0.5f;
 				shootinglineEnd.transform.localScale = vector310;
 				templine = 0.5f;
 			}
 			if (GUISettingss.shootline == 0.5f)
 			{
-				float single12 = 1f;
 				Vector3 vector311 = shootingline.transform.localScale;
-				vector311.x = single12;
+				vector311.x = 1f;
 				shootingline.transform.localScale = vector311;
-				single12 = 1f;
 				vector311 = shootingline.transform.localScale;
-				vector311.y = single12;
+				vector311.y = 1f;
 				shootingline.transform.localScale = vector311;
-				single12 = 1f;
 				vector311 = shootingline.transform.localScale;
-				vector311.z = single12;
+				vector311.z = 1f;
 				shootingline.transform.localScale = vector311;
-				single12 = 1f;
 				vector311 = shootinglineEnd.transform.localScale;
-				vector311.x = single12;
+				vector311.x = 1f;
 				shootinglineEnd.transform.localScale = vector311;
-				single12 = 1f;
 				vector311 = shootinglineEnd.transform.localScale;
-				vector311.y = single12;
+				vector311.y = 1f;
 				shootinglineEnd.transform.localScale = vector311;
-				single12 = 1f;
 				vector311 = shootinglineEnd.transform.localScale;
-				vector311.z = single12;
+				vector311.z = 1f;
 				shootinglineEnd.transform.localScale = vector311;
 				templine = 1f;
 			}
 			if (GUISettingss.shootline == 1f)
 			{
-				float single13 = 0.1f;
 				Vector3 vector312 = shootingline.transform.localScale;
-				vector312.x = single13;
+				vector312.x = 0.1f;
 				shootingline.transform.localScale = vector312;
-				single13 = 0.1f;
 				vector312 = shootingline.transform.localScale;
-				vector312.y = single13;
+				vector312.y = 0.1f;
 				shootingline.transform.localScale = vector312;
-				single13 = 0.1f;
 				vector312 = shootingline.transform.localScale;
-				vector312.z = single13;
+				vector312.z = 0.1f;
 				shootingline.transform.localScale = vector312;
-				single13 = 0.1f;
 				vector312 = shootinglineEnd.transform.localScale;
-				vector312.x = single13;
+				vector312.x = 0.1f;
 				shootinglineEnd.transform.localScale = vector312;
-				single13 = 0.1f;
 				vector312 = shootinglineEnd.transform.localScale;
-				vector312.y = single13;
+				vector312.y = 0.1f;
 				shootinglineEnd.transform.localScale = vector312;
-				single13 = 0.1f;
 				vector312 = shootinglineEnd.transform.localScale;
-				vector312.z = single13;
+				vector312.z = 0.1f;
 				shootinglineEnd.transform.localScale = vector312;
 				templine = 0.1f;
 			}
