@@ -1104,154 +1104,152 @@ public class Ball_Control_3Balls : MonoBehaviour
 		RaycastHit raycastHit = default(RaycastHit);
 		RaycastHit raycastHit1 = default(RaycastHit);
 		RaycastHit raycastHit2 = default(RaycastHit);
-		float single;
+		float m;
 		bool doesHit = false;
 		bool doesHitC = false;
 		bool doesHitT = false;
-		Vector3 vector31;
-		string str;
-		float single1;
-		float single2;
-		float single3;
-		float single4;
-		float single5;
-		float single6;
-		float single7;
-		float single8;
-		Vector3 vector32;
-		Vector3 vector33;
-		Vector3 vector34;
-		float single9;
-		float single10;
-		Vector3 vector35;
-		Vector3 vector3 = Vector3.Cross(dir1, new Vector3(0f, 1f, 0f)).normalized * 0.5f;
+		Vector3 collsPos;
+		string collsName;
+		float xTemp;
+		float zTemp;
+		float xx;
+		float xx2;
+		float zz;
+		float zz2;
+		float d1;
+		float d2;
+		Vector3 dir;
+		Vector3 newpos;
+		float d;
+		float f;
+		Vector3 newdir;
+		Vector3 Cdir = Vector3.Cross(dir1, new Vector3(0f, 1f, 0f)).normalized * 0.5f;
 		if (force1 > 0f)
 		{
 			doesHit = Physics.Raycast(ball1pos, dir1, out raycastHit, force1 + 0.5f);
-			doesHitC = Physics.Raycast((ball1pos) + vector3, dir1, out raycastHit1, force1);
-			doesHitT = Physics.Raycast((ball1pos) - vector3, dir1, out raycastHit2, force1);
+			doesHitC = Physics.Raycast((ball1pos) + Cdir, dir1, out raycastHit1, force1);
+			doesHitT = Physics.Raycast((ball1pos) - Cdir, dir1, out raycastHit2, force1);
 		}
 		if (doesHit || doesHitC || doesHitT)
 		{
-			vector31 = new Vector3();
-			str = string.Empty;
+			collsPos = new Vector3();
+			collsName = string.Empty;
 			if (doesHit && !doesHitC && !doesHitT)
 			{
-				vector31 = raycastHit.transform.position;
-				str = raycastHit.transform.name;
+				collsPos = raycastHit.transform.position;
+				collsName = raycastHit.transform.name;
 			}
 			if (doesHitC && !doesHitT)
 			{
-				vector31 = raycastHit1.transform.position;
-				str = raycastHit1.transform.name;
+				collsPos = raycastHit1.transform.position;
+				collsName = raycastHit1.transform.name;
 			}
 			if (!doesHitC && doesHitT)
 			{
-				vector31 = raycastHit2.transform.position;
-				str = raycastHit2.transform.name;
+				collsPos = raycastHit2.transform.position;
+				collsName = raycastHit2.transform.name;
 			}
 			if (doesHitC && doesHitT)
 			{
 				if (raycastHit1.distance < raycastHit2.distance)
 				{
-					vector31 = raycastHit1.transform.position;
-					str = raycastHit1.transform.name;
+					collsPos = raycastHit1.transform.position;
+					collsName = raycastHit1.transform.name;
 				}
 				else
 				{
-					vector31 = raycastHit2.transform.position;
-					str = raycastHit2.transform.name;
+					collsPos = raycastHit2.transform.position;
+					collsName = raycastHit2.transform.name;
 				}
 			}
-			if (str.Contains("Ball") && str != ("Ball " + 1))
+			if (collsName.Contains("Ball") && collsName != ("Ball " + 1))
 			{
 				hitCount++;
-				if (str == ("Ball " + 0))
+				if (collsName == ("Ball " + 0))
 				{
 					hitBall0 = true;
 				}
-				if (str == ("Ball " + 2))
+				if (collsName == ("Ball " + 2))
 				{
 					hitBall2 = true;
 				}
-				single1 = vector31.x - ball1pos.x;
-				single2 = vector31.z - ball1pos.z;
+				xTemp = collsPos.x - ball1pos.x;
+				zTemp = collsPos.z - ball1pos.z;
 				if (dir1.x == 0f)
 				{
 					dir1.x = 1E-11f;
 				}
-				single = dir1.z / dir1.x;
-				single3 = (2f * single1 + 2f * single2 * single + Mathf.Sqrt((2f * single1 + 2f * single2 * single) * (2f * single1 + 2f * single2 * single) - 4f * (1f + single * single) * (single1 * single1 + single2 * single2 - 1f))) / (2f + 2f * single * single);
-				single4 = (2f * single1 + 2f * single2 * single - Mathf.Sqrt((2f * single1 + 2f * single2 * single) * (2f * single1 + 2f * single2 * single) - 4f * (1f + single * single) * (single1 * single1 + single2 * single2 - 1f))) / (2f + 2f * single * single);
-				if ((2f * single1 + 2f * single2 * single) * (2f * single1 + 2f * single2 * single) > 4f * (1f + single * single) * (single1 * single1 + single2 * single2 - 1f))
+				m = dir1.z / dir1.x;
+				xx = (2f * xTemp + 2f * zTemp * m + Mathf.Sqrt((2f * xTemp + 2f * zTemp * m) * (2f * xTemp + 2f * zTemp * m) - 4f * (1f + m * m) * (xTemp * xTemp + zTemp * zTemp - 1f))) / (2f + 2f * m * m);
+				xx2 = (2f * xTemp + 2f * zTemp * m - Mathf.Sqrt((2f * xTemp + 2f * zTemp * m) * (2f * xTemp + 2f * zTemp * m) - 4f * (1f + m * m) * (xTemp * xTemp + zTemp * zTemp - 1f))) / (2f + 2f * m * m);
+				if ((2f * xTemp + 2f * zTemp * m) * (2f * xTemp + 2f * zTemp * m) > 4f * (1f + m * m) * (xTemp * xTemp + zTemp * zTemp - 1f))
 				{
-					single5 = single * single3;
-					single6 = single * single4;
-					vector32 = new Vector3();
-					if (new Vector3(single3, 0f, single5).magnitude < new Vector3(single4 + 0.1f, 0f, single6 + 0.1f).magnitude)
+					zz = m * xx;
+					zz2 = m * xx2;
+					dir = new Vector3();
+					if (new Vector3(xx, 0f, zz).magnitude < new Vector3(xx2 + 0.1f, 0f, zz2 + 0.1f).magnitude)
 					{
-						vector33 = new Vector3(single3, 0f, single5);
+						dir = new Vector3(xx, 0f, zz);
 					}
 					else
 					{
-						vector33 = new Vector3(single4 + 0.1f, 0f, single6 + 0.1f);
+						dir = new Vector3(xx2 + 0.1f, 0f, zz2 + 0.1f);
 					}
-					vector32 = vector33;
-					vector34 = ball1pos + vector32;
-					Vector3 vector36 = vector31 - vector34;
-					single7 = Mathf.Atan2(dir1.x, dir1.z);
-					single8 = Mathf.Atan2(vector36.x, vector36.z);
-					single9 = single7 - single8;
-					single10 = force1 - vector32.magnitude;
-					vector35 = Vector3.Cross(vector36, new Vector3(0f, 1f, 0f)).normalized;
-					DrawTrajectories(vector34, (vector35 * -Mathf.Sin(single9)).normalized, Mathf.Abs(single10 * Mathf.Sin(single9)));
+					newpos = ball1pos + dir;
+					Vector3 collPos = collsPos - newpos;
+					d1 = Mathf.Atan2(dir1.x, dir1.z);
+					d2 = Mathf.Atan2(collPos.x, collPos.z);
+					d = d1 - d2;
+					f = force1 - dir.magnitude;
+					newdir = Vector3.Cross(collPos, new Vector3(0f, 1f, 0f)).normalized;
+					DrawTrajectories(newpos, (newdir * -Mathf.Sin(d)).normalized, Mathf.Abs(f * Mathf.Sin(d)));
 				}
 			}
 			else
 			{
-				if ((str == "Banda2" || str == "Banda4"))
+				if ((collsName == "Banda2" || collsName == "Banda4"))
 				{
 					hitCount++;
-					if (str == "Banda2")
+					if (collsName == "Banda2")
 					{
-						vector31.x = -12.5f;
+						collsPos.x = -12.5f;
 					}
 					else
 					{
-						vector31.x = 12.5f;
+						collsPos.x = 12.5f;
 					}
-					vector31.y = ball1pos.y;
+					collsPos.y = ball1pos.y;
 					if (dir1.x == 0f)
 					{
 						dir1.x = 1E-11f;
 					}
-					single = dir1.z / dir1.x;
-					vector31.z = ball1pos.z + (vector31.x - ball1pos.x) * single;
-					vector35 = new Vector3(-dir1.x, 0f, dir1.z);
-					single10 = force1 - Vector3.Distance(vector31, ball1pos);
-					DrawTrajectories(vector31, vector35, single10);
+					m = dir1.z / dir1.x;
+					collsPos.z = ball1pos.z + (collsPos.x - ball1pos.x) * m;
+					newdir = new Vector3(-dir1.x, 0f, dir1.z);
+					f = force1 - Vector3.Distance(collsPos, ball1pos);
+					DrawTrajectories(collsPos, newdir, f);
 				}
-				if ((str == "Banda1" || str == "Banda3"))
+				if ((collsName == "Banda1" || collsName == "Banda3"))
 				{
 					hitCount++;
-					if (str == "Banda1")
+					if (collsName == "Banda1")
 					{
-						vector31.z = -6f;
+						collsPos.z = -6f;
 					}
 					else
 					{
-						vector31.z = 6f;
+						collsPos.z = 6f;
 					}
-					vector31.y = ball1pos.y;
+					collsPos.y = ball1pos.y;
 					if (dir1.z == 0f)
 					{
 						dir1.z = 1E-11f;
 					}
-					single = dir1.x / dir1.z;
-					vector31.x = ball1pos.x + (vector31.z - ball1pos.z) * single;
-					vector35 = new Vector3(dir1.x, 0f, -dir1.z);
-					single10 = force1 - Vector3.Distance(vector31, ball1pos);
-					DrawTrajectories(vector31, vector35, single10);
+					m = dir1.x / dir1.z;
+					collsPos.x = ball1pos.x + (collsPos.z - ball1pos.z) * m;
+					newdir = new Vector3(dir1.x, 0f, -dir1.z);
+					f = force1 - Vector3.Distance(collsPos, ball1pos);
+					DrawTrajectories(collsPos, newdir, f);
 				}
 			}
 		}
