@@ -1258,14 +1258,14 @@ public class Ball_Control_3Balls : MonoBehaviour
 	public virtual void GameTrajectories(Vector3 ball1pos, Vector3 dir1, float force1)
 	{
 		float single;
-		Vector3 vector3;
-		Vector3 vector31;
-		Vector3 vector32;
-		string str;
-		float single1;
-		float single2;
-		float single3;
-		float single4;
+		Vector3 collsPos;
+		Vector3 newpos;
+		Vector3 newdir;
+		string collsName;
+		float distance;
+		float d1;
+		float d2;
+		float d;
 		single = 0f;
 		if (force1 > 0f && Ball_Spin_3Balls.allstopped)
 		{
@@ -1273,85 +1273,85 @@ public class Ball_Control_3Balls : MonoBehaviour
 			objArray = Physics.SphereCastAll(ball1pos, 0.5f, dir1, force1 + 0.5f);
 			if (objArray.Length > 0)
 			{
-				vector3 = new Vector3();
-				vector31 = new Vector3();
-				vector32 = new Vector3();
-				str = string.Empty;
-				single1 = 1000f;
+				collsPos = new Vector3();
+				newpos = new Vector3();
+				newdir = new Vector3();
+				collsName = string.Empty;
+				distance = 1000f;
 				for (n = 0; n < objArray.Length; n++)
 				{
-					if (!((objArray[n].distance >= single1) || (objArray[n].transform.name == ("Ball " + 0) || objArray[n].transform.name == "Losa")))
+					if (!((objArray[n].distance >= distance) || (objArray[n].transform.name == ("Ball " + 0) || objArray[n].transform.name == "Losa")))
 					{
-						vector3 = objArray[n].transform.position;
-						str = objArray[n].transform.name;
-						vector31 = vector3 - (2f * (vector3 - objArray[n].point));
-						single1 = objArray[n].distance;
+						collsPos = objArray[n].transform.position;
+						collsName = objArray[n].transform.name;
+						newpos = collsPos - (2f * (collsPos - objArray[n].point));
+						distance = objArray[n].distance;
 					}
 				}
-				if (single1 == 1000f)
+				if (distance == 1000f)
 				{
 					traj.DrawTsRay(ball1pos, dir1 * force1, Color.green);
 				}
-				if ((str.Contains("Ball")) && str != ("Ball " + 0))
+				if ((collsName.Contains("Ball")) && collsName != ("Ball " + 0))
 				{
 					hitCount++;
-					vector32 = vector3 - vector31;
-					single2 = Mathf.Atan2(dir1.x, dir1.z);
-					single3 = Mathf.Atan2(vector32.x, vector32.z);
-					single4 = single2 - single3;
-					single = force1 - (vector31 - ball1pos).magnitude;
-					traj.DrawTsRay(vector3, vector32 * single * Mathf.Cos(single4), Color.white);
-					Vector3 vector36 = Vector3.Cross(vector32, new Vector3(0f, 1f, 0f)).normalized;
-					traj.DrawTsRay(vector31, vector36 * single * -Mathf.Sin(single4), Color.white);
-					traj.DrawTsRay(ball1pos, vector31 - ball1pos, Color.red);
+					newdir = collsPos - newpos;
+					d1 = Mathf.Atan2(dir1.x, dir1.z);
+					d2 = Mathf.Atan2(newdir.x, newdir.z);
+					d = d1 - d2;
+					single = force1 - (newpos - ball1pos).magnitude;
+					traj.DrawTsRay(collsPos, newdir * single * Mathf.Cos(d), Color.white);
+					Vector3 perp = Vector3.Cross(newdir, new Vector3(0f, 1f, 0f)).normalized;
+					traj.DrawTsRay(newpos, perp * single * -Mathf.Sin(d), Color.white);
+					traj.DrawTsRay(ball1pos, newpos - ball1pos, Color.red);
 				}
 				else
 				{
-					if ((str == "Banda2" || str == "Banda4"))
+					if ((collsName == "Banda2" || collsName == "Banda4"))
 					{
 						hitCount++;
-						if (str == "Banda2")
+						if (collsName == "Banda2")
 						{
-							vector3.x = -12.49f;
+							collsPos.x = -12.49f;
 						}
 						else
 						{
-							vector3.x = 12.49f;
+							collsPos.x = 12.49f;
 						}
-						vector3.y = ball1pos.y;
+						collsPos.y = ball1pos.y;
 						if (dir1.x == 0f)
 						{
 							dir1.x = 1E-11f;
 						}
 						single = dir1.z / dir1.x;
-						vector3.z = ball1pos.z + (vector3.x - ball1pos.x) * single;
-						vector32 = new Vector3(-dir1.x, 0f, dir1.z);
-						single = force1 - Vector3.Distance(vector3, ball1pos);
-						traj.DrawTsRay(ball1pos, vector3 - ball1pos, Color.red);
-						GameTrajectories(vector3, vector32, single);
+						collsPos.z = ball1pos.z + (collsPos.x - ball1pos.x) * single;
+						newdir = new Vector3(-dir1.x, 0f, dir1.z);
+						single = force1 - Vector3.Distance(collsPos, ball1pos);
+						traj.DrawTsRay(ball1pos, collsPos - ball1pos, Color.red);
+						GameTrajectories(collsPos, newdir, single);
 					}
-					if ((str == "Banda1" || str == "Banda3"))
+					if ((collsName == "Banda1" || collsName == "Banda3"))
 					{
 						hitCount++;
-						if (str == "Banda1")
+						if (collsName == "Banda1")
 						{
-							vector3.z = -5.99f;
+							collsPos.z = -5.99f;
 						}
 						else
 						{
-							vector3.z = 5.99f;
+							collsPos.z = 5.99f;
 						}
-						vector3.y = ball1pos.y;
+						collsPos.y = ball1pos.y;
 						if (dir1.z == 0f)
 						{
 							dir1.z = 1E-11f;
 						}
 						single = dir1.x / dir1.z;
-						vector3.x = ball1pos.x + (vector3.z - ball1pos.z) * single;
-						vector32 = new Vector3(dir1.x, 0f, -dir1.z);
-						single = force1 - Vector3.Distance(vector3, ball1pos);
-						traj.DrawTsRay(ball1pos, vector3 - ball1pos, Color.red);
-						GameTrajectories(vector3, vector32, single);
+						collsPos.x = ball1pos.x + (collsPos.z - ball1pos.z) * single;
+						newdir = new Vector3(dir1.x, 0f, -dir1.z);
+						single = force1 - Vector3.Distance(collsPos, ball1pos);
+						traj.DrawTsRay(ball1pos, collsPos - ball1pos, Color.red);
+						GameTrajectories(collsPos, newdir, single);
 					}
 				}
 			}
