@@ -149,11 +149,11 @@ public class Ball_Control_3Balls : MonoBehaviour
 				{
 					return;
 				}
-				Vector3 vector3 = Camera.main.WorldToViewportPoint(shootpointer);
-				Vector3 vector31 = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, vector3.z));
-				shootpointer.x = vector31.x;
+				Vector3 ballPos = Camera.main.WorldToViewportPoint(shootpointer);
+				Vector3 point = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, ballPos.z));
+				shootpointer.x = point.x;
 				shootpointer.y = 4.46013f;
-				shootpointer.z = vector31.z;
+				shootpointer.z = point.z;
 				deltax = (shootpointer.x - transform.position.x) * 20f;
 				deltay = (shootpointer.z - transform.position.z) * 20f;
 				CueStickControl();
@@ -198,8 +198,8 @@ public class Ball_Control_3Balls : MonoBehaviour
 
 	public virtual string OnRecord()
 	{
-		string str = CollisionInfo();
-		return (str == string.Empty ? str : mynumber + "*" + str);
+		string s = CollisionInfo();
+		return (s == string.Empty ? s : mynumber + "*" + s);
 	}
 
 	public virtual IEnumerator SendMsg(string msg)
@@ -405,7 +405,7 @@ public class Ball_Control_3Balls : MonoBehaviour
 
 	public virtual void OnCollisionEnter(Collision collision)
 	{
-		float single;
+		float volumen;
 		if (!(GUISettingss.selectionMode == 2 && GUISettingss.myturn != GUINavegation.currentplayer) && collision.gameObject.name.IndexOf("Ball") > -1)
 		{
 			if (!GUINavegation.isreplaying && !GUINavegation.isplaybackonline)
@@ -414,13 +414,13 @@ public class Ball_Control_3Balls : MonoBehaviour
 				{
 					collisioninfo = (collision.gameObject.name + "#") + collision.relativeVelocity.magnitude;
 				}
-				single = 0.5f + (collision.relativeVelocity.magnitude) / 75f;
-				GetComponent<AudioSource>().volume = GUISettingss.volumeFX * single;
+				volumen = 0.5f + (collision.relativeVelocity.magnitude) / 75f;
+				GetComponent<AudioSource>().volume = GUISettingss.volumeFX * volumen;
 				GetComponent<AudioSource>().volume = GetComponent<AudioSource>().volume * GetComponent<AudioSource>().volume;
 				GetComponent<AudioSource>().Play();
 				if (GUISettingss.selectionMode == 2)
 				{
-					GetComponent<NetworkView>().RPC("PlayHit", RPCMode.Others, new object[] { single });
+					GetComponent<NetworkView>().RPC("PlayHit", RPCMode.Others, new object[] { volumen });
 				}
 				if (mynumber == GUINavegation.currentplayer - 1)
 				{
@@ -515,8 +515,8 @@ public class Ball_Control_3Balls : MonoBehaviour
 
 	public virtual void rerack()
 	{
-		Vector3 vector3 = new Vector3(UnityEngine.Random.Range(-0.03f, 0.03f), 0f, UnityEngine.Random.Range(-0.03f, 0.03f));
-		transform.position = initpos + vector3;
+		Vector3 randompos = new Vector3(UnityEngine.Random.Range(-0.03f, 0.03f), 0f, UnityEngine.Random.Range(-0.03f, 0.03f));
+		transform.position = initpos + randompos;
 		transform.rotation = UnityEngine.Random.rotation;
 		transform.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 0f);
 		transform.GetComponent<Rigidbody>().angularVelocity = new Vector3(0f, 0f, 0f);
@@ -713,8 +713,8 @@ public class Ball_Control_3Balls : MonoBehaviour
 		}
 		if (!PlayIntroSound.isMobile && (Input.GetMouseButton(1) && ballGrabbed))
 		{
-			Vector3 vector38 = Camera.main.WorldToViewportPoint(transform.position);
-			p = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, vector38.z));
+			Vector3 ballPos = Camera.main.WorldToViewportPoint(transform.position);
+			p = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, ballPos.z));
 			Vector3 vector39 = transform.position;
 			vector39.x = p.x;
 			transform.position = vector39;
@@ -749,7 +749,7 @@ public class Ball_Control_3Balls : MonoBehaviour
 				transform.position = vector39;
 			}
 			Collider[] colliderArray = Physics.OverlapSphere(transform.position, 0.5f);
-			for (bool flag1 = false; !flag1 && (colliderArray.Length > 2 || (colliderArray.Length == 2 && (colliderArray[0].name.IndexOf("Ball " + mynumber) == -1 && colliderArray[1].name != transform.name))); colliderArray = Physics.OverlapSphere(transform.position, 0.5f))
+			for (bool incenter = false; !incenter && (colliderArray.Length > 2 || (colliderArray.Length == 2 && (colliderArray[0].name.IndexOf("Ball " + mynumber) == -1 && colliderArray[1].name != transform.name))); colliderArray = Physics.OverlapSphere(transform.position, 0.5f))
 			{
 				if (transform.position.x > 0.5f)
 				{
@@ -782,7 +782,7 @@ public class Ball_Control_3Balls : MonoBehaviour
 						vector39 = transform.position;
 						vector39.x = transform.position.x - 2f;
 						transform.position = vector39;
-						flag1 = true;
+						incenter = true;
 					}
 				}
 			}
@@ -939,8 +939,8 @@ public class Ball_Control_3Balls : MonoBehaviour
 			}
 			if (Input.touchCount > 0 && shootingline.gameObject.GetComponent<Renderer>().enabled && mynumber == GUINavegation.currentplayer - 1 && (GUISettingss.selectionMode == 0 || (GUISettingss.selectionMode == 1 && !GUISettingss.computer || (GUISettingss.selectionMode == 1 && GUISettingss.computer && GUISettingss.myturn == GUINavegation.currentplayer || GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer))))
 			{
-				Vector3 vector313 = Camera.main.WorldToViewportPoint(shootpointer);
-				p = Camera.main.ScreenToWorldPoint(new Vector3(Input.GetTouch(0).position.x, Input.GetTouch(0).position.y, vector313.z));
+				Vector3 ballPos = Camera.main.WorldToViewportPoint(shootpointer);
+				p = Camera.main.ScreenToWorldPoint(new Vector3(Input.GetTouch(0).position.x, Input.GetTouch(0).position.y, ballPos.z));
 				shootpointer.x = p.x;
 				shootpointer.y = 4.46013f;
 				shootpointer.z = p.z;
@@ -953,26 +953,26 @@ public class Ball_Control_3Balls : MonoBehaviour
 
 	public virtual Vector3 touchPosition(Vector3 touchPos, Vector3 objectPos)
 	{
-		Vector3 vector3;
+		Vector3 point;
 		Ray ray = Camera.main.ScreenPointToRay(touchPos);
-		Vector3 vector31 = Camera.main.gameObject.transform.position;
-		Plane plane = new Plane((vector31 / ((Camera.main.gameObject.transform.position).magnitude)), objectPos);
-		float single = 0f;
-		if (plane.Raycast(ray, out single))
+		Vector3 cameraPos = Camera.main.gameObject.transform.position;
+		Plane plane = new Plane((cameraPos / ((Camera.main.gameObject.transform.position).magnitude)), objectPos);
+		float enter = 0f;
+		if (plane.Raycast(ray, out enter))
 		{
-			vector3 = ray.GetPoint(single);
+			point = ray.GetPoint(enter);
 		}
 		else
 		{
-			vector3 = new Vector3();
+			point = new Vector3();
 		}
-		return vector3;
+		return point;
 	}
 
 	public virtual float touchDistance(Vector3 touchPos, Vector3 objectPos)
 	{
-		Vector3 vector3 = touchPosition(touchPos, objectPos);
-		return (objectPos - vector3).magnitude;
+		Vector3 touchPoint = touchPosition(touchPos, objectPos);
+		return (objectPos - touchPoint).magnitude;
 	}
 
 	public virtual IEnumerator ComputerShot()
