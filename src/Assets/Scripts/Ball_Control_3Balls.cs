@@ -97,17 +97,14 @@ public class Ball_Control_3Balls : MonoBehaviour
 		cuestick.transform.eulerAngles = vector3;
 		currentcueangle = cuestick.transform.eulerAngles.y;
 		float magnitude = (new Vector2(deltax, deltay)).magnitude;
-		float single2 = magnitude / 50f;
 		Vector3 vector31 = stick.transform.localPosition;
-		vector31.x = single2;
+		vector31.x = magnitude / 50f;
 		stick.transform.localPosition = vector31;
-		float single3 = magnitude / 10f;
 		Vector3 vector32 = shootingline.transform.localScale;
-		vector32.x = single3;
+		vector32.x = magnitude / 10f;
 		shootingline.transform.localScale = vector32;
-		float single4 = -shootingline.transform.localScale.x;
 		Vector3 vector33 = shootinglineEnd.transform.localPosition;
-		vector33.x = single4;
+		vector33.x = -shootingline.transform.localScale.x;
 		shootinglineEnd.transform.localPosition = vector33;
 		MeshRenderer component = (MeshRenderer)shootingline.GetComponent("MeshRenderer");
 		Color color = new Color(magnitude / 210f, 1f - magnitude / 210f, 0.1f, 0.3f);
@@ -130,12 +127,10 @@ public class Ball_Control_3Balls : MonoBehaviour
 
 	public virtual void FixedUpdate()
 	{
-		float single;
 		if (transform.position.y > 4.460135f)
 		{
-			single = 4.46013f;
 			Vector3 vector3 = transform.position;
-			vector3.y = single;
+			vector3.y = 4.46013f;
 			transform.position = vector3;
 		}
 	}
@@ -154,11 +149,11 @@ public class Ball_Control_3Balls : MonoBehaviour
 				{
 					return;
 				}
-				Vector3 vector3 = Camera.main.WorldToViewportPoint(shootpointer);
-				Vector3 vector31 = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, vector3.z));
-				shootpointer.x = vector31.x;
+				Vector3 ballPos = Camera.main.WorldToViewportPoint(shootpointer);
+				Vector3 point = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, ballPos.z));
+				shootpointer.x = point.x;
 				shootpointer.y = 4.46013f;
-				shootpointer.z = vector31.z;
+				shootpointer.z = point.z;
 				deltax = (shootpointer.x - transform.position.x) * 20f;
 				deltay = (shootpointer.z - transform.position.z) * 20f;
 				CueStickControl();
@@ -203,8 +198,8 @@ public class Ball_Control_3Balls : MonoBehaviour
 
 	public virtual string OnRecord()
 	{
-		string str = CollisionInfo();
-		return (str == string.Empty ? str : mynumber + "*" + str);
+		string s = CollisionInfo();
+		return (s == string.Empty ? s : mynumber + "*" + s);
 	}
 
 	public virtual IEnumerator SendMsg(string msg)
@@ -410,7 +405,7 @@ public class Ball_Control_3Balls : MonoBehaviour
 
 	public virtual void OnCollisionEnter(Collision collision)
 	{
-		float single;
+		float volumen;
 		if (!(GUISettingss.selectionMode == 2 && GUISettingss.myturn != GUINavegation.currentplayer) && collision.gameObject.name.IndexOf("Ball") > -1)
 		{
 			if (!GUINavegation.isreplaying && !GUINavegation.isplaybackonline)
@@ -419,13 +414,13 @@ public class Ball_Control_3Balls : MonoBehaviour
 				{
 					collisioninfo = (collision.gameObject.name + "#") + collision.relativeVelocity.magnitude;
 				}
-				single = 0.5f + (collision.relativeVelocity.magnitude) / 75f;
-				GetComponent<AudioSource>().volume = GUISettingss.volumeFX * single;
+				volumen = 0.5f + (collision.relativeVelocity.magnitude) / 75f;
+				GetComponent<AudioSource>().volume = GUISettingss.volumeFX * volumen;
 				GetComponent<AudioSource>().volume = GetComponent<AudioSource>().volume * GetComponent<AudioSource>().volume;
 				GetComponent<AudioSource>().Play();
 				if (GUISettingss.selectionMode == 2)
 				{
-					GetComponent<NetworkView>().RPC("PlayHit", RPCMode.Others, new object[] { single });
+					GetComponent<NetworkView>().RPC("PlayHit", RPCMode.Others, new object[] { volumen });
 				}
 				if (mynumber == GUINavegation.currentplayer - 1)
 				{
@@ -520,8 +515,8 @@ public class Ball_Control_3Balls : MonoBehaviour
 
 	public virtual void rerack()
 	{
-		Vector3 vector3 = new Vector3(UnityEngine.Random.Range(-0.03f, 0.03f), 0f, UnityEngine.Random.Range(-0.03f, 0.03f));
-		transform.position = initpos + vector3;
+		Vector3 randompos = new Vector3(UnityEngine.Random.Range(-0.03f, 0.03f), 0f, UnityEngine.Random.Range(-0.03f, 0.03f));
+		transform.position = initpos + randompos;
 		transform.rotation = UnityEngine.Random.rotation;
 		transform.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 0f);
 		transform.GetComponent<Rigidbody>().angularVelocity = new Vector3(0f, 0f, 0f);
@@ -550,29 +545,23 @@ public class Ball_Control_3Balls : MonoBehaviour
 		GameObject gameObject = GameObject.Find("Trajectories");
 		traj = (TrajectoriesControl)gameObject.GetComponent("TrajectoriesControl");
 		Ball_Control_3Balls.worldposition = new Vector3[3];
-		float num = GUISettingss.shootline;
 		Vector3 vector3 = shootingline.transform.localScale;
-		vector3.x = num;
+		vector3.x = GUISettingss.shootline;
 		shootingline.transform.localScale = vector3;
-		num = GUISettingss.shootline;
 		vector3 = shootingline.transform.localScale;
-		vector3.y = num;
+		vector3.y = GUISettingss.shootline;
 		shootingline.transform.localScale = vector3;
-		num = GUISettingss.shootline;
 		vector3 = shootingline.transform.localScale;
-		vector3.z = num;
+		vector3.z = GUISettingss.shootline;
 		shootingline.transform.localScale = vector3;
-		num = GUISettingss.shootline;
 		vector3 = shootinglineEnd.transform.localScale;
-		vector3.x = num;
+		vector3.x = GUISettingss.shootline;
 		shootinglineEnd.transform.localScale = vector3;
-		num = GUISettingss.shootline;
 		vector3 = shootinglineEnd.transform.localScale;
-		vector3.y = num;
+		vector3.y = GUISettingss.shootline;
 		shootinglineEnd.transform.localScale = vector3;
-		num = GUISettingss.shootline;
 		vector3 = shootinglineEnd.transform.localScale;
-		vector3.z = num;
+		vector3.z = GUISettingss.shootline;
 		shootinglineEnd.transform.localScale = vector3;
 		if (GUINavegation.gamestate == "RESTART")
 		{
@@ -624,23 +613,20 @@ public class Ball_Control_3Balls : MonoBehaviour
 		}
 		else
 		{
-			float single = 4.46013f;
 			Vector3 vector3 = transform.position;
-			vector3.y = single;
+			vector3.y = 4.46013f;
 			transform.position = vector3;
 		}
 		if (pushstick && Ball_Spin_3Balls.allstopped && !spinScript.bigSpinBall.active)
 		{
 			stickvel = stickvel + 0.2f;
-			float stickx = stick.transform.localPosition.x - stickvel;
 			Vector3 vector31 = stick.transform.localPosition;
-			vector31.x = stickx;
+			vector31.x = stick.transform.localPosition.x - stickvel;
 			stick.transform.localPosition = vector31;
 			if (stick.transform.localPosition.x < 0f)
 			{
-				int num = 0;
 				Vector3 vector32 = stick.transform.localPosition;
-				vector32.x = num;
+				vector32.x = 0f;
 				stick.transform.localPosition = vector32;
 				pushstick = false;
 				stickvel = 0f;
@@ -652,9 +638,8 @@ public class Ball_Control_3Balls : MonoBehaviour
 					{
 						tempanglez -= 360f;
 					}
-					float single1 = tempanglez * angvelmult;
 					Vector3 vector33 = transform.GetComponent<Rigidbody>().angularVelocity;
-					vector33.y = single1;
+					vector33.y = tempanglez * angvelmult;
 					transform.GetComponent<Rigidbody>().angularVelocity = vector33;
 					if (tempanglez != 0f)
 					{
@@ -671,13 +656,11 @@ public class Ball_Control_3Balls : MonoBehaviour
 					}
 					tempanglex = -tempanglexy * Mathf.Cos(Mathf.Atan2(deltax, deltay));
 					tempangley = tempanglexy * Mathf.Sin(Mathf.Atan2(deltax, deltay));
-					float single2 = tempanglex * angvelmult;
 					Vector3 vector35 = transform.GetComponent<Rigidbody>().angularVelocity;
-					vector35.x = single2;
+					vector35.x = tempanglex * angvelmult;
 					transform.GetComponent<Rigidbody>().angularVelocity = vector35;
-					single2 = tempangley * angvelmult;
 					vector35 = transform.GetComponent<Rigidbody>().angularVelocity;
-					vector35.z = single2;
+					vector35.z = tempangley * angvelmult;
 					transform.GetComponent<Rigidbody>().angularVelocity = vector35;
 					velmult = (100f - (new Vector2(tempanglexy, tempanglez)).magnitude) / 270f;
 				}
@@ -695,23 +678,19 @@ public class Ball_Control_3Balls : MonoBehaviour
 					}
 					tempanglex = -tempanglexy * Mathf.Cos(Mathf.Atan2(deltax, deltay)) - tempanglez * Mathf.Cos(Mathf.Atan2(deltay, deltax));
 					tempangley = tempanglexy * Mathf.Sin(Mathf.Atan2(deltax, deltay)) - tempanglez * Mathf.Sin(Mathf.Atan2(deltay, deltax));
-					float single3 = tempanglex * angvelmult;
 					Vector3 vector36 = transform.GetComponent<Rigidbody>().angularVelocity;
-					vector36.x = single3;
+					vector36.x = tempanglex * angvelmult;
 					transform.GetComponent<Rigidbody>().angularVelocity = vector36;
-					single3 = tempangley * angvelmult;
 					vector36 = transform.GetComponent<Rigidbody>().angularVelocity;
-					vector36.z = single3;
+					vector36.z = tempangley * angvelmult;
 					transform.GetComponent<Rigidbody>().angularVelocity = vector36;
 					velmult = (100f - (new Vector2(tempanglexy, tempanglez)).magnitude) / 1000f;
 				}
-				float single4 = -1f * deltax * velmult;
 				Vector3 vector37 = transform.GetComponent<Rigidbody>().velocity;
-				vector37.x = single4;
+				vector37.x = -1f * deltax * velmult;
 				transform.GetComponent<Rigidbody>().velocity = vector37;
-				single4 = -1f * deltay * velmult;
 				vector37 = transform.GetComponent<Rigidbody>().velocity;
-				vector37.z = single4;
+				vector37.z = -1f * deltay * velmult;
 				transform.GetComponent<Rigidbody>().velocity = vector37;
 				Stick_Control.hideme = true;
 				GUINavegation.validshot = false;
@@ -734,88 +713,76 @@ public class Ball_Control_3Balls : MonoBehaviour
 		}
 		if (!PlayIntroSound.isMobile && (Input.GetMouseButton(1) && ballGrabbed))
 		{
-			Vector3 vector38 = Camera.main.WorldToViewportPoint(transform.position);
-			p = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, vector38.z));
-			float single5 = p.x;
+			Vector3 ballPos = Camera.main.WorldToViewportPoint(transform.position);
+			p = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, ballPos.z));
 			Vector3 vector39 = transform.position;
-			vector39.x = single5;
+			vector39.x = p.x;
 			transform.position = vector39;
-			single5 = 4.46013f;
 			vector39 = transform.position;
-			vector39.y = single5;
+			vector39.y = 4.46013f;
 			transform.position = vector39;
-			single5 = p.z;
 			vector39 = transform.position;
-			vector39.z = single5;
+			vector39.z = p.z;
 			transform.position = vector39;
 			if (transform.position.z > 6f)
 			{
-				single5 = 6f;
 				vector39 = transform.position;
-				vector39.z = single5;
+				vector39.z = 6f;
 				transform.position = vector39;
 			}
 			if (transform.position.z < -5.98f)
 			{
-				single5 = -5.98f;
 				vector39 = transform.position;
-				vector39.z = single5;
+				vector39.z = -5.98f;
 				transform.position = vector39;
 			}
 			if (transform.position.x > 12.5f)
 			{
-				single5 = 12.5f;
 				vector39 = transform.position;
-				vector39.x = single5;
+				vector39.x = 12.5f;
 				transform.position = vector39;
 			}
 			if (transform.position.x < -12.5f)
 			{
-				single5 = -12.5f;
 				vector39 = transform.position;
-				vector39.x = single5;
+				vector39.x = -12.5f;
 				transform.position = vector39;
 			}
 			Collider[] colliderArray = Physics.OverlapSphere(transform.position, 0.5f);
-			for (bool flag1 = false; !flag1 && (colliderArray.Length > 2 || (colliderArray.Length == 2 && (colliderArray[0].name.IndexOf("Ball " + mynumber) == -1 && colliderArray[1].name != transform.name))); colliderArray = Physics.OverlapSphere(transform.position, 0.5f))
+			for (bool incenter = false; !incenter && (colliderArray.Length > 2 || (colliderArray.Length == 2 && (colliderArray[0].name.IndexOf("Ball " + mynumber) == -1 && colliderArray[1].name != transform.name))); colliderArray = Physics.OverlapSphere(transform.position, 0.5f))
 			{
 				if (transform.position.x > 0.5f)
 				{
-					float single6 = transform.position.x - 0.01f;
 					vector39 = transform.position;
-					vector39.x = single6;
+					vector39.x = transform.position.x - 0.01f;
 					transform.position = vector39;
 				}
 				if (transform.position.x < -0.5f)
 				{
-					float single7 = transform.position.x + 0.01f;
 					vector39 = transform.position;
-					vector39.x = single7;
+					vector39.x = transform.position.x + 0.01f;
 					transform.position = vector39;
 				}
 				if (transform.position.x <= 0.5f && transform.position.x >= -0.5f)
 				{
 					if (transform.position.z > 0.5f)
 					{
-						float single8 = transform.position.z - 0.01f;
 						vector39 = transform.position;
-						vector39.z = single8;
+						vector39.z = transform.position.z - 0.01f;
 						transform.position = vector39;
 					}
 					if (transform.position.z < -0.5f)
 					{
-						float single9 = transform.position.z + 0.01f;
 						vector39 = transform.position;
-						vector39.z = single9;
+						vector39.z = transform.position.z + 0.01f;
 						transform.position = vector39;
 					}
 					if (transform.position.z <= 0.5f && transform.position.z >= -0.5f)
 					{
-						float single10 = transform.position.x - 2f;
 						vector39 = transform.position;
-						vector39.x = single10;
+						vector39.x = transform.position.x - 2f;
 						transform.position = vector39;
-						flag1 = true;
+						incenter = true;
 					}
 				}
 			}
@@ -839,85 +806,67 @@ public class Ball_Control_3Balls : MonoBehaviour
 		{
 			if (GUISettingss.shootline == 0.1f)
 			{
-				float single11 = 0.5f;
 				Vector3 vector310 = shootingline.transform.localScale;
-				vector310.x = single11;
+				vector310.x = 0.5f;
 				shootingline.transform.localScale = vector310;
-				single11 = 0.5f;
 				vector310 = shootingline.transform.localScale;
-				vector310.y = single11;
+				vector310.y = 0.5f;
 				shootingline.transform.localScale = vector310;
-				single11 = 0.5f;
 				vector310 = shootingline.transform.localScale;
-				vector310.z = single11;
+				vector310.z = 0.5f;
 				shootingline.transform.localScale = vector310;
-				single11 = 0.5f;
 				vector310 = shootinglineEnd.transform.localScale;
-				vector310.x = single11;
+				vector310.x = 0.5f;
 				shootinglineEnd.transform.localScale = vector310;
-				single11 = 0.5f;
 				vector310 = shootinglineEnd.transform.localScale;
-				vector310.y = single11;
+				vector310.y = 0.5f;
 				shootinglineEnd.transform.localScale = vector310;
-				single11 = 0.5f;
 				vector310 = shootinglineEnd.transform.localScale;
-				vector310.z = single11;
+				vector310.z = 0.5f;
 				shootinglineEnd.transform.localScale = vector310;
 				templine = 0.5f;
 			}
 			if (GUISettingss.shootline == 0.5f)
 			{
-				float single12 = 1f;
 				Vector3 vector311 = shootingline.transform.localScale;
-				vector311.x = single12;
+				vector311.x = 1f;
 				shootingline.transform.localScale = vector311;
-				single12 = 1f;
 				vector311 = shootingline.transform.localScale;
-				vector311.y = single12;
+				vector311.y = 1f;
 				shootingline.transform.localScale = vector311;
-				single12 = 1f;
 				vector311 = shootingline.transform.localScale;
-				vector311.z = single12;
+				vector311.z = 1f;
 				shootingline.transform.localScale = vector311;
-				single12 = 1f;
 				vector311 = shootinglineEnd.transform.localScale;
-				vector311.x = single12;
+				vector311.x = 1f;
 				shootinglineEnd.transform.localScale = vector311;
-				single12 = 1f;
 				vector311 = shootinglineEnd.transform.localScale;
-				vector311.y = single12;
+				vector311.y = 1f;
 				shootinglineEnd.transform.localScale = vector311;
-				single12 = 1f;
 				vector311 = shootinglineEnd.transform.localScale;
-				vector311.z = single12;
+				vector311.z = 1f;
 				shootinglineEnd.transform.localScale = vector311;
 				templine = 1f;
 			}
 			if (GUISettingss.shootline == 1f)
 			{
-				float single13 = 0.1f;
 				Vector3 vector312 = shootingline.transform.localScale;
-				vector312.x = single13;
+				vector312.x = 0.1f;
 				shootingline.transform.localScale = vector312;
-				single13 = 0.1f;
 				vector312 = shootingline.transform.localScale;
-				vector312.y = single13;
+				vector312.y = 0.1f;
 				shootingline.transform.localScale = vector312;
-				single13 = 0.1f;
 				vector312 = shootingline.transform.localScale;
-				vector312.z = single13;
+				vector312.z = 0.1f;
 				shootingline.transform.localScale = vector312;
-				single13 = 0.1f;
 				vector312 = shootinglineEnd.transform.localScale;
-				vector312.x = single13;
+				vector312.x = 0.1f;
 				shootinglineEnd.transform.localScale = vector312;
-				single13 = 0.1f;
 				vector312 = shootinglineEnd.transform.localScale;
-				vector312.y = single13;
+				vector312.y = 0.1f;
 				shootinglineEnd.transform.localScale = vector312;
-				single13 = 0.1f;
 				vector312 = shootinglineEnd.transform.localScale;
-				vector312.z = single13;
+				vector312.z = 0.1f;
 				shootinglineEnd.transform.localScale = vector312;
 				templine = 0.1f;
 			}
@@ -990,8 +939,8 @@ public class Ball_Control_3Balls : MonoBehaviour
 			}
 			if (Input.touchCount > 0 && shootingline.gameObject.GetComponent<Renderer>().enabled && mynumber == GUINavegation.currentplayer - 1 && (GUISettingss.selectionMode == 0 || (GUISettingss.selectionMode == 1 && !GUISettingss.computer || (GUISettingss.selectionMode == 1 && GUISettingss.computer && GUISettingss.myturn == GUINavegation.currentplayer || GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer))))
 			{
-				Vector3 vector313 = Camera.main.WorldToViewportPoint(shootpointer);
-				p = Camera.main.ScreenToWorldPoint(new Vector3(Input.GetTouch(0).position.x, Input.GetTouch(0).position.y, vector313.z));
+				Vector3 ballPos = Camera.main.WorldToViewportPoint(shootpointer);
+				p = Camera.main.ScreenToWorldPoint(new Vector3(Input.GetTouch(0).position.x, Input.GetTouch(0).position.y, ballPos.z));
 				shootpointer.x = p.x;
 				shootpointer.y = 4.46013f;
 				shootpointer.z = p.z;
@@ -1004,26 +953,26 @@ public class Ball_Control_3Balls : MonoBehaviour
 
 	public virtual Vector3 touchPosition(Vector3 touchPos, Vector3 objectPos)
 	{
-		Vector3 vector3;
+		Vector3 point;
 		Ray ray = Camera.main.ScreenPointToRay(touchPos);
-		Vector3 vector31 = Camera.main.gameObject.transform.position;
-		Plane plane = new Plane((vector31 / ((Camera.main.gameObject.transform.position).magnitude)), objectPos);
-		float single = 0f;
-		if (plane.Raycast(ray, out single))
+		Vector3 cameraPos = Camera.main.gameObject.transform.position;
+		Plane plane = new Plane((cameraPos / ((Camera.main.gameObject.transform.position).magnitude)), objectPos);
+		float enter = 0f;
+		if (plane.Raycast(ray, out enter))
 		{
-			vector3 = ray.GetPoint(single);
+			point = ray.GetPoint(enter);
 		}
 		else
 		{
-			vector3 = new Vector3();
+			point = new Vector3();
 		}
-		return vector3;
+		return point;
 	}
 
 	public virtual float touchDistance(Vector3 touchPos, Vector3 objectPos)
 	{
-		Vector3 vector3 = touchPosition(touchPos, objectPos);
-		return (objectPos - vector3).magnitude;
+		Vector3 touchPoint = touchPosition(touchPos, objectPos);
+		return (objectPos - touchPoint).magnitude;
 	}
 
 	public virtual IEnumerator ComputerShot()
@@ -1155,154 +1104,152 @@ public class Ball_Control_3Balls : MonoBehaviour
 		RaycastHit raycastHit = default(RaycastHit);
 		RaycastHit raycastHit1 = default(RaycastHit);
 		RaycastHit raycastHit2 = default(RaycastHit);
-		float single;
+		float m;
 		bool doesHit = false;
 		bool doesHitC = false;
 		bool doesHitT = false;
-		Vector3 vector31;
-		string str;
-		float single1;
-		float single2;
-		float single3;
-		float single4;
-		float single5;
-		float single6;
-		float single7;
-		float single8;
-		Vector3 vector32;
-		Vector3 vector33;
-		Vector3 vector34;
-		float single9;
-		float single10;
-		Vector3 vector35;
-		Vector3 vector3 = Vector3.Cross(dir1, new Vector3(0f, 1f, 0f)).normalized * 0.5f;
+		Vector3 collsPos;
+		string collsName;
+		float xTemp;
+		float zTemp;
+		float xx;
+		float xx2;
+		float zz;
+		float zz2;
+		float d1;
+		float d2;
+		Vector3 dir;
+		Vector3 newpos;
+		float d;
+		float f;
+		Vector3 newdir;
+		Vector3 Cdir = Vector3.Cross(dir1, new Vector3(0f, 1f, 0f)).normalized * 0.5f;
 		if (force1 > 0f)
 		{
 			doesHit = Physics.Raycast(ball1pos, dir1, out raycastHit, force1 + 0.5f);
-			doesHitC = Physics.Raycast((ball1pos) + vector3, dir1, out raycastHit1, force1);
-			doesHitT = Physics.Raycast((ball1pos) - vector3, dir1, out raycastHit2, force1);
+			doesHitC = Physics.Raycast((ball1pos) + Cdir, dir1, out raycastHit1, force1);
+			doesHitT = Physics.Raycast((ball1pos) - Cdir, dir1, out raycastHit2, force1);
 		}
 		if (doesHit || doesHitC || doesHitT)
 		{
-			vector31 = new Vector3();
-			str = string.Empty;
+			collsPos = new Vector3();
+			collsName = string.Empty;
 			if (doesHit && !doesHitC && !doesHitT)
 			{
-				vector31 = raycastHit.transform.position;
-				str = raycastHit.transform.name;
+				collsPos = raycastHit.transform.position;
+				collsName = raycastHit.transform.name;
 			}
 			if (doesHitC && !doesHitT)
 			{
-				vector31 = raycastHit1.transform.position;
-				str = raycastHit1.transform.name;
+				collsPos = raycastHit1.transform.position;
+				collsName = raycastHit1.transform.name;
 			}
 			if (!doesHitC && doesHitT)
 			{
-				vector31 = raycastHit2.transform.position;
-				str = raycastHit2.transform.name;
+				collsPos = raycastHit2.transform.position;
+				collsName = raycastHit2.transform.name;
 			}
 			if (doesHitC && doesHitT)
 			{
 				if (raycastHit1.distance < raycastHit2.distance)
 				{
-					vector31 = raycastHit1.transform.position;
-					str = raycastHit1.transform.name;
+					collsPos = raycastHit1.transform.position;
+					collsName = raycastHit1.transform.name;
 				}
 				else
 				{
-					vector31 = raycastHit2.transform.position;
-					str = raycastHit2.transform.name;
+					collsPos = raycastHit2.transform.position;
+					collsName = raycastHit2.transform.name;
 				}
 			}
-			if (str.Contains("Ball") && str != ("Ball " + 1))
+			if (collsName.Contains("Ball") && collsName != ("Ball " + 1))
 			{
 				hitCount++;
-				if (str == ("Ball " + 0))
+				if (collsName == ("Ball " + 0))
 				{
 					hitBall0 = true;
 				}
-				if (str == ("Ball " + 2))
+				if (collsName == ("Ball " + 2))
 				{
 					hitBall2 = true;
 				}
-				single1 = vector31.x - ball1pos.x;
-				single2 = vector31.z - ball1pos.z;
+				xTemp = collsPos.x - ball1pos.x;
+				zTemp = collsPos.z - ball1pos.z;
 				if (dir1.x == 0f)
 				{
 					dir1.x = 1E-11f;
 				}
-				single = dir1.z / dir1.x;
-				single3 = (2f * single1 + 2f * single2 * single + Mathf.Sqrt((2f * single1 + 2f * single2 * single) * (2f * single1 + 2f * single2 * single) - 4f * (1f + single * single) * (single1 * single1 + single2 * single2 - 1f))) / (2f + 2f * single * single);
-				single4 = (2f * single1 + 2f * single2 * single - Mathf.Sqrt((2f * single1 + 2f * single2 * single) * (2f * single1 + 2f * single2 * single) - 4f * (1f + single * single) * (single1 * single1 + single2 * single2 - 1f))) / (2f + 2f * single * single);
-				if ((2f * single1 + 2f * single2 * single) * (2f * single1 + 2f * single2 * single) > 4f * (1f + single * single) * (single1 * single1 + single2 * single2 - 1f))
+				m = dir1.z / dir1.x;
+				xx = (2f * xTemp + 2f * zTemp * m + Mathf.Sqrt((2f * xTemp + 2f * zTemp * m) * (2f * xTemp + 2f * zTemp * m) - 4f * (1f + m * m) * (xTemp * xTemp + zTemp * zTemp - 1f))) / (2f + 2f * m * m);
+				xx2 = (2f * xTemp + 2f * zTemp * m - Mathf.Sqrt((2f * xTemp + 2f * zTemp * m) * (2f * xTemp + 2f * zTemp * m) - 4f * (1f + m * m) * (xTemp * xTemp + zTemp * zTemp - 1f))) / (2f + 2f * m * m);
+				if ((2f * xTemp + 2f * zTemp * m) * (2f * xTemp + 2f * zTemp * m) > 4f * (1f + m * m) * (xTemp * xTemp + zTemp * zTemp - 1f))
 				{
-					single5 = single * single3;
-					single6 = single * single4;
-					vector32 = new Vector3();
-					if (new Vector3(single3, 0f, single5).magnitude < new Vector3(single4 + 0.1f, 0f, single6 + 0.1f).magnitude)
+					zz = m * xx;
+					zz2 = m * xx2;
+					dir = new Vector3();
+					if (new Vector3(xx, 0f, zz).magnitude < new Vector3(xx2 + 0.1f, 0f, zz2 + 0.1f).magnitude)
 					{
-						vector33 = new Vector3(single3, 0f, single5);
+						dir = new Vector3(xx, 0f, zz);
 					}
 					else
 					{
-						vector33 = new Vector3(single4 + 0.1f, 0f, single6 + 0.1f);
+						dir = new Vector3(xx2 + 0.1f, 0f, zz2 + 0.1f);
 					}
-					vector32 = vector33;
-					vector34 = ball1pos + vector32;
-					Vector3 vector36 = vector31 - vector34;
-					single7 = Mathf.Atan2(dir1.x, dir1.z);
-					single8 = Mathf.Atan2(vector36.x, vector36.z);
-					single9 = single7 - single8;
-					single10 = force1 - vector32.magnitude;
-					vector35 = Vector3.Cross(vector36, new Vector3(0f, 1f, 0f)).normalized;
-					DrawTrajectories(vector34, (vector35 * -Mathf.Sin(single9)).normalized, Mathf.Abs(single10 * Mathf.Sin(single9)));
+					newpos = ball1pos + dir;
+					Vector3 collPos = collsPos - newpos;
+					d1 = Mathf.Atan2(dir1.x, dir1.z);
+					d2 = Mathf.Atan2(collPos.x, collPos.z);
+					d = d1 - d2;
+					f = force1 - dir.magnitude;
+					newdir = Vector3.Cross(collPos, new Vector3(0f, 1f, 0f)).normalized;
+					DrawTrajectories(newpos, (newdir * -Mathf.Sin(d)).normalized, Mathf.Abs(f * Mathf.Sin(d)));
 				}
 			}
 			else
 			{
-				if ((str == "Banda2" || str == "Banda4"))
+				if ((collsName == "Banda2" || collsName == "Banda4"))
 				{
 					hitCount++;
-					if (str == "Banda2")
+					if (collsName == "Banda2")
 					{
-						vector31.x = -12.5f;
+						collsPos.x = -12.5f;
 					}
 					else
 					{
-						vector31.x = 12.5f;
+						collsPos.x = 12.5f;
 					}
-					vector31.y = ball1pos.y;
+					collsPos.y = ball1pos.y;
 					if (dir1.x == 0f)
 					{
 						dir1.x = 1E-11f;
 					}
-					single = dir1.z / dir1.x;
-					vector31.z = ball1pos.z + (vector31.x - ball1pos.x) * single;
-					vector35 = new Vector3(-dir1.x, 0f, dir1.z);
-					single10 = force1 - Vector3.Distance(vector31, ball1pos);
-					DrawTrajectories(vector31, vector35, single10);
+					m = dir1.z / dir1.x;
+					collsPos.z = ball1pos.z + (collsPos.x - ball1pos.x) * m;
+					newdir = new Vector3(-dir1.x, 0f, dir1.z);
+					f = force1 - Vector3.Distance(collsPos, ball1pos);
+					DrawTrajectories(collsPos, newdir, f);
 				}
-				if ((str == "Banda1" || str == "Banda3"))
+				if ((collsName == "Banda1" || collsName == "Banda3"))
 				{
 					hitCount++;
-					if (str == "Banda1")
+					if (collsName == "Banda1")
 					{
-						vector31.z = -6f;
+						collsPos.z = -6f;
 					}
 					else
 					{
-						vector31.z = 6f;
+						collsPos.z = 6f;
 					}
-					vector31.y = ball1pos.y;
+					collsPos.y = ball1pos.y;
 					if (dir1.z == 0f)
 					{
 						dir1.z = 1E-11f;
 					}
-					single = dir1.x / dir1.z;
-					vector31.x = ball1pos.x + (vector31.z - ball1pos.z) * single;
-					vector35 = new Vector3(dir1.x, 0f, -dir1.z);
-					single10 = force1 - Vector3.Distance(vector31, ball1pos);
-					DrawTrajectories(vector31, vector35, single10);
+					m = dir1.x / dir1.z;
+					collsPos.x = ball1pos.x + (collsPos.z - ball1pos.z) * m;
+					newdir = new Vector3(dir1.x, 0f, -dir1.z);
+					f = force1 - Vector3.Distance(collsPos, ball1pos);
+					DrawTrajectories(collsPos, newdir, f);
 				}
 			}
 		}
@@ -1311,14 +1258,14 @@ public class Ball_Control_3Balls : MonoBehaviour
 	public virtual void GameTrajectories(Vector3 ball1pos, Vector3 dir1, float force1)
 	{
 		float single;
-		Vector3 vector3;
-		Vector3 vector31;
-		Vector3 vector32;
-		string str;
-		float single1;
-		float single2;
-		float single3;
-		float single4;
+		Vector3 collsPos;
+		Vector3 newpos;
+		Vector3 newdir;
+		string collsName;
+		float distance;
+		float d1;
+		float d2;
+		float d;
 		single = 0f;
 		if (force1 > 0f && Ball_Spin_3Balls.allstopped)
 		{
@@ -1326,85 +1273,85 @@ public class Ball_Control_3Balls : MonoBehaviour
 			objArray = Physics.SphereCastAll(ball1pos, 0.5f, dir1, force1 + 0.5f);
 			if (objArray.Length > 0)
 			{
-				vector3 = new Vector3();
-				vector31 = new Vector3();
-				vector32 = new Vector3();
-				str = string.Empty;
-				single1 = 1000f;
+				collsPos = new Vector3();
+				newpos = new Vector3();
+				newdir = new Vector3();
+				collsName = string.Empty;
+				distance = 1000f;
 				for (n = 0; n < objArray.Length; n++)
 				{
-					if (!((objArray[n].distance >= single1) || (objArray[n].transform.name == ("Ball " + 0) || objArray[n].transform.name == "Losa")))
+					if (!((objArray[n].distance >= distance) || (objArray[n].transform.name == ("Ball " + 0) || objArray[n].transform.name == "Losa")))
 					{
-						vector3 = objArray[n].transform.position;
-						str = objArray[n].transform.name;
-						vector31 = vector3 - (2f * (vector3 - objArray[n].point));
-						single1 = objArray[n].distance;
+						collsPos = objArray[n].transform.position;
+						collsName = objArray[n].transform.name;
+						newpos = collsPos - (2f * (collsPos - objArray[n].point));
+						distance = objArray[n].distance;
 					}
 				}
-				if (single1 == 1000f)
+				if (distance == 1000f)
 				{
 					traj.DrawTsRay(ball1pos, dir1 * force1, Color.green);
 				}
-				if ((str.Contains("Ball")) && str != ("Ball " + 0))
+				if ((collsName.Contains("Ball")) && collsName != ("Ball " + 0))
 				{
 					hitCount++;
-					vector32 = vector3 - vector31;
-					single2 = Mathf.Atan2(dir1.x, dir1.z);
-					single3 = Mathf.Atan2(vector32.x, vector32.z);
-					single4 = single2 - single3;
-					single = force1 - (vector31 - ball1pos).magnitude;
-					traj.DrawTsRay(vector3, vector32 * single * Mathf.Cos(single4), Color.white);
-					Vector3 vector36 = Vector3.Cross(vector32, new Vector3(0f, 1f, 0f)).normalized;
-					traj.DrawTsRay(vector31, vector36 * single * -Mathf.Sin(single4), Color.white);
-					traj.DrawTsRay(ball1pos, vector31 - ball1pos, Color.red);
+					newdir = collsPos - newpos;
+					d1 = Mathf.Atan2(dir1.x, dir1.z);
+					d2 = Mathf.Atan2(newdir.x, newdir.z);
+					d = d1 - d2;
+					single = force1 - (newpos - ball1pos).magnitude;
+					traj.DrawTsRay(collsPos, newdir * single * Mathf.Cos(d), Color.white);
+					Vector3 perp = Vector3.Cross(newdir, new Vector3(0f, 1f, 0f)).normalized;
+					traj.DrawTsRay(newpos, perp * single * -Mathf.Sin(d), Color.white);
+					traj.DrawTsRay(ball1pos, newpos - ball1pos, Color.red);
 				}
 				else
 				{
-					if ((str == "Banda2" || str == "Banda4"))
+					if ((collsName == "Banda2" || collsName == "Banda4"))
 					{
 						hitCount++;
-						if (str == "Banda2")
+						if (collsName == "Banda2")
 						{
-							vector3.x = -12.49f;
+							collsPos.x = -12.49f;
 						}
 						else
 						{
-							vector3.x = 12.49f;
+							collsPos.x = 12.49f;
 						}
-						vector3.y = ball1pos.y;
+						collsPos.y = ball1pos.y;
 						if (dir1.x == 0f)
 						{
 							dir1.x = 1E-11f;
 						}
 						single = dir1.z / dir1.x;
-						vector3.z = ball1pos.z + (vector3.x - ball1pos.x) * single;
-						vector32 = new Vector3(-dir1.x, 0f, dir1.z);
-						single = force1 - Vector3.Distance(vector3, ball1pos);
-						traj.DrawTsRay(ball1pos, vector3 - ball1pos, Color.red);
-						GameTrajectories(vector3, vector32, single);
+						collsPos.z = ball1pos.z + (collsPos.x - ball1pos.x) * single;
+						newdir = new Vector3(-dir1.x, 0f, dir1.z);
+						single = force1 - Vector3.Distance(collsPos, ball1pos);
+						traj.DrawTsRay(ball1pos, collsPos - ball1pos, Color.red);
+						GameTrajectories(collsPos, newdir, single);
 					}
-					if ((str == "Banda1" || str == "Banda3"))
+					if ((collsName == "Banda1" || collsName == "Banda3"))
 					{
 						hitCount++;
-						if (str == "Banda1")
+						if (collsName == "Banda1")
 						{
-							vector3.z = -5.99f;
+							collsPos.z = -5.99f;
 						}
 						else
 						{
-							vector3.z = 5.99f;
+							collsPos.z = 5.99f;
 						}
-						vector3.y = ball1pos.y;
+						collsPos.y = ball1pos.y;
 						if (dir1.z == 0f)
 						{
 							dir1.z = 1E-11f;
 						}
 						single = dir1.x / dir1.z;
-						vector3.x = ball1pos.x + (vector3.z - ball1pos.z) * single;
-						vector32 = new Vector3(dir1.x, 0f, -dir1.z);
-						single = force1 - Vector3.Distance(vector3, ball1pos);
-						traj.DrawTsRay(ball1pos, vector3 - ball1pos, Color.red);
-						GameTrajectories(vector3, vector32, single);
+						collsPos.x = ball1pos.x + (collsPos.z - ball1pos.z) * single;
+						newdir = new Vector3(dir1.x, 0f, -dir1.z);
+						single = force1 - Vector3.Distance(collsPos, ball1pos);
+						traj.DrawTsRay(ball1pos, collsPos - ball1pos, Color.red);
+						GameTrajectories(collsPos, newdir, single);
 					}
 				}
 			}
