@@ -137,9 +137,8 @@ public class Ball_Control_Straight : MonoBehaviour
 	{
 		if (!(transform.position.y <= 4.460135f))
 		{
-			float num = 4.46013f;
 			Vector3 position = transform.position;
-			position.y = num;
+			position.y = 4.46013f;
 			transform.position = position;
 		}
 	}
@@ -905,30 +904,26 @@ public class Ball_Control_Straight : MonoBehaviour
 			transform.position = worldposition[targetball] - vector.normalized * 2f;
 			if (!(transform.position.z <= 5.9f))
 			{
-				float num = 5.9f;
 				Vector3 position = transform.position;
-				position.z = num;
+				position.z = 5.9f;
 				transform.position = position;
 			}
 			if (!(transform.position.z >= -5.98f))
 			{
-				float num2 = -5.98f;
 				Vector3 position2 = transform.position;
-				position2.z = num2;
+				position2.z = -5.98f;
 				transform.position = position2;
 			}
 			if (!(transform.position.x <= 12.5f))
 			{
-				float num3 = 12.5f;
 				Vector3 position3 = transform.position;
-				position3.x = num3;
+				position3.x = 12.5f;
 				transform.position = position3;
 			}
 			if (!(transform.position.x >= -12.5f))
 			{
-				float num4 = -12.5f;
 				Vector3 position4 = transform.position;
-				position4.x = num4;
+				position4.x = -12.5f;
 				transform.position = position4;
 			}
 			if (!(transform.position.x >= -11f) && !((transform.position - new Vector3(-6f, 4.47f, 0f)).magnitude <= 8f))
@@ -945,16 +940,14 @@ public class Ball_Control_Straight : MonoBehaviour
 			{
 				if (!(transform.position.x <= 0.5f))
 				{
-					float num5 = transform.position.x - 0.01f;
 					Vector3 position5 = transform.position;
-					position5.x = num5;
+					position5.x = transform.position.x - 0.01f;
 					transform.position = position5;
 				}
 				if (!(transform.position.x >= -0.5f))
 				{
-					float num6 = transform.position.x + 0.01f;
 					Vector3 position6 = transform.position;
-					position6.x = num6;
+					position6.x = transform.position.x + 0.01f;
 					transform.position = position6;
 				}
 				if (!(transform.position.x > 0.5f))
@@ -963,25 +956,22 @@ public class Ball_Control_Straight : MonoBehaviour
 					{
 						if (!(transform.position.z <= 0.5f))
 						{
-							float num7 = transform.position.z - 0.01f;
 							Vector3 position7 = transform.position;
-							position7.z = num7;
+							position7.z = transform.position.z - 0.01f;
 							transform.position = position7;
 						}
 						if (!(transform.position.z >= -0.5f))
 						{
-							float num8 = transform.position.z + 0.01f;
 							Vector3 position8 = transform.position;
-							position8.z = num8;
+							position8.z = transform.position.z + 0.01f;
 							transform.position = position8;
 						}
 						if (!(transform.position.z > 0.5f))
 						{
 							if (!(transform.position.z < -0.5f))
 							{
-								float num9 = transform.position.x - 2;
 								Vector3 position9 = transform.position;
-								position9.x = num9;
+								position9.x = transform.position.x - 2;
 								transform.position = position9;
 								incenter = true;
 							}
@@ -1455,16 +1445,14 @@ public class Ball_Control_Straight : MonoBehaviour
 		{
 			if (!(transform.position.x <= 0.5f))
 			{
-				float num5 = transform.position.x - 0.01f;
 				Vector3 position = transform.position;
-				position.x = num5;
+				position.x = transform.position.x - 0.01f;
 				transform.position = position;
 			}
 			if (!(transform.position.x >= -0.5f))
 			{
-				float num6 = transform.position.x + 0.01f;
 				Vector3 position2 = transform.position;
-				position2.x = num6;
+				position2.x = transform.position.x + 0.01f;
 				transform.position = position2;
 			}
 			if (!(transform.position.x > 0.5f))
@@ -1473,25 +1461,22 @@ public class Ball_Control_Straight : MonoBehaviour
 				{
 					if (!(transform.position.z <= 0.5f))
 					{
-						float num7 = transform.position.z - 0.01f;
 						Vector3 position3 = transform.position;
-						position3.z = num7;
+						position3.z = transform.position.z - 0.01f;
 						transform.position = position3;
 					}
 					if (!(transform.position.z >= -0.5f))
 					{
-						float num8 = transform.position.z + 0.01f;
 						Vector3 position4 = transform.position;
-						position4.z = num8;
+						position4.z = transform.position.z + 0.01f;
 						transform.position = position4;
 					}
 					if (!(transform.position.z > 0.5f))
 					{
 						if (!(transform.position.z < -0.5f))
 						{
-							float num9 = transform.position.x - 2;
 							Vector3 position5 = transform.position;
-							position5.x = num9;
+							position5.x = transform.position.x - 2;
 							transform.position = position5;
 							xb = true;
 						}
@@ -1559,18 +1544,12 @@ public class Ball_Control_Straight : MonoBehaviour
 		stickvel = 0;
 		prevmotion = true;
 		paused = false;
-		float num = GUISettingss.shootline;
-		this.shootingline.transform.localScale = new Vector3(num, this.shootingline.transform.localScale.y, this.shootingline.transform.localScale.z);
-		float num2 = GUISettingss.shootline;
-		this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, num2, this.shootingline.transform.localScale.z);
-		float num3 = GUISettingss.shootline;
-		this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, this.shootingline.transform.localScale.y, num3);
-		float num4 = GUISettingss.shootline;
-		this.shootinglineEnd.transform.localScale = new Vector3(num4, this.shootinglineEnd.transform.localScale.y, this.shootinglineEnd.transform.localScale.z);
-		float num5 = GUISettingss.shootline;
-		this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, num5, this.shootinglineEnd.transform.localScale.z);
-		float num6 = GUISettingss.shootline;
-		this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, this.shootinglineEnd.transform.localScale.y, num6);
+		this.shootingline.transform.localScale = new Vector3(GUISettingss.shootline, this.shootingline.transform.localScale.y, this.shootingline.transform.localScale.z);
+		this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, GUISettingss.shootline, this.shootingline.transform.localScale.z);
+		this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, this.shootingline.transform.localScale.y, GUISettingss.shootline);
+		this.shootinglineEnd.transform.localScale = new Vector3(GUISettingss.shootline, this.shootinglineEnd.transform.localScale.y, this.shootinglineEnd.transform.localScale.z);
+		this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, GUISettingss.shootline, this.shootinglineEnd.transform.localScale.z);
+		this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, this.shootinglineEnd.transform.localScale.y, GUISettingss.shootline);
 		GUINavegation.sequence = 0;
 		if (GUINavegation.gamestate == "RESTART")
 		{
@@ -1626,9 +1605,8 @@ public class Ball_Control_Straight : MonoBehaviour
 		GetComponent<Rigidbody>().maxAngularVelocity = 1000f;
 		if (!(transform.position.y <= 4.460135f))
 		{
-			float num2 = 4.46013f;
 			Vector3 position = transform.position;
-			position.y = num2;
+			position.y = 4.46013f;
 			transform.position = position;
 		}
 		if (pushstick && Ball_Spin_Straight.allstopped)
@@ -1639,8 +1617,7 @@ public class Ball_Control_Straight : MonoBehaviour
 			stick.transform.localPosition = new Vector3(stick.transform.localPosition.x - stickvel, stick.transform.localPosition.y,stick.transform.localPosition.z);
 			if (!(stick.transform.localPosition.x >= 0f))
 			{
-				int num3 = 0;
-				stick.transform.localPosition = new Vector3(num3, stick.transform.localPosition.y,stick.transform.localPosition.z);
+				stick.transform.localPosition = new Vector3(0f, stick.transform.localPosition.y,stick.transform.localPosition.z);
 				pushstick = false;
 				stickvel = 0;
 				angvelmult = new Vector2(deltax, deltay).magnitude / 100f;
@@ -1716,51 +1693,43 @@ public class Ball_Control_Straight : MonoBehaviour
 			CameraControl.cameraRotable = false;
 			ballPos = Camera.main.WorldToViewportPoint(transform.position);
 			p = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, ballPos.z));
-			float num4 = p.x;
 			Vector3 position2 = transform.position;
-			position2.x = num4;
+			position2.x = p.x;
 			transform.position = position2;
-			float num5 = 4.46013f;
 			Vector3 position3 = transform.position;
-			position3.y = num5;
+			position3.y = 4.46013f;
 			transform.position = position3;
-			float num6 = p.z;
 			Vector3 position4 = transform.position;
-			position4.z = num6;
+			position4.z = p.z;
 			transform.position = position4;
 			if (CameraControl.whitegrabbed && mynumber == 0 && kitchenstart && !(transform.position.x <= -7f))
 			{
-				float num7 = -7f;
 				Vector3 position5 = transform.position;
-				position5.x = num7;
+				position5.x = -7f;
 				transform.position = position5;
 			}
 			if (!(transform.position.z <= 6f))
 			{
-				float num8 = 6f;
 				Vector3 position6 = transform.position;
-				position6.z = num8;
+				position6.z = 6f;
 				transform.position = position6;
 			}
 			if (!(transform.position.z >= -5.98f))
 			{
-				float num9 = -5.98f;
 				Vector3 position7 = transform.position;
-				position7.z = num9;
+				position7.z = -5.98f;
 				transform.position = position7;
 			}
 			if (!(transform.position.x <= 12.5f))
 			{
-				float num10 = 12.5f;
 				Vector3 position8 = transform.position;
-				position8.x = num10;
+				position8.x = 12.5f;
 				transform.position = position8;
 			}
 			if (!(transform.position.x >= -12.5f))
 			{
-				float num11 = -12.5f;
 				Vector3 position9 = transform.position;
-				position9.x = num11;
+				position9.x = -12.5f;
 				transform.position = position9;
 			}
 			if (!(transform.position.x >= -11f) && !((transform.position - new Vector3(-6f, 4.47f, 0f)).magnitude <= 8f))
@@ -1777,16 +1746,14 @@ public class Ball_Control_Straight : MonoBehaviour
 			{
 				if (!(transform.position.x <= 0.5f))
 				{
-					float num12 = transform.position.x - 0.01f;
 					Vector3 position10 = transform.position;
-					position10.x = num12;
+					position10.x = transform.position.x - 0.01f;
 					transform.position = position10;
 				}
 				if (!(transform.position.x >= -0.5f))
 				{
-					float num13 = transform.position.x + 0.01f;
 					Vector3 position11 = transform.position;
-					position11.x = num13;
+					position11.x = transform.position.x + 0.01f;
 					transform.position = position11;
 				}
 				if (!(transform.position.x > 0.5f))
@@ -1795,25 +1762,22 @@ public class Ball_Control_Straight : MonoBehaviour
 					{
 						if (!(transform.position.z <= 0.5f))
 						{
-							float num14 = transform.position.z - 0.01f;
 							Vector3 position12 = transform.position;
-							position12.z = num14;
+							position12.z = transform.position.z - 0.01f;
 							transform.position = position12;
 						}
 						if (!(transform.position.z >= -0.5f))
 						{
-							float num15 = transform.position.z + 0.01f;
 							Vector3 position13 = transform.position;
-							position13.z = num15;
+							position13.z = transform.position.z + 0.01f;
 							transform.position = position13;
 						}
 						if (!(transform.position.z > 0.5f))
 						{
 							if (!(transform.position.z < -0.5f))
 							{
-								float num16 = transform.position.x - 2;
 								Vector3 position14 = transform.position;
-								position14.x = num16;
+								position14.x = transform.position.x - 2;
 								transform.position = position14;
 								incenter = true;
 							}
@@ -1847,50 +1811,32 @@ public class Ball_Control_Straight : MonoBehaviour
 		{
 			if (GUISettingss.shootline == 0.1f)
 			{
-				float num17 = 0.5f;
-				this.shootingline.transform.localScale = new Vector3(num17, this.shootingline.transform.localScale.y,this.shootingline.transform.localScale.z);
-				float num18 = 0.5f;
-				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, num18,this.shootingline.transform.localScale.z);
-				float num19 = 0.5f;
-				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, this.shootingline.transform.localScale.y,num19);
-				float num20 = 0.5f;
-				this.shootinglineEnd.transform.localScale = new Vector3(num20, this.shootinglineEnd.transform.localScale.y,this.shootinglineEnd.transform.localScale.z);
-				float num21 = 0.5f;
-				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, num21,this.shootinglineEnd.transform.localScale.z);
-				float num22 = 0.5f;
-				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, this.shootinglineEnd.transform.localScale.y,num22);
+				this.shootingline.transform.localScale = new Vector3(0.5f, this.shootingline.transform.localScale.y,this.shootingline.transform.localScale.z);
+				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, 0.5f,this.shootingline.transform.localScale.z);
+				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, this.shootingline.transform.localScale.y,0.5f);
+				this.shootinglineEnd.transform.localScale = new Vector3(0.5f, this.shootinglineEnd.transform.localScale.y,this.shootinglineEnd.transform.localScale.z);
+				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, 0.5f,this.shootinglineEnd.transform.localScale.z);
+				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, this.shootinglineEnd.transform.localScale.y,0.5f);
 				templine = 0.5f;
 			}
 			if (GUISettingss.shootline == 0.5f)
 			{
-				float num23 = 1f;
-				this.shootingline.transform.localScale = new Vector3(num23, this.shootingline.transform.localScale.y,this.shootingline.transform.localScale.z);
-				float num24 = 1f;
-				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, num24,this.shootingline.transform.localScale.z);
-				float num25 = 1f;
-				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, this.shootingline.transform.localScale.y,num25);
-				float num26 = 1f;
-				this.shootinglineEnd.transform.localScale = new Vector3(num26, this.shootinglineEnd.transform.localScale.y,this.shootinglineEnd.transform.localScale.z);
-				float num27 = 1f;
-				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, num27,this.shootinglineEnd.transform.localScale.z);
-				float num28 = 1f;
-				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, this.shootinglineEnd.transform.localScale.y,num28);
+				this.shootingline.transform.localScale = new Vector3(1f, this.shootingline.transform.localScale.y,this.shootingline.transform.localScale.z);
+				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, 1f,this.shootingline.transform.localScale.z);
+				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, this.shootingline.transform.localScale.y,1f);
+				this.shootinglineEnd.transform.localScale = new Vector3(1f, this.shootinglineEnd.transform.localScale.y,this.shootinglineEnd.transform.localScale.z);
+				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, 1f,this.shootinglineEnd.transform.localScale.z);
+				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, this.shootinglineEnd.transform.localScale.y,1f);
 				templine = 1f;
 			}
 			if (GUISettingss.shootline == 1f)
 			{
-				float num29 = 0.1f;
-				this.shootingline.transform.localScale = new Vector3(num29, this.shootingline.transform.localScale.y,this.shootingline.transform.localScale.z);
-				float num30 = 0.1f;
-				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, num30,this.shootingline.transform.localScale.z);
-				float num31 = 0.1f;
-				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, this.shootingline.transform.localScale.y,num31);
-				float num32 = 0.1f;
-				this.shootinglineEnd.transform.localScale = new Vector3(num32, this.shootinglineEnd.transform.localScale.y,this.shootinglineEnd.transform.localScale.z);
-				float num33 = 0.1f;
-				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, num33,this.shootinglineEnd.transform.localScale.z);
-				float num34 = 0.1f;
-				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, this.shootinglineEnd.transform.localScale.y,num34);
+				this.shootingline.transform.localScale = new Vector3(0.1f, this.shootingline.transform.localScale.y,this.shootingline.transform.localScale.z);
+				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, 0.1f,this.shootingline.transform.localScale.z);
+				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, this.shootingline.transform.localScale.y,0.1f);
+				this.shootinglineEnd.transform.localScale = new Vector3(0.1f, this.shootinglineEnd.transform.localScale.y,this.shootinglineEnd.transform.localScale.z);
+				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, 0.1f,this.shootinglineEnd.transform.localScale.z);
+				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, this.shootinglineEnd.transform.localScale.y,0.1f);
 				templine = 0.1f;
 			}
 			GUISettingss.shootline = templine;
