@@ -666,13 +666,13 @@ public class Ball_Control_Straight : MonoBehaviour
 
 	public virtual void DrawTrajectories(Vector3 ball1pos, Vector3 dir1, float force1, int ballNumber)
 	{
-		float x = default(float);
+		float slope = default(float);
 		drawcalls++;
 		if (drawcalls > 50)
 		{
 			return;
 		}
-		Vector3 vector = Vector3.Cross(dir1, new Vector3(0f, 1f, 0f)).normalized * 0.5f;
+		Vector3 mydir = Vector3.Cross(dir1, new Vector3(0f, 1f, 0f)).normalized * 0.5f;
 		RaycastHit hitInfo = default(RaycastHit);
 		RaycastHit hitInfo2 = default(RaycastHit);
 		RaycastHit hitInfo3 = default(RaycastHit);
@@ -682,136 +682,136 @@ public class Ball_Control_Straight : MonoBehaviour
 		if (!(force1 <= 0f))
 		{
 			doesHit = Physics.Raycast(ball1pos, dir1, out hitInfo, force1 + 0.5f);
-			doesHitC = Physics.Raycast(ball1pos + vector, dir1, out hitInfo2, force1);
-			doesHitT = Physics.Raycast(ball1pos - vector, dir1, out hitInfo3, force1);
+			doesHitC = Physics.Raycast(ball1pos + mydir, dir1, out hitInfo2, force1);
+			doesHitT = Physics.Raycast(ball1pos - mydir, dir1, out hitInfo3, force1);
 		}
 		if (!doesHit && !doesHitC && !doesHitT)
 		{
 			return;
 		}
-		Vector3 vector2 = default(Vector3);
-		string text = string.Empty;
+		Vector3 hitpoint = default(Vector3);
+		string objectName = string.Empty;
 		if (doesHit && !doesHitC && !doesHitT)
 		{
-			vector2 = hitInfo.transform.position;
-			text = hitInfo.transform.name;
+			hitpoint = hitInfo.transform.position;
+			objectName = hitInfo.transform.name;
 		}
 		if (doesHitC && !doesHitT)
 		{
-			vector2 = hitInfo2.transform.position;
-			text = hitInfo2.transform.name;
+			hitpoint = hitInfo2.transform.position;
+			objectName = hitInfo2.transform.name;
 		}
 		if (!doesHitC && doesHitT)
 		{
-			vector2 = hitInfo3.transform.position;
-			text = hitInfo3.transform.name;
+			hitpoint = hitInfo3.transform.position;
+			objectName = hitInfo3.transform.name;
 		}
 		if (doesHitC && doesHitT)
 		{
 			if (!(hitInfo2.distance >= hitInfo3.distance))
 			{
-				vector2 = hitInfo2.transform.position;
-				text = hitInfo2.transform.name;
+				hitpoint = hitInfo2.transform.position;
+				objectName = hitInfo2.transform.name;
 			}
 			else
 			{
-				vector2 = hitInfo3.transform.position;
-				text = hitInfo3.transform.name;
+				hitpoint = hitInfo3.transform.position;
+				objectName = hitInfo3.transform.name;
 			}
 		}
-		if (text.Contains("Ball") && text != "Ball 0")
+		if (objectName.Contains("Ball") && objectName != "Ball 0")
 		{
 			allHits++;
-			int num = UnityBuiltins.parseInt(text.Replace("Ball ", string.Empty));
+			int hitball = UnityBuiltins.parseInt(objectName.Replace("Ball ", string.Empty));
 			if (firstHit == 0)
 			{
-				firstHit = num;
+				firstHit = hitball;
 			}
 			if (!scanmode)
 			{
-				float num2 = vector2.x - ball1pos.x;
-				float num3 = vector2.z - ball1pos.z;
+				float x = hitpoint.x - ball1pos.x;
+				float z = hitpoint.z - ball1pos.z;
 				if (dir1.x == 0f)
 				{
 					dir1.x = 1E-11f;
 				}
-				x = dir1.z / dir1.x;
-				float num4 = (2f * num2 + 2f * num3 * x + Mathf.Sqrt((2f * num2 + 2f * num3 * x) * (2f * num2 + 2f * num3 * x) - 4f * (1f + x * x) * (num2 * num2 + num3 * num3 - 1f))) / (2f + 2f * x * x);
-				float num5 = (2f * num2 + 2f * num3 * x - Mathf.Sqrt((2f * num2 + 2f * num3 * x) * (2f * num2 + 2f * num3 * x) - 4f * (1f + x * x) * (num2 * num2 + num3 * num3 - 1f))) / (2f + 2f * x * x);
-				if (!((2f * num2 + 2f * num3 * x) * (2f * num2 + 2f * num3 * x) <= 4f * (1f + x * x) * (num2 * num2 + num3 * num3 - 1f)))
+				slope = dir1.z / dir1.x;
+				float a1 = (2f * x + 2f * z * slope + Mathf.Sqrt((2f * x + 2f * z * slope) * (2f * x + 2f * z * slope) - 4f * (1f + slope * slope) * (x * x + z * z - 1f))) / (2f + 2f * slope * slope);
+				float a2 = (2f * x + 2f * z * slope - Mathf.Sqrt((2f * x + 2f * z * slope) * (2f * x + 2f * z * slope) - 4f * (1f + slope * slope) * (x * x + z * z - 1f))) / (2f + 2f * slope * slope);
+				if (!((2f * x + 2f * z * slope) * (2f * x + 2f * z * slope) <= 4f * (1f + slope * slope) * (x * x + z * z - 1f)))
 				{
-					float num6 = x * num4;
-					float num7 = x * num5;
+					float b1 = slope * a1;
+					float b2 = slope * a2;
 					Vector3 dir = default(Vector3);
-					dir = ((!(new Vector3(num4, 0f, num6).magnitude >= new Vector3(num5 + 0.1f, 0f, num7 + 0.1f).magnitude)) ? new Vector3(num4, 0f, num6) : new Vector3(num5 + 0.1f, 0f, num7 + 0.1f));
-					Vector3 vector3 = ball1pos + dir;
-					Vector3 vector4 = vector2 - vector3;
-					float num8 = Mathf.Atan2(dir1.x, dir1.z);
-					float num9 = Mathf.Atan2(vector4.x, vector4.z);
-					float num10 = num8 - num9;
-					float num11 = force1 - dir.magnitude;
-					DrawTrajectories(vector2, vector4.normalized, Mathf.Abs(num11 * Mathf.Cos(num10)), num);
-					Vector3 normalized = Vector3.Cross(vector4, new Vector3(0f, 1f, 0f)).normalized;
-					DrawTrajectories(vector3, (normalized * (0f - Mathf.Sin(num10))).normalized, Mathf.Abs(num11 * Mathf.Sin(num10)), ballNumber);
+					dir = ((!(new Vector3(a1, 0f, b1).magnitude >= new Vector3(a2 + 0.1f, 0f, b2 + 0.1f).magnitude)) ? new Vector3(a1, 0f, b1) : new Vector3(a2 + 0.1f, 0f, b2 + 0.1f));
+					Vector3 grabpoint = ball1pos + dir;
+					Vector3 finaldir = hitpoint - grabpoint;
+					float theta1 = Mathf.Atan2(dir1.x, dir1.z);
+					float theta2 = Mathf.Atan2(finaldir.x, finaldir.z);
+					float thetadiff = theta1 - theta2;
+					float newforce = force1 - dir.magnitude;
+					DrawTrajectories(hitpoint, finaldir.normalized, Mathf.Abs(newforce * Mathf.Cos(thetadiff)), hitball);
+					Vector3 ortho = Vector3.Cross(finaldir, new Vector3(0f, 1f, 0f)).normalized;
+					DrawTrajectories(grabpoint, (ortho * (0f - Mathf.Sin(thetadiff))).normalized, Mathf.Abs(newforce * Mathf.Sin(thetadiff)), ballNumber);
 				}
 				return;
 			}
 		}
-		else if (text == "Banda5" || text == "Banda2")
+		else if (objectName == "Banda5" || objectName == "Banda2")
 		{
 			cushionsHit++;
 			allHits++;
-			if (text == "Banda5")
+			if (objectName == "Banda5")
 			{
-				vector2.x = -12.5f;
+				hitpoint.x = -12.5f;
 			}
 			else
 			{
-				vector2.x = 12.5f;
+				hitpoint.x = 12.5f;
 			}
-			vector2.y = ball1pos.y;
+			hitpoint.y = ball1pos.y;
 			if (dir1.x == 0f)
 			{
 				dir1.x = 1E-11f;
 			}
-			x = dir1.z / dir1.x;
-			vector2.z = ball1pos.z + (vector2.x - ball1pos.x) * x;
-			Vector3 vector5 = new Vector3(0f - dir1.x, 0f, dir1.z);
-			float num12 = force1 - Vector3.Distance(vector2, ball1pos);
-			DrawTrajectories(vector2, vector5, num12, ballNumber);
+			slope = dir1.z / dir1.x;
+			hitpoint.z = ball1pos.z + (hitpoint.x - ball1pos.x) * slope;
+			Vector3 finaldir2 = new Vector3(0f - dir1.x, 0f, dir1.z);
+			float force2 = force1 - Vector3.Distance(hitpoint, ball1pos);
+			DrawTrajectories(hitpoint, finaldir2, force2, ballNumber);
 		}
-		else if (text == "Banda1" || text == "Banda3" || text == "Banda4" || text == "Banda6")
+		else if (objectName == "Banda1" || objectName == "Banda3" || objectName == "Banda4" || objectName == "Banda6")
 		{
 			cushionsHit++;
 			allHits++;
-			if (text == "Banda3" || text == "Banda4")
+			if (objectName == "Banda3" || objectName == "Banda4")
 			{
-				vector2.z = -6f;
+				hitpoint.z = -6f;
 			}
 			else
 			{
-				vector2.z = 6f;
+				hitpoint.z = 6f;
 			}
-			vector2.y = ball1pos.y;
+			hitpoint.y = ball1pos.y;
 			if (dir1.z == 0f)
 			{
 				dir1.z = 1E-11f;
 			}
-			x = dir1.x / dir1.z;
-			vector2.x = ball1pos.x + (vector2.z - ball1pos.z) * x;
-			Vector3 vector6 = new Vector3(dir1.x, 0f, 0f - dir1.z);
-			float num13 = force1 - Vector3.Distance(vector2, ball1pos);
-			DrawTrajectories(vector2, vector6, num13, ballNumber);
+			slope = dir1.x / dir1.z;
+			hitpoint.x = ball1pos.x + (hitpoint.z - ball1pos.z) * slope;
+			Vector3 finaldir3 = new Vector3(dir1.x, 0f, 0f - dir1.z);
+			float force3 = force1 - Vector3.Distance(hitpoint, ball1pos);
+			DrawTrajectories(hitpoint, finaldir3, force3, ballNumber);
 		}
-		if (text.Contains("Detector") && ballNumber != 0 && firstHit == targetball)
+		if (objectName.Contains("Detector") && ballNumber != 0 && firstHit == targetball)
 		{
 			hitCount = ballNumber;
-			targetpocket = UnityBuiltins.parseInt(text.Replace("Detector", string.Empty));
+			targetpocket = UnityBuiltins.parseInt(objectName.Replace("Detector", string.Empty));
 		}
-		if (text.Contains("Selector") && ballNumber != 0 && firstHit == targetball)
+		if (objectName.Contains("Selector") && ballNumber != 0 && firstHit == targetball)
 		{
 			hitCount = ballNumber;
-			targetpocket = UnityBuiltins.parseInt(text.Replace("Selector", string.Empty));
+			targetpocket = UnityBuiltins.parseInt(objectName.Replace("Selector", string.Empty));
 		}
 	}
 
@@ -990,89 +990,89 @@ public class Ball_Control_Straight : MonoBehaviour
 
 	public virtual void GameTrajectories(Vector3 ball1pos, Vector3 dir1, float force1)
 	{
-		float x = default(float);
+		float slope = default(float);
 		if (!(force1 <= 0f) && Ball_Spin_Straight.allstopped)
 		{
-			RaycastHit[] array = null;
-			array = Physics.SphereCastAll(ball1pos, 0.5f, dir1, force1 + 0.5f);
-			if (array.Length > 0)
+			RaycastHit[] impacts = null;
+			impacts = Physics.SphereCastAll(ball1pos, 0.5f, dir1, force1 + 0.5f);
+			if (impacts.Length > 0)
 			{
-				Vector3 item = default(Vector3);
-				Vector3 xd = default(Vector3);
-				string text = string.Empty;
-				float num = 1000f;
-				for (int i = 0; i < array.Length; i++)
+				Vector3 hitpoint = default(Vector3);
+				Vector3 hitpoint2 = default(Vector3);
+				string objectName = string.Empty;
+				float distance = 1000f;
+				for (int i = 0; i < impacts.Length; i++)
 				{
-					if (!(array[i].distance >= num) && !(array[i].transform.name == "Ball 0") && !(array[i].transform.name == "Losa"))
+					if (!(impacts[i].distance >= distance) && !(impacts[i].transform.name == "Ball 0") && !(impacts[i].transform.name == "Losa"))
 					{
-						item = array[i].transform.position;
-						text = array[i].transform.name;
-						xd = item - 2f * (item - array[i].point);
-						num = array[i].distance;
+						hitpoint = impacts[i].transform.position;
+						objectName = impacts[i].transform.name;
+						hitpoint2 = hitpoint - 2f * (hitpoint - impacts[i].point);
+						distance = impacts[i].distance;
 					}
 				}
-				if (num == 1000f || text.Contains("Detector"))
+				if (distance == 1000f || objectName.Contains("Detector"))
 				{
 					traj.DrawTsRay(ball1pos, dir1 * force1, Color.green);
 				}
-				if (text.Contains("Ball") && text != "Ball 0")
+				if (objectName.Contains("Ball") && objectName != "Ball 0")
 				{
 					hitCount++;
-					Vector3 vector = item - xd;
-					float num2 = Mathf.Atan2(dir1.x, dir1.z);
-					float num3 = Mathf.Atan2(vector.x, vector.z);
-					float num4 = num2 - num3;
-					float d = force1 - (xd - ball1pos).magnitude;
-					traj.DrawTsRay(item, vector * d * Mathf.Cos(num4), Color.white);
-					Vector3 normalized = Vector3.Cross(vector, new Vector3(0f, 1f, 0f)).normalized;
-					traj.DrawTsRay(xd, normalized * d * (0f - Mathf.Sin(num4)), Color.white);
-					traj.DrawTsRay(ball1pos, xd - ball1pos, Color.red);
+					Vector3 finaldir = hitpoint - hitpoint2;
+					float theta1 = Mathf.Atan2(dir1.x, dir1.z);
+					float theta2 = Mathf.Atan2(finaldir.x, finaldir.z);
+					float thetadiff = theta1 - theta2;
+					float newforce = force1 - (hitpoint2 - ball1pos).magnitude;
+					traj.DrawTsRay(hitpoint, finaldir * newforce * Mathf.Cos(thetadiff), Color.white);
+					Vector3 ortho = Vector3.Cross(finaldir, new Vector3(0f, 1f, 0f)).normalized;
+					traj.DrawTsRay(hitpoint2, ortho * newforce * (0f - Mathf.Sin(thetadiff)), Color.white);
+					traj.DrawTsRay(ball1pos, hitpoint2 - ball1pos, Color.red);
 				}
-				else if (text == "Banda5" || text == "Banda2")
+				else if (objectName == "Banda5" || objectName == "Banda2")
 				{
 					hitCount++;
-					if (text == "Banda5")
+					if (objectName == "Banda5")
 					{
-						item.x = -12.5f;
+						hitpoint.x = -12.5f;
 					}
 					else
 					{
-						item.x = 12.5f;
+						hitpoint.x = 12.5f;
 					}
-					item.y = ball1pos.y;
+					hitpoint.y = ball1pos.y;
 					if (dir1.x == 0f)
 					{
 						dir1.x = 1E-11f;
 					}
-					x = dir1.z / dir1.x;
-					item.z = ball1pos.z + (item.x - ball1pos.x) * x;
-					Vector3 vector2 = new Vector3(0f - dir1.x, 0f, dir1.z);
-					float num5 = force1 - Vector3.Distance(item, ball1pos);
-					traj.DrawTsRay(ball1pos, item - ball1pos, Color.red);
-					GameTrajectories(item, vector2, num5);
+					slope = dir1.z / dir1.x;
+					hitpoint.z = ball1pos.z + (hitpoint.x - ball1pos.x) * slope;
+					Vector3 finaldir2 = new Vector3(0f - dir1.x, 0f, dir1.z);
+					float force2 = force1 - Vector3.Distance(hitpoint, ball1pos);
+					traj.DrawTsRay(ball1pos, hitpoint - ball1pos, Color.red);
+					GameTrajectories(hitpoint, finaldir2, force2);
 				}
-				else if (text == "Banda1" || text == "Banda3" || text == "Banda4" || text == "Banda6")
+				else if (objectName == "Banda1" || objectName == "Banda3" || objectName == "Banda4" || objectName == "Banda6")
 				{
 					hitCount++;
-					if (text == "Banda3" || text == "Banda4")
+					if (objectName == "Banda3" || objectName == "Banda4")
 					{
-						item.z = -5.99f;
+						hitpoint.z = -5.99f;
 					}
 					else
 					{
-						item.z = 5.99f;
+						hitpoint.z = 5.99f;
 					}
-					item.y = ball1pos.y;
+					hitpoint.y = ball1pos.y;
 					if (dir1.z == 0f)
 					{
 						dir1.z = 1E-11f;
 					}
-					x = dir1.x / dir1.z;
-					item.x = ball1pos.x + (item.z - ball1pos.z) * x;
-					Vector3 vector3 = new Vector3(dir1.x, 0f, 0f - dir1.z);
-					float num6 = force1 - Vector3.Distance(item, ball1pos);
-					traj.DrawTsRay(ball1pos, item - ball1pos, Color.red);
-					GameTrajectories(item, vector3, num6);
+					slope = dir1.x / dir1.z;
+					hitpoint.x = ball1pos.x + (hitpoint.z - ball1pos.z) * slope;
+					Vector3 finaldir3 = new Vector3(dir1.x, 0f, 0f - dir1.z);
+					float force3 = force1 - Vector3.Distance(hitpoint, ball1pos);
+					traj.DrawTsRay(ball1pos, hitpoint - ball1pos, Color.red);
+					GameTrajectories(hitpoint, finaldir3, force3);
 				}
 			}
 			else
