@@ -161,11 +161,11 @@ public class Ball_Control_Straight : MonoBehaviour
 				{
 					return;
 				}
-				Vector3 vector = Camera.main.WorldToViewportPoint(shootpointer);
-				Vector3 vector2 = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, vector.z));
-				shootpointer.x = vector2.x;
+				Vector3 screenpos = Camera.main.WorldToViewportPoint(shootpointer);
+				Vector3 worldpos = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenpos.z));
+				shootpointer.x = worldpos.x;
 				shootpointer.y = 4.46013f;
-				shootpointer.z = vector2.z;
+				shootpointer.z = worldpos.z;
 				deltax = (shootpointer.x - transform.position.x) * 20f;
 				deltay = (shootpointer.z - transform.position.z) * 20f;
 				CueStickControl();
@@ -379,9 +379,9 @@ public class Ball_Control_Straight : MonoBehaviour
 		Vector3 grabpoint2;
 		if (kitchenstart || reracked)
 		{
-			Vector3 vector = (transform.position - worldposition[8]).normalized * 200f;
-			deltax = vector.x;
-			deltay = vector.z;
+			Vector3 aim = (transform.position - worldposition[8]).normalized * 200f;
+			deltax = aim.x;
+			deltay = aim.z;
 		}
 		else
 		{
@@ -900,8 +900,8 @@ public class Ball_Control_Straight : MonoBehaviour
 					}
 				}
 			}
-			Vector3 vector = minpos - worldposition[targetball];
-			transform.position = worldposition[targetball] - vector.normalized * 2f;
+			Vector3 dir = minpos - worldposition[targetball];
+			transform.position = worldposition[targetball] - dir.normalized * 2f;
 			if (!(transform.position.z <= 5.9f))
 			{
 				Vector3 position = transform.position;
@@ -1341,13 +1341,13 @@ public class Ball_Control_Straight : MonoBehaviour
 			}
 			if (!pocketed[mynumber])
 			{
-				float num = 0.5f + collision.relativeVelocity.magnitude / 75f;
-				GetComponent<AudioSource>().volume = GUISettingss.volumeFX * num;
+				float volumen = 0.5f + collision.relativeVelocity.magnitude / 75f;
+				GetComponent<AudioSource>().volume = GUISettingss.volumeFX * volumen;
 				GetComponent<AudioSource>().volume = (GetComponent<AudioSource>().volume * GetComponent<AudioSource>().volume);
 				GetComponent<AudioSource>().Play();
 				if (GUISettingss.selectionMode == 2)
 				{
-					GetComponent<NetworkView>().RPC("PlayHit", RPCMode.Others, num);
+					GetComponent<NetworkView>().RPC("PlayHit", RPCMode.Others, volumen);
 				}
 			}
 			if (mynumber == 0)
@@ -1426,8 +1426,8 @@ public class Ball_Control_Straight : MonoBehaviour
 
 	public virtual void rerack()
 	{
-		Vector3 vector = new Vector3(UnityEngine.Random.Range(-0.02f, 0.02f), 0f, UnityEngine.Random.Range(-0.02f, 0.02f));
-		transform.position = initpos + vector;
+		Vector3 randompos = new Vector3(UnityEngine.Random.Range(-0.02f, 0.02f), 0f, UnityEngine.Random.Range(-0.02f, 0.02f));
+		transform.position = initpos + randompos;
 		transform.rotation = UnityEngine.Random.rotation;
 		transform.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 0f);
 		transform.GetComponent<Rigidbody>().angularVelocity = new Vector3(0f, 0f, 0f);
@@ -1939,20 +1939,20 @@ public class Ball_Control_Straight : MonoBehaviour
 				}
 				if (mynumber != 0 && !pocketed[mynumber] && Ball_Spin_Straight.selectedball == 0 && !CameraControl.whitegrabbed && !GUINavegation.finished && !(touchdist >= 0.5f) && Ball_Spin_Straight.allstopped && (GUISettingss.selectionMode <= 1 || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)))
 				{
-					float num35 = touchdist;
+					float mindist = touchdist;
 					for (int n = 1; n < 16; n++)
 					{
 						if (pocketed[n])
 						{
 							continue;
 						}
-						float num36 = touchDistance(Input.GetTouch(0).position, worldposition[n]);
-						if (!(num36 >= num35))
+						float dist = touchDistance(Input.GetTouch(0).position, worldposition[n]);
+						if (!(dist >= mindist))
 						{
-							num35 = num36;
+							mindist = dist;
 						}
 					}
-					if (num35 == touchdist)
+					if (mindist == touchdist)
 					{
 						Ball_Spin_Straight.pocketson = true;
 						StartCoroutine_Auto(SelectMe());
@@ -1994,7 +1994,7 @@ public class Ball_Control_Straight : MonoBehaviour
 
 	public virtual float touchDistance(Vector3 touchPos, Vector3 objectPos)
 	{
-		Vector3 vector = touchPosition(touchPos, objectPos);
-		return (objectPos - vector).magnitude;
+		Vector3 touchPoint = touchPosition(touchPos, objectPos);
+		return (objectPos - touchPoint).magnitude;
 	}
 }
