@@ -310,11 +310,11 @@ public class Ball_Control_Straight : MonoBehaviour
 			return;
 		}
 		pocketed[pocketedballnumber] = true;
-		for (int num = 9; num > 0; num--)
+		for (int i = 9; i > 0; i--)
 		{
-			if (!pocketed[num])
+			if (!pocketed[i])
 			{
-				Ball_Spin_9Ball.lowestball = num;
+				Ball_Spin_9Ball.lowestball = i;
 			}
 		}
 	}
@@ -849,11 +849,11 @@ public class Ball_Control_Straight : MonoBehaviour
 					{
 						continue;
 					}
-					RaycastHit xh = default(RaycastHit);
+					RaycastHit hit = default(RaycastHit);
 					Vector3 direc = posarr[n] - worldposition[m];
-					if (Physics.Raycast(worldposition[m], direc, out xh, 200f))
+					if (Physics.Raycast(worldposition[m], direc, out hit, 200f))
 					{
-						if (xh.transform.name.Contains("Detector"))
+						if (hit.transform.name.Contains("Detector"))
 						{
 							minPosBall = posarr[n];
 						}
@@ -884,11 +884,11 @@ public class Ball_Control_Straight : MonoBehaviour
 				{
 					if (!(Vector3.Distance(worldposition[targetball], posarr[n]) > Vector3.Distance(worldposition[targetball], minpos)))
 					{
-						RaycastHit xh = default(RaycastHit);
+						RaycastHit hit = default(RaycastHit);
 						Vector3 direc = posarr[n] - worldposition[targetball];
-						if (Physics.Raycast(worldposition[targetball], direc, out xh, 200f))
+						if (Physics.Raycast(worldposition[targetball], direc, out hit, 200f))
 						{
-							if (xh.transform.name.Contains("Detector"))
+							if (hit.transform.name.Contains("Detector"))
 							{
 								minpos = posarr[n];
 							}
@@ -910,21 +910,21 @@ public class Ball_Control_Straight : MonoBehaviour
 			}
 			if (!(transform.position.z >= -5.98f))
 			{
-				Vector3 position2 = transform.position;
-				position2.z = -5.98f;
-				transform.position = position2;
+				Vector3 position = transform.position;
+				position.z = -5.98f;
+				transform.position = position;
 			}
 			if (!(transform.position.x <= 12.5f))
 			{
-				Vector3 position3 = transform.position;
-				position3.x = 12.5f;
-				transform.position = position3;
+				Vector3 position = transform.position;
+				position.x = 12.5f;
+				transform.position = position;
 			}
 			if (!(transform.position.x >= -12.5f))
 			{
-				Vector3 position4 = transform.position;
-				position4.x = -12.5f;
-				transform.position = position4;
+				Vector3 position = transform.position;
+				position.x = -12.5f;
+				transform.position = position;
 			}
 			if (!(transform.position.x >= -11f) && !((transform.position - new Vector3(-6f, 4.47f, 0f)).magnitude <= 8f))
 			{
@@ -940,15 +940,15 @@ public class Ball_Control_Straight : MonoBehaviour
 			{
 				if (!(transform.position.x <= 0.5f))
 				{
-					Vector3 position5 = transform.position;
-					position5.x = transform.position.x - 0.01f;
-					transform.position = position5;
+					Vector3 position = transform.position;
+					position.x = transform.position.x - 0.01f;
+					transform.position = position;
 				}
 				if (!(transform.position.x >= -0.5f))
 				{
-					Vector3 position6 = transform.position;
-					position6.x = transform.position.x + 0.01f;
-					transform.position = position6;
+					Vector3 position = transform.position;
+					position.x = transform.position.x + 0.01f;
+					transform.position = position;
 				}
 				if (!(transform.position.x > 0.5f))
 				{
@@ -956,23 +956,23 @@ public class Ball_Control_Straight : MonoBehaviour
 					{
 						if (!(transform.position.z <= 0.5f))
 						{
-							Vector3 position7 = transform.position;
-							position7.z = transform.position.z - 0.01f;
-							transform.position = position7;
+							Vector3 position = transform.position;
+							position.z = transform.position.z - 0.01f;
+							transform.position = position;
 						}
 						if (!(transform.position.z >= -0.5f))
 						{
-							Vector3 position8 = transform.position;
-							position8.z = transform.position.z + 0.01f;
-							transform.position = position8;
+							Vector3 position = transform.position;
+							position.z = transform.position.z + 0.01f;
+							transform.position = position;
 						}
 						if (!(transform.position.z > 0.5f))
 						{
 							if (!(transform.position.z < -0.5f))
 							{
-								Vector3 position9 = transform.position;
-								position9.x = transform.position.x - 2;
-								transform.position = position9;
+								Vector3 position = transform.position;
+								position.x = transform.position.x - 2;
+								transform.position = position;
 								incenter = true;
 							}
 						}
@@ -1440,8 +1440,8 @@ public class Ball_Control_Straight : MonoBehaviour
 		pocketed[0] = false;
 		transform.position = initpos;
 		colls = Physics.OverlapSphere(transform.position, 0.5f);
-		bool xb = false;
-		while (!xb && (colls.Length > 1 || (colls.Length == 1 && colls[0].name != transform.name)))
+		bool incenter = false;
+		while (!incenter && (colls.Length > 1 || (colls.Length == 1 && colls[0].name != transform.name)))
 		{
 			if (!(transform.position.x <= 0.5f))
 			{
@@ -1451,9 +1451,9 @@ public class Ball_Control_Straight : MonoBehaviour
 			}
 			if (!(transform.position.x >= -0.5f))
 			{
-				Vector3 position2 = transform.position;
-				position2.x = transform.position.x + 0.01f;
-				transform.position = position2;
+				Vector3 position = transform.position;
+				position.x = transform.position.x + 0.01f;
+				transform.position = position;
 			}
 			if (!(transform.position.x > 0.5f))
 			{
@@ -1461,24 +1461,24 @@ public class Ball_Control_Straight : MonoBehaviour
 				{
 					if (!(transform.position.z <= 0.5f))
 					{
-						Vector3 position3 = transform.position;
-						position3.z = transform.position.z - 0.01f;
-						transform.position = position3;
+						Vector3 position = transform.position;
+						position.z = transform.position.z - 0.01f;
+						transform.position = position;
 					}
 					if (!(transform.position.z >= -0.5f))
 					{
-						Vector3 position4 = transform.position;
-						position4.z = transform.position.z + 0.01f;
-						transform.position = position4;
+						Vector3 position = transform.position;
+						position.z = transform.position.z + 0.01f;
+						transform.position = position;
 					}
 					if (!(transform.position.z > 0.5f))
 					{
 						if (!(transform.position.z < -0.5f))
 						{
-							Vector3 position5 = transform.position;
-							position5.x = transform.position.x - 2;
-							transform.position = position5;
-							xb = true;
+							Vector3 position = transform.position;
+							position.x = transform.position.x - 2;
+							transform.position = position;
+							incenter = true;
 						}
 					}
 				}
@@ -1704,33 +1704,33 @@ public class Ball_Control_Straight : MonoBehaviour
 			transform.position = position4;
 			if (CameraControl.whitegrabbed && mynumber == 0 && kitchenstart && !(transform.position.x <= -7f))
 			{
-				Vector3 position5 = transform.position;
-				position5.x = -7f;
-				transform.position = position5;
+				Vector3 position = transform.position;
+				position.x = -7f;
+				transform.position = position;
 			}
 			if (!(transform.position.z <= 6f))
 			{
-				Vector3 position6 = transform.position;
-				position6.z = 6f;
-				transform.position = position6;
+				Vector3 position = transform.position;
+				position.z = 6f;
+				transform.position = position;
 			}
 			if (!(transform.position.z >= -5.98f))
 			{
-				Vector3 position7 = transform.position;
-				position7.z = -5.98f;
-				transform.position = position7;
+				Vector3 position = transform.position;
+				position.z = -5.98f;
+				transform.position = position;
 			}
 			if (!(transform.position.x <= 12.5f))
 			{
-				Vector3 position8 = transform.position;
-				position8.x = 12.5f;
-				transform.position = position8;
+				Vector3 position = transform.position;
+				position.x = 12.5f;
+				transform.position = position;
 			}
 			if (!(transform.position.x >= -12.5f))
 			{
-				Vector3 position9 = transform.position;
-				position9.x = -12.5f;
-				transform.position = position9;
+				Vector3 position = transform.position;
+				position.x = -12.5f;
+				transform.position = position;
 			}
 			if (!(transform.position.x >= -11f) && !((transform.position - new Vector3(-6f, 4.47f, 0f)).magnitude <= 8f))
 			{
@@ -1746,15 +1746,15 @@ public class Ball_Control_Straight : MonoBehaviour
 			{
 				if (!(transform.position.x <= 0.5f))
 				{
-					Vector3 position10 = transform.position;
-					position10.x = transform.position.x - 0.01f;
-					transform.position = position10;
+					Vector3 position = transform.position;
+					position.x = transform.position.x - 0.01f;
+					transform.position = position;
 				}
 				if (!(transform.position.x >= -0.5f))
 				{
-					Vector3 position11 = transform.position;
-					position11.x = transform.position.x + 0.01f;
-					transform.position = position11;
+					Vector3 position = transform.position;
+					position.x = transform.position.x + 0.01f;
+					transform.position = position;
 				}
 				if (!(transform.position.x > 0.5f))
 				{
@@ -1762,23 +1762,23 @@ public class Ball_Control_Straight : MonoBehaviour
 					{
 						if (!(transform.position.z <= 0.5f))
 						{
-							Vector3 position12 = transform.position;
-							position12.z = transform.position.z - 0.01f;
-							transform.position = position12;
+							Vector3 position = transform.position;
+							position.z = transform.position.z - 0.01f;
+							transform.position = position;
 						}
 						if (!(transform.position.z >= -0.5f))
 						{
-							Vector3 position13 = transform.position;
-							position13.z = transform.position.z + 0.01f;
-							transform.position = position13;
+							Vector3 position = transform.position;
+							position.z = transform.position.z + 0.01f;
+							transform.position = position;
 						}
 						if (!(transform.position.z > 0.5f))
 						{
 							if (!(transform.position.z < -0.5f))
 							{
-								Vector3 position14 = transform.position;
-								position14.x = transform.position.x - 2;
-								transform.position = position14;
+								Vector3 position = transform.position;
+								position.x = transform.position.x - 2;
+								transform.position = position;
 								incenter = true;
 							}
 						}
