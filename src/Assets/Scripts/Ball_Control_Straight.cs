@@ -137,9 +137,8 @@ public class Ball_Control_Straight : MonoBehaviour
 	{
 		if (!(transform.position.y <= 4.460135f))
 		{
-			float num = 4.46013f;
 			Vector3 position = transform.position;
-			position.y = num;
+			position.y = 4.46013f;
 			transform.position = position;
 		}
 	}
@@ -162,11 +161,11 @@ public class Ball_Control_Straight : MonoBehaviour
 				{
 					return;
 				}
-				Vector3 vector = Camera.main.WorldToViewportPoint(shootpointer);
-				Vector3 vector2 = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, vector.z));
-				shootpointer.x = vector2.x;
+				Vector3 screenpos = Camera.main.WorldToViewportPoint(shootpointer);
+				Vector3 worldpos = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenpos.z));
+				shootpointer.x = worldpos.x;
 				shootpointer.y = 4.46013f;
-				shootpointer.z = vector2.z;
+				shootpointer.z = worldpos.z;
 				deltax = (shootpointer.x - transform.position.x) * 20f;
 				deltay = (shootpointer.z - transform.position.z) * 20f;
 				CueStickControl();
@@ -311,11 +310,11 @@ public class Ball_Control_Straight : MonoBehaviour
 			return;
 		}
 		pocketed[pocketedballnumber] = true;
-		for (int num = 9; num > 0; num--)
+		for (int i = 9; i > 0; i--)
 		{
-			if (!pocketed[num])
+			if (!pocketed[i])
 			{
-				Ball_Spin_9Ball.lowestball = num;
+				Ball_Spin_9Ball.lowestball = i;
 			}
 		}
 	}
@@ -380,9 +379,9 @@ public class Ball_Control_Straight : MonoBehaviour
 		Vector3 grabpoint2;
 		if (kitchenstart || reracked)
 		{
-			Vector3 vector = (transform.position - worldposition[8]).normalized * 200f;
-			deltax = vector.x;
-			deltay = vector.z;
+			Vector3 aim = (transform.position - worldposition[8]).normalized * 200f;
+			deltax = aim.x;
+			deltay = aim.z;
 		}
 		else
 		{
@@ -667,13 +666,13 @@ public class Ball_Control_Straight : MonoBehaviour
 
 	public virtual void DrawTrajectories(Vector3 ball1pos, Vector3 dir1, float force1, int ballNumber)
 	{
-		float x = default(float);
+		float slope = default(float);
 		drawcalls++;
 		if (drawcalls > 50)
 		{
 			return;
 		}
-		Vector3 vector = Vector3.Cross(dir1, new Vector3(0f, 1f, 0f)).normalized * 0.5f;
+		Vector3 mydir = Vector3.Cross(dir1, new Vector3(0f, 1f, 0f)).normalized * 0.5f;
 		RaycastHit hitInfo = default(RaycastHit);
 		RaycastHit hitInfo2 = default(RaycastHit);
 		RaycastHit hitInfo3 = default(RaycastHit);
@@ -683,136 +682,136 @@ public class Ball_Control_Straight : MonoBehaviour
 		if (!(force1 <= 0f))
 		{
 			doesHit = Physics.Raycast(ball1pos, dir1, out hitInfo, force1 + 0.5f);
-			doesHitC = Physics.Raycast(ball1pos + vector, dir1, out hitInfo2, force1);
-			doesHitT = Physics.Raycast(ball1pos - vector, dir1, out hitInfo3, force1);
+			doesHitC = Physics.Raycast(ball1pos + mydir, dir1, out hitInfo2, force1);
+			doesHitT = Physics.Raycast(ball1pos - mydir, dir1, out hitInfo3, force1);
 		}
 		if (!doesHit && !doesHitC && !doesHitT)
 		{
 			return;
 		}
-		Vector3 vector2 = default(Vector3);
-		string text = string.Empty;
+		Vector3 hitpoint = default(Vector3);
+		string objectName = string.Empty;
 		if (doesHit && !doesHitC && !doesHitT)
 		{
-			vector2 = hitInfo.transform.position;
-			text = hitInfo.transform.name;
+			hitpoint = hitInfo.transform.position;
+			objectName = hitInfo.transform.name;
 		}
 		if (doesHitC && !doesHitT)
 		{
-			vector2 = hitInfo2.transform.position;
-			text = hitInfo2.transform.name;
+			hitpoint = hitInfo2.transform.position;
+			objectName = hitInfo2.transform.name;
 		}
 		if (!doesHitC && doesHitT)
 		{
-			vector2 = hitInfo3.transform.position;
-			text = hitInfo3.transform.name;
+			hitpoint = hitInfo3.transform.position;
+			objectName = hitInfo3.transform.name;
 		}
 		if (doesHitC && doesHitT)
 		{
 			if (!(hitInfo2.distance >= hitInfo3.distance))
 			{
-				vector2 = hitInfo2.transform.position;
-				text = hitInfo2.transform.name;
+				hitpoint = hitInfo2.transform.position;
+				objectName = hitInfo2.transform.name;
 			}
 			else
 			{
-				vector2 = hitInfo3.transform.position;
-				text = hitInfo3.transform.name;
+				hitpoint = hitInfo3.transform.position;
+				objectName = hitInfo3.transform.name;
 			}
 		}
-		if (text.Contains("Ball") && text != "Ball 0")
+		if (objectName.Contains("Ball") && objectName != "Ball 0")
 		{
 			allHits++;
-			int num = UnityBuiltins.parseInt(text.Replace("Ball ", string.Empty));
+			int hitball = UnityBuiltins.parseInt(objectName.Replace("Ball ", string.Empty));
 			if (firstHit == 0)
 			{
-				firstHit = num;
+				firstHit = hitball;
 			}
 			if (!scanmode)
 			{
-				float num2 = vector2.x - ball1pos.x;
-				float num3 = vector2.z - ball1pos.z;
+				float x = hitpoint.x - ball1pos.x;
+				float z = hitpoint.z - ball1pos.z;
 				if (dir1.x == 0f)
 				{
 					dir1.x = 1E-11f;
 				}
-				x = dir1.z / dir1.x;
-				float num4 = (2f * num2 + 2f * num3 * x + Mathf.Sqrt((2f * num2 + 2f * num3 * x) * (2f * num2 + 2f * num3 * x) - 4f * (1f + x * x) * (num2 * num2 + num3 * num3 - 1f))) / (2f + 2f * x * x);
-				float num5 = (2f * num2 + 2f * num3 * x - Mathf.Sqrt((2f * num2 + 2f * num3 * x) * (2f * num2 + 2f * num3 * x) - 4f * (1f + x * x) * (num2 * num2 + num3 * num3 - 1f))) / (2f + 2f * x * x);
-				if (!((2f * num2 + 2f * num3 * x) * (2f * num2 + 2f * num3 * x) <= 4f * (1f + x * x) * (num2 * num2 + num3 * num3 - 1f)))
+				slope = dir1.z / dir1.x;
+				float a1 = (2f * x + 2f * z * slope + Mathf.Sqrt((2f * x + 2f * z * slope) * (2f * x + 2f * z * slope) - 4f * (1f + slope * slope) * (x * x + z * z - 1f))) / (2f + 2f * slope * slope);
+				float a2 = (2f * x + 2f * z * slope - Mathf.Sqrt((2f * x + 2f * z * slope) * (2f * x + 2f * z * slope) - 4f * (1f + slope * slope) * (x * x + z * z - 1f))) / (2f + 2f * slope * slope);
+				if (!((2f * x + 2f * z * slope) * (2f * x + 2f * z * slope) <= 4f * (1f + slope * slope) * (x * x + z * z - 1f)))
 				{
-					float num6 = x * num4;
-					float num7 = x * num5;
+					float b1 = slope * a1;
+					float b2 = slope * a2;
 					Vector3 dir = default(Vector3);
-					dir = ((!(new Vector3(num4, 0f, num6).magnitude >= new Vector3(num5 + 0.1f, 0f, num7 + 0.1f).magnitude)) ? new Vector3(num4, 0f, num6) : new Vector3(num5 + 0.1f, 0f, num7 + 0.1f));
-					Vector3 vector3 = ball1pos + dir;
-					Vector3 vector4 = vector2 - vector3;
-					float num8 = Mathf.Atan2(dir1.x, dir1.z);
-					float num9 = Mathf.Atan2(vector4.x, vector4.z);
-					float num10 = num8 - num9;
-					float num11 = force1 - dir.magnitude;
-					DrawTrajectories(vector2, vector4.normalized, Mathf.Abs(num11 * Mathf.Cos(num10)), num);
-					Vector3 normalized = Vector3.Cross(vector4, new Vector3(0f, 1f, 0f)).normalized;
-					DrawTrajectories(vector3, (normalized * (0f - Mathf.Sin(num10))).normalized, Mathf.Abs(num11 * Mathf.Sin(num10)), ballNumber);
+					dir = ((!(new Vector3(a1, 0f, b1).magnitude >= new Vector3(a2 + 0.1f, 0f, b2 + 0.1f).magnitude)) ? new Vector3(a1, 0f, b1) : new Vector3(a2 + 0.1f, 0f, b2 + 0.1f));
+					Vector3 grabpoint = ball1pos + dir;
+					Vector3 finaldir = hitpoint - grabpoint;
+					float theta1 = Mathf.Atan2(dir1.x, dir1.z);
+					float theta2 = Mathf.Atan2(finaldir.x, finaldir.z);
+					float thetadiff = theta1 - theta2;
+					float newforce = force1 - dir.magnitude;
+					DrawTrajectories(hitpoint, finaldir.normalized, Mathf.Abs(newforce * Mathf.Cos(thetadiff)), hitball);
+					Vector3 ortho = Vector3.Cross(finaldir, new Vector3(0f, 1f, 0f)).normalized;
+					DrawTrajectories(grabpoint, (ortho * (0f - Mathf.Sin(thetadiff))).normalized, Mathf.Abs(newforce * Mathf.Sin(thetadiff)), ballNumber);
 				}
 				return;
 			}
 		}
-		else if (text == "Banda5" || text == "Banda2")
+		else if (objectName == "Banda5" || objectName == "Banda2")
 		{
 			cushionsHit++;
 			allHits++;
-			if (text == "Banda5")
+			if (objectName == "Banda5")
 			{
-				vector2.x = -12.5f;
+				hitpoint.x = -12.5f;
 			}
 			else
 			{
-				vector2.x = 12.5f;
+				hitpoint.x = 12.5f;
 			}
-			vector2.y = ball1pos.y;
+			hitpoint.y = ball1pos.y;
 			if (dir1.x == 0f)
 			{
 				dir1.x = 1E-11f;
 			}
-			x = dir1.z / dir1.x;
-			vector2.z = ball1pos.z + (vector2.x - ball1pos.x) * x;
-			Vector3 vector5 = new Vector3(0f - dir1.x, 0f, dir1.z);
-			float num12 = force1 - Vector3.Distance(vector2, ball1pos);
-			DrawTrajectories(vector2, vector5, num12, ballNumber);
+			slope = dir1.z / dir1.x;
+			hitpoint.z = ball1pos.z + (hitpoint.x - ball1pos.x) * slope;
+			Vector3 finaldir2 = new Vector3(0f - dir1.x, 0f, dir1.z);
+			float force2 = force1 - Vector3.Distance(hitpoint, ball1pos);
+			DrawTrajectories(hitpoint, finaldir2, force2, ballNumber);
 		}
-		else if (text == "Banda1" || text == "Banda3" || text == "Banda4" || text == "Banda6")
+		else if (objectName == "Banda1" || objectName == "Banda3" || objectName == "Banda4" || objectName == "Banda6")
 		{
 			cushionsHit++;
 			allHits++;
-			if (text == "Banda3" || text == "Banda4")
+			if (objectName == "Banda3" || objectName == "Banda4")
 			{
-				vector2.z = -6f;
+				hitpoint.z = -6f;
 			}
 			else
 			{
-				vector2.z = 6f;
+				hitpoint.z = 6f;
 			}
-			vector2.y = ball1pos.y;
+			hitpoint.y = ball1pos.y;
 			if (dir1.z == 0f)
 			{
 				dir1.z = 1E-11f;
 			}
-			x = dir1.x / dir1.z;
-			vector2.x = ball1pos.x + (vector2.z - ball1pos.z) * x;
-			Vector3 vector6 = new Vector3(dir1.x, 0f, 0f - dir1.z);
-			float num13 = force1 - Vector3.Distance(vector2, ball1pos);
-			DrawTrajectories(vector2, vector6, num13, ballNumber);
+			slope = dir1.x / dir1.z;
+			hitpoint.x = ball1pos.x + (hitpoint.z - ball1pos.z) * slope;
+			Vector3 finaldir3 = new Vector3(dir1.x, 0f, 0f - dir1.z);
+			float force3 = force1 - Vector3.Distance(hitpoint, ball1pos);
+			DrawTrajectories(hitpoint, finaldir3, force3, ballNumber);
 		}
-		if (text.Contains("Detector") && ballNumber != 0 && firstHit == targetball)
+		if (objectName.Contains("Detector") && ballNumber != 0 && firstHit == targetball)
 		{
 			hitCount = ballNumber;
-			targetpocket = UnityBuiltins.parseInt(text.Replace("Detector", string.Empty));
+			targetpocket = UnityBuiltins.parseInt(objectName.Replace("Detector", string.Empty));
 		}
-		if (text.Contains("Selector") && ballNumber != 0 && firstHit == targetball)
+		if (objectName.Contains("Selector") && ballNumber != 0 && firstHit == targetball)
 		{
 			hitCount = ballNumber;
-			targetpocket = UnityBuiltins.parseInt(text.Replace("Selector", string.Empty));
+			targetpocket = UnityBuiltins.parseInt(objectName.Replace("Selector", string.Empty));
 		}
 	}
 
@@ -850,11 +849,11 @@ public class Ball_Control_Straight : MonoBehaviour
 					{
 						continue;
 					}
-					RaycastHit xh = default(RaycastHit);
+					RaycastHit hit = default(RaycastHit);
 					Vector3 direc = posarr[n] - worldposition[m];
-					if (Physics.Raycast(worldposition[m], direc, out xh, 200f))
+					if (Physics.Raycast(worldposition[m], direc, out hit, 200f))
 					{
-						if (xh.transform.name.Contains("Detector"))
+						if (hit.transform.name.Contains("Detector"))
 						{
 							minPosBall = posarr[n];
 						}
@@ -885,11 +884,11 @@ public class Ball_Control_Straight : MonoBehaviour
 				{
 					if (!(Vector3.Distance(worldposition[targetball], posarr[n]) > Vector3.Distance(worldposition[targetball], minpos)))
 					{
-						RaycastHit xh = default(RaycastHit);
+						RaycastHit hit = default(RaycastHit);
 						Vector3 direc = posarr[n] - worldposition[targetball];
-						if (Physics.Raycast(worldposition[targetball], direc, out xh, 200f))
+						if (Physics.Raycast(worldposition[targetball], direc, out hit, 200f))
 						{
-							if (xh.transform.name.Contains("Detector"))
+							if (hit.transform.name.Contains("Detector"))
 							{
 								minpos = posarr[n];
 							}
@@ -901,35 +900,31 @@ public class Ball_Control_Straight : MonoBehaviour
 					}
 				}
 			}
-			Vector3 vector = minpos - worldposition[targetball];
-			transform.position = worldposition[targetball] - vector.normalized * 2f;
+			Vector3 dir = minpos - worldposition[targetball];
+			transform.position = worldposition[targetball] - dir.normalized * 2f;
 			if (!(transform.position.z <= 5.9f))
 			{
-				float num = 5.9f;
 				Vector3 position = transform.position;
-				position.z = num;
+				position.z = 5.9f;
 				transform.position = position;
 			}
 			if (!(transform.position.z >= -5.98f))
 			{
-				float num2 = -5.98f;
-				Vector3 position2 = transform.position;
-				position2.z = num2;
-				transform.position = position2;
+				Vector3 position = transform.position;
+				position.z = -5.98f;
+				transform.position = position;
 			}
 			if (!(transform.position.x <= 12.5f))
 			{
-				float num3 = 12.5f;
-				Vector3 position3 = transform.position;
-				position3.x = num3;
-				transform.position = position3;
+				Vector3 position = transform.position;
+				position.x = 12.5f;
+				transform.position = position;
 			}
 			if (!(transform.position.x >= -12.5f))
 			{
-				float num4 = -12.5f;
-				Vector3 position4 = transform.position;
-				position4.x = num4;
-				transform.position = position4;
+				Vector3 position = transform.position;
+				position.x = -12.5f;
+				transform.position = position;
 			}
 			if (!(transform.position.x >= -11f) && !((transform.position - new Vector3(-6f, 4.47f, 0f)).magnitude <= 8f))
 			{
@@ -945,17 +940,15 @@ public class Ball_Control_Straight : MonoBehaviour
 			{
 				if (!(transform.position.x <= 0.5f))
 				{
-					float num5 = transform.position.x - 0.01f;
-					Vector3 position5 = transform.position;
-					position5.x = num5;
-					transform.position = position5;
+					Vector3 position = transform.position;
+					position.x = transform.position.x - 0.01f;
+					transform.position = position;
 				}
 				if (!(transform.position.x >= -0.5f))
 				{
-					float num6 = transform.position.x + 0.01f;
-					Vector3 position6 = transform.position;
-					position6.x = num6;
-					transform.position = position6;
+					Vector3 position = transform.position;
+					position.x = transform.position.x + 0.01f;
+					transform.position = position;
 				}
 				if (!(transform.position.x > 0.5f))
 				{
@@ -963,26 +956,23 @@ public class Ball_Control_Straight : MonoBehaviour
 					{
 						if (!(transform.position.z <= 0.5f))
 						{
-							float num7 = transform.position.z - 0.01f;
-							Vector3 position7 = transform.position;
-							position7.z = num7;
-							transform.position = position7;
+							Vector3 position = transform.position;
+							position.z = transform.position.z - 0.01f;
+							transform.position = position;
 						}
 						if (!(transform.position.z >= -0.5f))
 						{
-							float num8 = transform.position.z + 0.01f;
-							Vector3 position8 = transform.position;
-							position8.z = num8;
-							transform.position = position8;
+							Vector3 position = transform.position;
+							position.z = transform.position.z + 0.01f;
+							transform.position = position;
 						}
 						if (!(transform.position.z > 0.5f))
 						{
 							if (!(transform.position.z < -0.5f))
 							{
-								float num9 = transform.position.x - 2;
-								Vector3 position9 = transform.position;
-								position9.x = num9;
-								transform.position = position9;
+								Vector3 position = transform.position;
+								position.x = transform.position.x - 2;
+								transform.position = position;
 								incenter = true;
 							}
 						}
@@ -1000,89 +990,89 @@ public class Ball_Control_Straight : MonoBehaviour
 
 	public virtual void GameTrajectories(Vector3 ball1pos, Vector3 dir1, float force1)
 	{
-		float x = default(float);
+		float slope = default(float);
 		if (!(force1 <= 0f) && Ball_Spin_Straight.allstopped)
 		{
-			RaycastHit[] array = null;
-			array = Physics.SphereCastAll(ball1pos, 0.5f, dir1, force1 + 0.5f);
-			if (array.Length > 0)
+			RaycastHit[] impacts = null;
+			impacts = Physics.SphereCastAll(ball1pos, 0.5f, dir1, force1 + 0.5f);
+			if (impacts.Length > 0)
 			{
-				Vector3 item = default(Vector3);
-				Vector3 xd = default(Vector3);
-				string text = string.Empty;
-				float num = 1000f;
-				for (int i = 0; i < array.Length; i++)
+				Vector3 hitpoint = default(Vector3);
+				Vector3 hitpoint2 = default(Vector3);
+				string objectName = string.Empty;
+				float distance = 1000f;
+				for (int i = 0; i < impacts.Length; i++)
 				{
-					if (!(array[i].distance >= num) && !(array[i].transform.name == "Ball 0") && !(array[i].transform.name == "Losa"))
+					if (!(impacts[i].distance >= distance) && !(impacts[i].transform.name == "Ball 0") && !(impacts[i].transform.name == "Losa"))
 					{
-						item = array[i].transform.position;
-						text = array[i].transform.name;
-						xd = item - 2f * (item - array[i].point);
-						num = array[i].distance;
+						hitpoint = impacts[i].transform.position;
+						objectName = impacts[i].transform.name;
+						hitpoint2 = hitpoint - 2f * (hitpoint - impacts[i].point);
+						distance = impacts[i].distance;
 					}
 				}
-				if (num == 1000f || text.Contains("Detector"))
+				if (distance == 1000f || objectName.Contains("Detector"))
 				{
 					traj.DrawTsRay(ball1pos, dir1 * force1, Color.green);
 				}
-				if (text.Contains("Ball") && text != "Ball 0")
+				if (objectName.Contains("Ball") && objectName != "Ball 0")
 				{
 					hitCount++;
-					Vector3 vector = item - xd;
-					float num2 = Mathf.Atan2(dir1.x, dir1.z);
-					float num3 = Mathf.Atan2(vector.x, vector.z);
-					float num4 = num2 - num3;
-					float d = force1 - (xd - ball1pos).magnitude;
-					traj.DrawTsRay(item, vector * d * Mathf.Cos(num4), Color.white);
-					Vector3 normalized = Vector3.Cross(vector, new Vector3(0f, 1f, 0f)).normalized;
-					traj.DrawTsRay(xd, normalized * d * (0f - Mathf.Sin(num4)), Color.white);
-					traj.DrawTsRay(ball1pos, xd - ball1pos, Color.red);
+					Vector3 finaldir = hitpoint - hitpoint2;
+					float theta1 = Mathf.Atan2(dir1.x, dir1.z);
+					float theta2 = Mathf.Atan2(finaldir.x, finaldir.z);
+					float thetadiff = theta1 - theta2;
+					float newforce = force1 - (hitpoint2 - ball1pos).magnitude;
+					traj.DrawTsRay(hitpoint, finaldir * newforce * Mathf.Cos(thetadiff), Color.white);
+					Vector3 ortho = Vector3.Cross(finaldir, new Vector3(0f, 1f, 0f)).normalized;
+					traj.DrawTsRay(hitpoint2, ortho * newforce * (0f - Mathf.Sin(thetadiff)), Color.white);
+					traj.DrawTsRay(ball1pos, hitpoint2 - ball1pos, Color.red);
 				}
-				else if (text == "Banda5" || text == "Banda2")
+				else if (objectName == "Banda5" || objectName == "Banda2")
 				{
 					hitCount++;
-					if (text == "Banda5")
+					if (objectName == "Banda5")
 					{
-						item.x = -12.5f;
+						hitpoint.x = -12.5f;
 					}
 					else
 					{
-						item.x = 12.5f;
+						hitpoint.x = 12.5f;
 					}
-					item.y = ball1pos.y;
+					hitpoint.y = ball1pos.y;
 					if (dir1.x == 0f)
 					{
 						dir1.x = 1E-11f;
 					}
-					x = dir1.z / dir1.x;
-					item.z = ball1pos.z + (item.x - ball1pos.x) * x;
-					Vector3 vector2 = new Vector3(0f - dir1.x, 0f, dir1.z);
-					float num5 = force1 - Vector3.Distance(item, ball1pos);
-					traj.DrawTsRay(ball1pos, item - ball1pos, Color.red);
-					GameTrajectories(item, vector2, num5);
+					slope = dir1.z / dir1.x;
+					hitpoint.z = ball1pos.z + (hitpoint.x - ball1pos.x) * slope;
+					Vector3 finaldir2 = new Vector3(0f - dir1.x, 0f, dir1.z);
+					float force2 = force1 - Vector3.Distance(hitpoint, ball1pos);
+					traj.DrawTsRay(ball1pos, hitpoint - ball1pos, Color.red);
+					GameTrajectories(hitpoint, finaldir2, force2);
 				}
-				else if (text == "Banda1" || text == "Banda3" || text == "Banda4" || text == "Banda6")
+				else if (objectName == "Banda1" || objectName == "Banda3" || objectName == "Banda4" || objectName == "Banda6")
 				{
 					hitCount++;
-					if (text == "Banda3" || text == "Banda4")
+					if (objectName == "Banda3" || objectName == "Banda4")
 					{
-						item.z = -5.99f;
+						hitpoint.z = -5.99f;
 					}
 					else
 					{
-						item.z = 5.99f;
+						hitpoint.z = 5.99f;
 					}
-					item.y = ball1pos.y;
+					hitpoint.y = ball1pos.y;
 					if (dir1.z == 0f)
 					{
 						dir1.z = 1E-11f;
 					}
-					x = dir1.x / dir1.z;
-					item.x = ball1pos.x + (item.z - ball1pos.z) * x;
-					Vector3 vector3 = new Vector3(dir1.x, 0f, 0f - dir1.z);
-					float num6 = force1 - Vector3.Distance(item, ball1pos);
-					traj.DrawTsRay(ball1pos, item - ball1pos, Color.red);
-					GameTrajectories(item, vector3, num6);
+					slope = dir1.x / dir1.z;
+					hitpoint.x = ball1pos.x + (hitpoint.z - ball1pos.z) * slope;
+					Vector3 finaldir3 = new Vector3(dir1.x, 0f, 0f - dir1.z);
+					float force3 = force1 - Vector3.Distance(hitpoint, ball1pos);
+					traj.DrawTsRay(ball1pos, hitpoint - ball1pos, Color.red);
+					GameTrajectories(hitpoint, finaldir3, force3);
 				}
 			}
 			else
@@ -1351,13 +1341,13 @@ public class Ball_Control_Straight : MonoBehaviour
 			}
 			if (!pocketed[mynumber])
 			{
-				float num = 0.5f + collision.relativeVelocity.magnitude / 75f;
-				GetComponent<AudioSource>().volume = GUISettingss.volumeFX * num;
+				float volumen = 0.5f + collision.relativeVelocity.magnitude / 75f;
+				GetComponent<AudioSource>().volume = GUISettingss.volumeFX * volumen;
 				GetComponent<AudioSource>().volume = (GetComponent<AudioSource>().volume * GetComponent<AudioSource>().volume);
 				GetComponent<AudioSource>().Play();
 				if (GUISettingss.selectionMode == 2)
 				{
-					GetComponent<NetworkView>().RPC("PlayHit", RPCMode.Others, num);
+					GetComponent<NetworkView>().RPC("PlayHit", RPCMode.Others, volumen);
 				}
 			}
 			if (mynumber == 0)
@@ -1436,8 +1426,8 @@ public class Ball_Control_Straight : MonoBehaviour
 
 	public virtual void rerack()
 	{
-		Vector3 vector = new Vector3(UnityEngine.Random.Range(-0.02f, 0.02f), 0f, UnityEngine.Random.Range(-0.02f, 0.02f));
-		transform.position = initpos + vector;
+		Vector3 randompos = new Vector3(UnityEngine.Random.Range(-0.02f, 0.02f), 0f, UnityEngine.Random.Range(-0.02f, 0.02f));
+		transform.position = initpos + randompos;
 		transform.rotation = UnityEngine.Random.rotation;
 		transform.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 0f);
 		transform.GetComponent<Rigidbody>().angularVelocity = new Vector3(0f, 0f, 0f);
@@ -1450,22 +1440,20 @@ public class Ball_Control_Straight : MonoBehaviour
 		pocketed[0] = false;
 		transform.position = initpos;
 		colls = Physics.OverlapSphere(transform.position, 0.5f);
-		bool xb = false;
-		while (!xb && (colls.Length > 1 || (colls.Length == 1 && colls[0].name != transform.name)))
+		bool incenter = false;
+		while (!incenter && (colls.Length > 1 || (colls.Length == 1 && colls[0].name != transform.name)))
 		{
 			if (!(transform.position.x <= 0.5f))
 			{
-				float num5 = transform.position.x - 0.01f;
 				Vector3 position = transform.position;
-				position.x = num5;
+				position.x = transform.position.x - 0.01f;
 				transform.position = position;
 			}
 			if (!(transform.position.x >= -0.5f))
 			{
-				float num6 = transform.position.x + 0.01f;
-				Vector3 position2 = transform.position;
-				position2.x = num6;
-				transform.position = position2;
+				Vector3 position = transform.position;
+				position.x = transform.position.x + 0.01f;
+				transform.position = position;
 			}
 			if (!(transform.position.x > 0.5f))
 			{
@@ -1473,27 +1461,24 @@ public class Ball_Control_Straight : MonoBehaviour
 				{
 					if (!(transform.position.z <= 0.5f))
 					{
-						float num7 = transform.position.z - 0.01f;
-						Vector3 position3 = transform.position;
-						position3.z = num7;
-						transform.position = position3;
+						Vector3 position = transform.position;
+						position.z = transform.position.z - 0.01f;
+						transform.position = position;
 					}
 					if (!(transform.position.z >= -0.5f))
 					{
-						float num8 = transform.position.z + 0.01f;
-						Vector3 position4 = transform.position;
-						position4.z = num8;
-						transform.position = position4;
+						Vector3 position = transform.position;
+						position.z = transform.position.z + 0.01f;
+						transform.position = position;
 					}
 					if (!(transform.position.z > 0.5f))
 					{
 						if (!(transform.position.z < -0.5f))
 						{
-							float num9 = transform.position.x - 2;
-							Vector3 position5 = transform.position;
-							position5.x = num9;
-							transform.position = position5;
-							xb = true;
+							Vector3 position = transform.position;
+							position.x = transform.position.x - 2;
+							transform.position = position;
+							incenter = true;
 						}
 					}
 				}
@@ -1559,18 +1544,12 @@ public class Ball_Control_Straight : MonoBehaviour
 		stickvel = 0;
 		prevmotion = true;
 		paused = false;
-		float num = GUISettingss.shootline;
-		this.shootingline.transform.localScale = new Vector3(num, this.shootingline.transform.localScale.y, this.shootingline.transform.localScale.z);
-		float num2 = GUISettingss.shootline;
-		this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, num2, this.shootingline.transform.localScale.z);
-		float num3 = GUISettingss.shootline;
-		this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, this.shootingline.transform.localScale.y, num3);
-		float num4 = GUISettingss.shootline;
-		this.shootinglineEnd.transform.localScale = new Vector3(num4, this.shootinglineEnd.transform.localScale.y, this.shootinglineEnd.transform.localScale.z);
-		float num5 = GUISettingss.shootline;
-		this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, num5, this.shootinglineEnd.transform.localScale.z);
-		float num6 = GUISettingss.shootline;
-		this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, this.shootinglineEnd.transform.localScale.y, num6);
+		this.shootingline.transform.localScale = new Vector3(GUISettingss.shootline, this.shootingline.transform.localScale.y, this.shootingline.transform.localScale.z);
+		this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, GUISettingss.shootline, this.shootingline.transform.localScale.z);
+		this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, this.shootingline.transform.localScale.y, GUISettingss.shootline);
+		this.shootinglineEnd.transform.localScale = new Vector3(GUISettingss.shootline, this.shootinglineEnd.transform.localScale.y, this.shootinglineEnd.transform.localScale.z);
+		this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, GUISettingss.shootline, this.shootinglineEnd.transform.localScale.z);
+		this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, this.shootinglineEnd.transform.localScale.y, GUISettingss.shootline);
 		GUINavegation.sequence = 0;
 		if (GUINavegation.gamestate == "RESTART")
 		{
@@ -1626,9 +1605,8 @@ public class Ball_Control_Straight : MonoBehaviour
 		GetComponent<Rigidbody>().maxAngularVelocity = 1000f;
 		if (!(transform.position.y <= 4.460135f))
 		{
-			float num2 = 4.46013f;
 			Vector3 position = transform.position;
-			position.y = num2;
+			position.y = 4.46013f;
 			transform.position = position;
 		}
 		if (pushstick && Ball_Spin_Straight.allstopped)
@@ -1639,8 +1617,7 @@ public class Ball_Control_Straight : MonoBehaviour
 			stick.transform.localPosition = new Vector3(stick.transform.localPosition.x - stickvel, stick.transform.localPosition.y,stick.transform.localPosition.z);
 			if (!(stick.transform.localPosition.x >= 0f))
 			{
-				int num3 = 0;
-				stick.transform.localPosition = new Vector3(num3, stick.transform.localPosition.y,stick.transform.localPosition.z);
+				stick.transform.localPosition = new Vector3(0f, stick.transform.localPosition.y,stick.transform.localPosition.z);
 				pushstick = false;
 				stickvel = 0;
 				angvelmult = new Vector2(deltax, deltay).magnitude / 100f;
@@ -1716,52 +1693,44 @@ public class Ball_Control_Straight : MonoBehaviour
 			CameraControl.cameraRotable = false;
 			ballPos = Camera.main.WorldToViewportPoint(transform.position);
 			p = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, ballPos.z));
-			float num4 = p.x;
 			Vector3 position2 = transform.position;
-			position2.x = num4;
+			position2.x = p.x;
 			transform.position = position2;
-			float num5 = 4.46013f;
 			Vector3 position3 = transform.position;
-			position3.y = num5;
+			position3.y = 4.46013f;
 			transform.position = position3;
-			float num6 = p.z;
 			Vector3 position4 = transform.position;
-			position4.z = num6;
+			position4.z = p.z;
 			transform.position = position4;
 			if (CameraControl.whitegrabbed && mynumber == 0 && kitchenstart && !(transform.position.x <= -7f))
 			{
-				float num7 = -7f;
-				Vector3 position5 = transform.position;
-				position5.x = num7;
-				transform.position = position5;
+				Vector3 position = transform.position;
+				position.x = -7f;
+				transform.position = position;
 			}
 			if (!(transform.position.z <= 6f))
 			{
-				float num8 = 6f;
-				Vector3 position6 = transform.position;
-				position6.z = num8;
-				transform.position = position6;
+				Vector3 position = transform.position;
+				position.z = 6f;
+				transform.position = position;
 			}
 			if (!(transform.position.z >= -5.98f))
 			{
-				float num9 = -5.98f;
-				Vector3 position7 = transform.position;
-				position7.z = num9;
-				transform.position = position7;
+				Vector3 position = transform.position;
+				position.z = -5.98f;
+				transform.position = position;
 			}
 			if (!(transform.position.x <= 12.5f))
 			{
-				float num10 = 12.5f;
-				Vector3 position8 = transform.position;
-				position8.x = num10;
-				transform.position = position8;
+				Vector3 position = transform.position;
+				position.x = 12.5f;
+				transform.position = position;
 			}
 			if (!(transform.position.x >= -12.5f))
 			{
-				float num11 = -12.5f;
-				Vector3 position9 = transform.position;
-				position9.x = num11;
-				transform.position = position9;
+				Vector3 position = transform.position;
+				position.x = -12.5f;
+				transform.position = position;
 			}
 			if (!(transform.position.x >= -11f) && !((transform.position - new Vector3(-6f, 4.47f, 0f)).magnitude <= 8f))
 			{
@@ -1777,17 +1746,15 @@ public class Ball_Control_Straight : MonoBehaviour
 			{
 				if (!(transform.position.x <= 0.5f))
 				{
-					float num12 = transform.position.x - 0.01f;
-					Vector3 position10 = transform.position;
-					position10.x = num12;
-					transform.position = position10;
+					Vector3 position = transform.position;
+					position.x = transform.position.x - 0.01f;
+					transform.position = position;
 				}
 				if (!(transform.position.x >= -0.5f))
 				{
-					float num13 = transform.position.x + 0.01f;
-					Vector3 position11 = transform.position;
-					position11.x = num13;
-					transform.position = position11;
+					Vector3 position = transform.position;
+					position.x = transform.position.x + 0.01f;
+					transform.position = position;
 				}
 				if (!(transform.position.x > 0.5f))
 				{
@@ -1795,26 +1762,23 @@ public class Ball_Control_Straight : MonoBehaviour
 					{
 						if (!(transform.position.z <= 0.5f))
 						{
-							float num14 = transform.position.z - 0.01f;
-							Vector3 position12 = transform.position;
-							position12.z = num14;
-							transform.position = position12;
+							Vector3 position = transform.position;
+							position.z = transform.position.z - 0.01f;
+							transform.position = position;
 						}
 						if (!(transform.position.z >= -0.5f))
 						{
-							float num15 = transform.position.z + 0.01f;
-							Vector3 position13 = transform.position;
-							position13.z = num15;
-							transform.position = position13;
+							Vector3 position = transform.position;
+							position.z = transform.position.z + 0.01f;
+							transform.position = position;
 						}
 						if (!(transform.position.z > 0.5f))
 						{
 							if (!(transform.position.z < -0.5f))
 							{
-								float num16 = transform.position.x - 2;
-								Vector3 position14 = transform.position;
-								position14.x = num16;
-								transform.position = position14;
+								Vector3 position = transform.position;
+								position.x = transform.position.x - 2;
+								transform.position = position;
 								incenter = true;
 							}
 						}
@@ -1847,50 +1811,32 @@ public class Ball_Control_Straight : MonoBehaviour
 		{
 			if (GUISettingss.shootline == 0.1f)
 			{
-				float num17 = 0.5f;
-				this.shootingline.transform.localScale = new Vector3(num17, this.shootingline.transform.localScale.y,this.shootingline.transform.localScale.z);
-				float num18 = 0.5f;
-				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, num18,this.shootingline.transform.localScale.z);
-				float num19 = 0.5f;
-				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, this.shootingline.transform.localScale.y,num19);
-				float num20 = 0.5f;
-				this.shootinglineEnd.transform.localScale = new Vector3(num20, this.shootinglineEnd.transform.localScale.y,this.shootinglineEnd.transform.localScale.z);
-				float num21 = 0.5f;
-				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, num21,this.shootinglineEnd.transform.localScale.z);
-				float num22 = 0.5f;
-				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, this.shootinglineEnd.transform.localScale.y,num22);
+				this.shootingline.transform.localScale = new Vector3(0.5f, this.shootingline.transform.localScale.y,this.shootingline.transform.localScale.z);
+				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, 0.5f,this.shootingline.transform.localScale.z);
+				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, this.shootingline.transform.localScale.y,0.5f);
+				this.shootinglineEnd.transform.localScale = new Vector3(0.5f, this.shootinglineEnd.transform.localScale.y,this.shootinglineEnd.transform.localScale.z);
+				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, 0.5f,this.shootinglineEnd.transform.localScale.z);
+				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, this.shootinglineEnd.transform.localScale.y,0.5f);
 				templine = 0.5f;
 			}
 			if (GUISettingss.shootline == 0.5f)
 			{
-				float num23 = 1f;
-				this.shootingline.transform.localScale = new Vector3(num23, this.shootingline.transform.localScale.y,this.shootingline.transform.localScale.z);
-				float num24 = 1f;
-				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, num24,this.shootingline.transform.localScale.z);
-				float num25 = 1f;
-				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, this.shootingline.transform.localScale.y,num25);
-				float num26 = 1f;
-				this.shootinglineEnd.transform.localScale = new Vector3(num26, this.shootinglineEnd.transform.localScale.y,this.shootinglineEnd.transform.localScale.z);
-				float num27 = 1f;
-				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, num27,this.shootinglineEnd.transform.localScale.z);
-				float num28 = 1f;
-				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, this.shootinglineEnd.transform.localScale.y,num28);
+				this.shootingline.transform.localScale = new Vector3(1f, this.shootingline.transform.localScale.y,this.shootingline.transform.localScale.z);
+				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, 1f,this.shootingline.transform.localScale.z);
+				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, this.shootingline.transform.localScale.y,1f);
+				this.shootinglineEnd.transform.localScale = new Vector3(1f, this.shootinglineEnd.transform.localScale.y,this.shootinglineEnd.transform.localScale.z);
+				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, 1f,this.shootinglineEnd.transform.localScale.z);
+				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, this.shootinglineEnd.transform.localScale.y,1f);
 				templine = 1f;
 			}
 			if (GUISettingss.shootline == 1f)
 			{
-				float num29 = 0.1f;
-				this.shootingline.transform.localScale = new Vector3(num29, this.shootingline.transform.localScale.y,this.shootingline.transform.localScale.z);
-				float num30 = 0.1f;
-				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, num30,this.shootingline.transform.localScale.z);
-				float num31 = 0.1f;
-				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, this.shootingline.transform.localScale.y,num31);
-				float num32 = 0.1f;
-				this.shootinglineEnd.transform.localScale = new Vector3(num32, this.shootinglineEnd.transform.localScale.y,this.shootinglineEnd.transform.localScale.z);
-				float num33 = 0.1f;
-				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, num33,this.shootinglineEnd.transform.localScale.z);
-				float num34 = 0.1f;
-				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, this.shootinglineEnd.transform.localScale.y,num34);
+				this.shootingline.transform.localScale = new Vector3(0.1f, this.shootingline.transform.localScale.y,this.shootingline.transform.localScale.z);
+				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, 0.1f,this.shootingline.transform.localScale.z);
+				this.shootingline.transform.localScale = new Vector3(this.shootingline.transform.localScale.x, this.shootingline.transform.localScale.y,0.1f);
+				this.shootinglineEnd.transform.localScale = new Vector3(0.1f, this.shootinglineEnd.transform.localScale.y,this.shootinglineEnd.transform.localScale.z);
+				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, 0.1f,this.shootinglineEnd.transform.localScale.z);
+				this.shootinglineEnd.transform.localScale = new Vector3(this.shootinglineEnd.transform.localScale.x, this.shootinglineEnd.transform.localScale.y,0.1f);
 				templine = 0.1f;
 			}
 			GUISettingss.shootline = templine;
@@ -1993,20 +1939,20 @@ public class Ball_Control_Straight : MonoBehaviour
 				}
 				if (mynumber != 0 && !pocketed[mynumber] && Ball_Spin_Straight.selectedball == 0 && !CameraControl.whitegrabbed && !GUINavegation.finished && !(touchdist >= 0.5f) && Ball_Spin_Straight.allstopped && (GUISettingss.selectionMode <= 1 || (GUISettingss.selectionMode == 2 && GUISettingss.myturn == GUINavegation.currentplayer)))
 				{
-					float num35 = touchdist;
+					float mindist = touchdist;
 					for (int n = 1; n < 16; n++)
 					{
 						if (pocketed[n])
 						{
 							continue;
 						}
-						float num36 = touchDistance(Input.GetTouch(0).position, worldposition[n]);
-						if (!(num36 >= num35))
+						float dist = touchDistance(Input.GetTouch(0).position, worldposition[n]);
+						if (!(dist >= mindist))
 						{
-							num35 = num36;
+							mindist = dist;
 						}
 					}
-					if (num35 == touchdist)
+					if (mindist == touchdist)
 					{
 						Ball_Spin_Straight.pocketson = true;
 						StartCoroutine_Auto(SelectMe());
@@ -2048,7 +1994,7 @@ public class Ball_Control_Straight : MonoBehaviour
 
 	public virtual float touchDistance(Vector3 touchPos, Vector3 objectPos)
 	{
-		Vector3 vector = touchPosition(touchPos, objectPos);
-		return (objectPos - vector).magnitude;
+		Vector3 touchPoint = touchPosition(touchPos, objectPos);
+		return (objectPos - touchPoint).magnitude;
 	}
 }
